@@ -1,0 +1,81 @@
+using UnityEngine;
+
+/// <summary>
+/// Lights one key icon per key the main character holds, each with a key effect, once the game has
+/// started.
+/// </summary>
+public class KeyHolder : MonoBehaviour 
+{
+	public GameObject keyGold;
+	public GameObject keySilver;
+	public GameObject keyBronze;
+	
+	private FXFactory _fxFactory;
+	protected FXFactory fxFactory
+	{
+		get
+		{
+			if(_fxFactory == null)
+			{
+				GameObject obj = GameObject.Find("FXFactory");
+				if(obj!=null)
+				{
+					_fxFactory = obj.GetComponent<FXFactory>();
+				}
+			}
+			return _fxFactory;
+		}
+	}
+	
+    public void ResetKeyHolder()
+    {
+        keyGold.SetActive(false);
+        keySilver.SetActive(false);
+        keyBronze.SetActive(false);
+    }
+
+	// Use this for initialization
+	void Start () 
+	{
+		ResetKeyHolder();
+	}
+	
+	// update key panel.
+	void Update () 
+	{
+		GameContext _gc = GameContext.GetInstance;
+		if(!_gc.isGameStart)
+			return;
+		
+		if(_gc.stage == null)
+			return;
+		
+		// Skips the character checks once all three icons are lit; an icon is never switched off
+		// again except by ResetKeyHolder.
+		if(!keyGold.activeSelf || !keySilver.activeSelf || !keyBronze.activeSelf)
+		{
+			Character b = _gc.stage.mainCharacter;
+			if(b == null)
+				return;
+			
+			if(keyGold.activeSelf == false && b.IsGetKey(Character._getKey.GOLD))
+			{
+				keyGold.SetActive(true);
+				fxFactory.CreateKeyEffect(keyGold.transform.position,0, 2);
+			}	
+			if(keySilver.activeSelf == false && b.IsGetKey(Character._getKey.SILVER))
+			{
+				keySilver.SetActive(true);
+				// Every key effect spawns at the gold key's position; only the second argument
+				// tells the three apart.
+				fxFactory.CreateKeyEffect(keyGold.transform.position,1, 2);
+			}
+			if(keyBronze.activeSelf == false && b.IsGetKey(Character._getKey.BRONZE))
+			{
+				keyBronze.SetActive(true);
+				fxFactory.CreateKeyEffect(keyGold.transform.position,2, 2);
+			}
+		}
+		
+	}
+}

@@ -1,0 +1,96 @@
+using UnityEngine;
+using System.Collections;
+/// <summary>
+/// Loads the scene named by nextLoadScene, then records it so the next load knows where it came
+/// from.
+/// </summary>
+public class LoadingSceneAni : MonoBehaviour
+{
+    public enum LoadScene
+    {
+        INTRO,
+        MAINMENU,
+        INGAME
+    };
+
+    public static LoadScene nextLoadScene = LoadScene.MAINMENU;
+    private static LoadScene preLoadScene = LoadScene.INTRO;
+
+	void Awake()
+	{
+
+		GameContext _gc = GameContext.GetInstance;
+		_gc.Audio.OffBGM();
+
+        Screen.showCursor = false;
+	}
+
+
+    public IEnumerator Start()
+    {
+        {
+            // Discard unused objects or memory then GarbageCollect
+            System.GC.Collect();
+            Resources.UnloadUnusedAssets();
+
+            AsyncOperation ao1;
+            switch (nextLoadScene)
+            {
+                case LoadScene.MAINMENU:
+                    // The Factories scene is added only on the first load from the intro, so it is
+                    // not stacked again on later returns to the menu.
+                    if (preLoadScene == LoadScene.INTRO)
+                    {
+                        ao1 = Application.LoadLevelAdditiveAsync("Factories");
+                        while (ao1.isDone == false)
+                        {
+                            yield return ao1.progress;
+                        }
+
+                    }
+
+                    ao1 = Application.LoadLevelAsync("MainMenu_working");
+                    while (ao1.isDone == false)
+                    {
+                        yield return ao1.progress;
+                    }
+                    Screen.showCursor = true;
+                  
+                    break;
+
+                case LoadScene.INGAME:
+                	GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera").gameObject;
+					// The camera and this loader survive the single-scene load of the theme so the
+					// screen keeps rendering until both loads finish, then they are destroyed.
+					DontDestroyOnLoad(mainCamera);
+					
+					DontDestroyOnLoad(gameObject);
+					
+					GameContext gc = GameContext.GetInstance;
+					
+                    // The theme number is padded to two digits, e.g. ThemeLevel 3 loads "theme03".
+                    ao1 = Application.LoadLevelAsync("theme" + gc.ThemeLevel.ToString("00"));
+                    
+                    // GamePlay is started before the theme load has finished, so both run at once;
+                    // the coroutine waits for each in turn.
+                    AsyncOperation ao2 = Application.LoadLevelAdditiveAsync("GamePlay");
+                    while (ao1.isDone == false)
+                    {
+                    	yield return ao1.progress;
+                    }
+                    while (ao2.isDone == false)
+                    {
+                    	yield return ao2.progress;
+                    }
+					DestroyImmediate(mainCamera);
+					DestroyImmediate(gameObject);
+					mainCamera = null;
+					
+                    Screen.showCursor = true;
+				break;
+            }
+
+            preLoadScene = nextLoadScene;
+        }
+    }
+}
