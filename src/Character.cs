@@ -247,7 +247,7 @@ public partial class Character : MonoBehaviour
         dontMove = false;
     }
 
-    public void TouchRoom(Vector3 touchPoint, Room touchRoom,GameObject touchObject)
+    public void TouchRoom(Vector3 touchPoint, Room touchRoom,GameObject touchObject = null)
     {
         GameContext gc = GameContext.GetInstance;
         if (gc.IsPause)

@@ -222,7 +222,7 @@ public class InGameLevelSelectPanel : MonoBehaviour {
                         OnSelectLevel(4, 25);   // Final puzzle
                     }
                     else {
-                        Audio audio = gc.Audio;
+                        AudioManager audio = gc.Audio;
                         audio.PlaySound("snd_Anne_bumpWall");
                     }
                 }
@@ -266,7 +266,7 @@ public class InGameLevelSelectPanel : MonoBehaviour {
         }
 
         GameContext gc = GameContext.GetInstance;
-        Audio audio = gc.Audio;
+        AudioManager audio = gc.Audio;
         audio.PlaySound("snd_UI_levelSelect_AnneTeleport");
         audio.PlaySound("snd_Door_open");
 
@@ -929,7 +929,7 @@ public class InGameLevelSelectPanel : MonoBehaviour {
         yield return new WaitForSeconds(0.5f);
 
         GameContext gc = GameContext.GetInstance;
-        Audio audio = gc.Audio;
+        AudioManager audio = gc.Audio;
         audio.PlaySound("snd_UI_Woosh");
         // The piece starts about 11 times its resting scale and springs down to it within 0.5 s.
         T4_Puzzle.transform.localScale = new Vector3(0.008875594f, 0.008875594f, 1f);

@@ -327,7 +327,7 @@ public class RoomsTitle : MonoBehaviour
 
         if (controlUIPanel == null ||
             controlUIPanel.CurrSceneState !=
-            ControlUIPanel.SceneState.MAIN_MENU)
+            ControlUIPanel.SceneState.MAIN)
             return;
 
         _UpdateXBoxIcons();

@@ -161,7 +161,7 @@ public class Stage : WoodenDollManager
                 focusedByDollBody.setWodenDollComplete();
             }
             dollBody.transform.parent = null;
-            Destroy(dollBody);
+            Object.Destroy(dollBody);
             dollBody = null;
             dollActivate = false;
             gc = GameContext.GetInstance;
@@ -190,12 +190,12 @@ public class Stage : WoodenDollManager
     {
         if (mainCharacter != null)
         {
-            Destroy(mainCharacter.gameObject);
+            Object.Destroy(mainCharacter.gameObject);
             mainCharacter = null;
         }
         if (dollBody != null)
         {
-            Destroy(dollBody);
+            Object.Destroy(dollBody);
             dollBody = null;
         }
         DestoryAllWoodenDoll();
@@ -230,7 +230,7 @@ public class Stage : WoodenDollManager
         {
             if (uiCam == null)
             {
-                uiCam = FindObjectOfType<UICamera>().camera;
+                uiCam = Object.FindObjectOfType<UICamera>().camera;
             }
 
             return uiCam;
@@ -278,7 +278,7 @@ public class Stage : WoodenDollManager
             Object loadResource = Resources.Load(RenderCameraName);
             if (loadResource != null)
             {
-                renderCamera = Instantiate(loadResource) as GameObject;                
+                renderCamera = Object.Instantiate(loadResource) as GameObject;                
             }
         }
     }
@@ -942,7 +942,7 @@ public class Stage : WoodenDollManager
                 {
                     // With a controller, phoneSelectIndex picks from FindObjectsOfType. That order
                     // is not fixed, and an index past the array end throws.
-                    Phone[] phones = FindObjectsOfType<Phone>();
+                    Phone[] phones = Object.FindObjectsOfType<Phone>();
                     focusedPhone = phones[phoneSelectIndex];
                     ShowHighLightPhone(focusedPhone, true, true);
                 }
@@ -1076,7 +1076,7 @@ public class Stage : WoodenDollManager
             return null;
         }
         Quaternion quater = objArrow.transform.rotation;
-        return Instantiate(objArrow, vPosision, quater) as GameObject;
+        return Object.Instantiate(objArrow, vPosision, quater) as GameObject;
     }
 
     private void ChangeArrowColor(GameObject objArrow, Color cColor)
@@ -1167,7 +1167,7 @@ public class Stage : WoodenDollManager
 				if (arrow.IsCostumeArrow())
 				{
                 	arrow.transform.parent = null;
-                	Destroy(arrow.gameObject);
+                	Object.Destroy(arrow.gameObject);
 				}
             }
         }
@@ -1249,22 +1249,22 @@ public class Stage : WoodenDollManager
 	{
 		if ( objScientistArrowLeft != null )
 		{
-            Destroy(objScientistArrowLeft);
+            Object.Destroy(objScientistArrowLeft);
             objScientistArrowLeft = null;
 		}
 		if ( objScientistArrowRight != null )
 		{
-            Destroy(objScientistArrowRight);
+            Object.Destroy(objScientistArrowRight);
             objScientistArrowRight = null;
 		}
 		if ( objScientistArrowUp != null )
 		{
-            Destroy(objScientistArrowUp);
+            Object.Destroy(objScientistArrowUp);
             objScientistArrowUp = null;
 		}
 		if ( objScientistArrowDown != null )
 		{
-            Destroy(objScientistArrowDown);
+            Object.Destroy(objScientistArrowDown);
             objScientistArrowDown = null;
 		}
 
@@ -1425,7 +1425,7 @@ public class Stage : WoodenDollManager
 
     private void UpdateRoomArrows()
     {
-        RoomUIArrow[] arrows = FindObjectsOfType<RoomUIArrow>();
+        RoomUIArrow[] arrows = Object.FindObjectsOfType<RoomUIArrow>();
         foreach (RoomUIArrow arrow in arrows)
         {
             arrow.UpdateHighlight();
@@ -1655,7 +1655,7 @@ public class Stage : WoodenDollManager
 
     public void ShowHighLightAllPhones(bool bIsShow, bool bIsShowFinger = false)
     {
-        Phone[] phones = FindObjectsOfType<Phone>();
+        Phone[] phones = Object.FindObjectsOfType<Phone>();
         foreach (Phone phone in phones)
         {
 			ShowHighLightPhone(phone, bIsShow, bIsShowFinger);
@@ -1688,7 +1688,7 @@ public class Stage : WoodenDollManager
 			focusedCloset = m_objFocusedRoomObject.GetComponentInChildren<Closet>();
 		}
 
-		Closet[] closets = FindObjectsOfType<Closet>();
+		Closet[] closets = Object.FindObjectsOfType<Closet>();
         foreach (Closet closet in closets)
         {
 			if(focusedCloset != null)
@@ -1720,7 +1720,7 @@ public class Stage : WoodenDollManager
 
     private void ShowHighLightAllBomb(bool bIsShow)
     {
-        Bomb[] bombs = FindObjectsOfType<Bomb>();
+        Bomb[] bombs = Object.FindObjectsOfType<Bomb>();
         foreach (Bomb bomb in bombs)
         {
             // Hiding always applies to every bomb, while showing skips the focused one.
@@ -1805,7 +1805,7 @@ public class Stage : WoodenDollManager
 
     private void ShowHighLightAllMagnetic(bool bIsShow)
     {
-        Magnetic[] magnetics = FindObjectsOfType<Magnetic>();
+        Magnetic[] magnetics = Object.FindObjectsOfType<Magnetic>();
         foreach (Magnetic magnetic in magnetics)
         {
             if (m_objFocusedRoomObject == null || m_objFocusedRoomObject != magnetic.gameObject)
@@ -1964,7 +1964,7 @@ public class Stage : WoodenDollManager
 
     private void ShowHighLightAllMagneticForce(bool bIsShow)
     {
-        Magnetic[] magnetics = FindObjectsOfType<Magnetic>();
+        Magnetic[] magnetics = Object.FindObjectsOfType<Magnetic>();
         foreach (Magnetic magnetic in magnetics)
         {
             ShowHighLightMagneticForce(magnetic, false);
@@ -1981,7 +1981,7 @@ public class Stage : WoodenDollManager
 
     private void ShowHighLightAllMirror(bool bIsShow)
     {
-        Mirror[] mirrors = FindObjectsOfType<Mirror>();
+        Mirror[] mirrors = Object.FindObjectsOfType<Mirror>();
         foreach (Mirror mirror in mirrors)
         {
             if (m_objFocusedRoomObject == null || m_objFocusedRoomObject != mirror.gameObject)
@@ -2081,7 +2081,7 @@ public class Stage : WoodenDollManager
     /// </summary>
     private void ShowHighLightAllMirrorForce(bool bIsShow)
     {
-        Mirror[] mirrors = FindObjectsOfType<Mirror>();
+        Mirror[] mirrors = Object.FindObjectsOfType<Mirror>();
         foreach (Mirror mirror in mirrors)
         {
             ShowHighLightMirrorForce(mirror, false);
@@ -2098,7 +2098,7 @@ public class Stage : WoodenDollManager
 
     private void ShowHighLightAllVentilatorSwitch(bool bIsShow)
     {
-        VentilatorSwitch[] switches = FindObjectsOfType<VentilatorSwitch>();
+        VentilatorSwitch[] switches = Object.FindObjectsOfType<VentilatorSwitch>();
         foreach (VentilatorSwitch switcher in switches)
         {
             if (m_objFocusedRoomObject == null || m_objFocusedRoomObject != switcher.gameObject)
@@ -2122,7 +2122,7 @@ public class Stage : WoodenDollManager
     }
     private void ShowHighLightAllCompass(bool bIsShow)
     {
-        Compass[] compasss = FindObjectsOfType<Compass>();
+        Compass[] compasss = Object.FindObjectsOfType<Compass>();
         foreach (Compass compass in compasss)
         {
             ShowHighLightCompass(compass, bIsShow);
@@ -2139,7 +2139,7 @@ public class Stage : WoodenDollManager
     
     private void ShowHighLightAllCompassForce(bool bIsShow)
     {
-        Compass[] compasss = FindObjectsOfType<Compass>();
+        Compass[] compasss = Object.FindObjectsOfType<Compass>();
         foreach (Compass compass in compasss)
         {
             ShowHighLightCompassForce(compass, bIsShow);
@@ -2296,7 +2296,7 @@ public class Stage : WoodenDollManager
     private void _SchoolgirlSelectPhone(RoomUIArrow.TYPEARROW eMoveDir)
     {
 
-        Phone[] phones = FindObjectsOfType<Phone>();
+        Phone[] phones = Object.FindObjectsOfType<Phone>();
         ShowHighLightAllPhones(false);
 
         switch (eMoveDir)

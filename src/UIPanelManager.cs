@@ -17,6 +17,11 @@ public class UIPanelManager : MonoBehaviour, IQuitAction
     virtual public void Escape() { }
 
     #region Helper
+    public void ActivateUiPanel(string panelName)
+    {
+        this.ActivateUiPanel(panelName, false);
+    }
+
     public void ActivateUiPanel(string panelName, bool setRecursive)
     {
         this.ActivateUiPanel(panelName, setRecursive, false);

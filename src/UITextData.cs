@@ -36,6 +36,15 @@ public class UITextData
         TIP
     }
 
+    public enum INGAME
+    {
+        RESUME = 1,
+        REPLAY = 2,
+        LEVEL_SELECT = 3,
+        THEME_SELECT = 4,
+        RESET_HINT = 5
+    }
+
     public UITextData()
     {
         ReadFile();

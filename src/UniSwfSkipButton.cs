@@ -3,7 +3,7 @@ using pumpkin.events;
 using pumpkin.display;
 
 public class UniSwfSkipButton : MonoBehaviour {
-	Stage stage;
+	pumpkin.display.Stage stage;
 	MovieClip btn;
 	MovieClip skipText;
 	public StoryCutScene scs;

@@ -499,7 +499,7 @@ public class WoodenDoll : Enemy {
 			{
 			case -1:
 			{
-				if (m_CurrRoom.GetWallType(3) != RoomWall.None || m_NextRoom.GetWallType(1) != RoomWall.None)
+				if (m_CurrRoom.GetWallType(3) != RoomWallType.None || m_NextRoom.GetWallType(1) != RoomWallType.None)
 				{
 					return false;
 				}
@@ -507,7 +507,7 @@ public class WoodenDoll : Enemy {
 
 			case  1:
 			{
-				if (m_CurrRoom.GetWallType(1) != RoomWall.None || m_NextRoom.GetWallType(3) != RoomWall.None)
+				if (m_CurrRoom.GetWallType(1) != RoomWallType.None || m_NextRoom.GetWallType(3) != RoomWallType.None)
 				{
 					return false;
 				}
@@ -525,7 +525,7 @@ public class WoodenDoll : Enemy {
 			{
 			case -1:
 			{
-				if (m_CurrRoom.GetWallType(2) != RoomWall.None || m_NextRoom.GetWallType(0) != RoomWall.None)
+				if (m_CurrRoom.GetWallType(2) != RoomWallType.None || m_NextRoom.GetWallType(0) != RoomWallType.None)
 				{
 					return false;
 				}
@@ -533,7 +533,7 @@ public class WoodenDoll : Enemy {
 			
 			case  1:
 			{
-				if (m_CurrRoom.GetWallType(0) != RoomWall.None || m_NextRoom.GetWallType(2) != RoomWall.None)
+				if (m_CurrRoom.GetWallType(0) != RoomWallType.None || m_NextRoom.GetWallType(2) != RoomWallType.None)
 				{
 					return false;
 				}

@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.Mathf (the float helpers the game calls).
+using System;
+
+namespace UnityEngine
+{
+    public static class Mathf
+    {
+        public const float Infinity = float.PositiveInfinity;
+        public static float Abs(float f) => Math.Abs(f);
+        public static float Pow(float f, float p) => MathF.Pow(f, p);
+        public static float Sqrt(float f) => MathF.Sqrt(f);
+    }
+}
