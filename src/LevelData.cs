@@ -105,13 +105,13 @@ public class LevelData
 	}
 
 	/// <summary>
-	/// Null when there is no record at that index.
+	/// Null past the plays started; a play without a record (not cleared) reads as a blank one.
 	/// </summary>
 	public LevelPlayData GetPlayData(int index)
 	{
-		if (index < 0 || index >= playDatas.Count)
+		if (index < 0 || index >= playCount)
 			return null;
-		return playDatas[index];
+		return index < playDatas.Count ? playDatas[index] : new LevelPlayData(0, 0, 0);
 	}
 
 	public void OnReset()

@@ -124,9 +124,8 @@ public class PlayDataCollector : IData
 		{
 			for(int nLevel = 1; nLevel <= 24; nLevel++)
 			{
-				// Entries are created only in OnStartStage or OnRestartStage, so straight after a
-				// load every slot is null and nothing is rebuilt here.
-				Data	= m_PlayData[nTheme, nLevel];
+				// Every slot is rebuilt from the loaded values, so the next save goes on from them.
+				Data	= m_PlayData[nTheme, nLevel] = new LevelData();
 
 				if(Data != null)
 				{
