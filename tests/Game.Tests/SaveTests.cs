@@ -143,8 +143,11 @@ public class SaveTests
         gc.playLog.RotateRoom();
         pd.OnAnnDead();
 
+        gc.playLog.DestroyMarionette(); // WoodenDoll
         gc.playLog.ApplyGamePlayData(); // GameField.EndGame
+        gc.playLog.DestroyMarionette();
         gc.playLog.ApplyGamePlayData();
+        Assert.Equal(2, sdm.GetDestroyMarionetteCount());
         Assert.Equal(2, sdm.GetRoomMoveCount());
         Assert.Equal(1, sdm.GetLampCount());
         Assert.Equal(1, sdm.GetRoomRotateCount());
@@ -161,6 +164,7 @@ public class SaveTests
         Assert.Equal("1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.DEATH_COUNT));
         Assert.Equal("2", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.MOVE_COUNT, 0));
         Assert.Equal("3", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.PUZZLE_SCORE, 0));
+        Assert.Equal("-1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.REMAIN_ITEM_COUNT, 0)); // every play starts at 0
     }
 
     [Fact]
