@@ -1412,6 +1412,7 @@ public class Room : MonoBehaviour
         print("OnAllRoomInPositionBegin called");
         GameContext gc = GameContext.GetInstance;
         gc.SetIsAllRoomInPlace(true);
+        gc.isGameStart = true;
         if (gc.stage.mainCharacter != null)
         {
             gc.stage.mainCharacter.gameObject.SendMessage("SetIdleState", SendMessageOptions.DontRequireReceiver);
