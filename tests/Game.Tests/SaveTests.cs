@@ -125,46 +125,38 @@ public class SaveTests
     public void J24_PlayStatisticsAndScore()
     {
         string folder = TestGame.NewSaveFolder();
-        GameContext gc = TestGame.Boot(folder);
+        GameContext gc = StageFixture.Start(1, 1, null, folder);   // map 1-1: room/object/hero minimums 1/0/1, step 3 limit 3
         SaveDataManager sdm = SaveDataManager.GetInstance;
-        PlayDataCollector pd = sdm.PlayData;
-        gc.ThemeLevel = 2;
-        gc.stageLevel = 3;
-        pd.OnRestartStage(2, 3);        // GameField.ResetGame
-        pd.OnStartStage(2, 3);          // Stage.OnStageStart
-        for (int i = 0; i < 2; i++)
-        {
-            pd.OnRoomMove();            // Room.StartMove
-            gc.playLog.MoveRoom();      // Room.Move
-            gc.GameScore.IncreaseRoomMoveCount();
-        }
-        pd.OnUseItem();
+        StageFixture.Arrow(RoomManager.GetInstance.GetFocusRoom(), RoomUIArrow.TYPEARROW.MOVE_RIGHT).RoomArrow();
+        EngineDriver.Frames(30);
+        ((GameField)gc.stage).EndGame(true);
+        sdm.PlayData.OnClearStage(gc.PuzzleCount);                 // GameClear
+
+        Assert.Equal(1, sdm.GetRoomMoveCount());
+        Assert.Equal((10 * 3 + 1 - 1) * 50 * 25 / 3, gc.GameScore.RoomMoveScore);
+        Assert.Equal((10 * 3 + 0 - 0) * 35 * 25 / 3, gc.GameScore.ObjectScore);
+        Assert.True(gc.GameScore.NewRecord);
+        Assert.False(sdm.SetStageScore(1, 1, gc.GameScore.StageScore));
+
+        TestGame.Restart(folder);
+        Assert.Equal("1", Play(1, 1, PlayDataCollector.PLAYDATA_TYPE.RESTART_COUNT));
+        Assert.Equal("1", Play(1, 1, PlayDataCollector.PLAYDATA_TYPE.MOVE_COUNT, 0));
+        Assert.Equal("3", Play(1, 1, PlayDataCollector.PLAYDATA_TYPE.PUZZLE_SCORE, 0));
+    }
+
+    [Fact]
+    public void J24_LogTotalsAddUpOnceAcrossStages()
+    {
+        GameContext gc = TestGame.Boot(TestGame.NewSaveFolder());
+        SaveDataManager sdm = SaveDataManager.GetInstance;
         gc.playLog.UseLamp();
         gc.playLog.RotateRoom();
-        pd.OnAnnDead();
-
-        gc.playLog.DestroyMarionette(); // WoodenDoll
-        gc.playLog.ApplyGamePlayData(); // GameField.EndGame
         gc.playLog.DestroyMarionette();
         gc.playLog.ApplyGamePlayData();
-        Assert.Equal(2, sdm.GetDestroyMarionetteCount());
-        Assert.Equal(2, sdm.GetRoomMoveCount());
-        Assert.Equal(1, sdm.GetLampCount());
-        Assert.Equal(1, sdm.GetRoomRotateCount());
-
-        gc.GameScore.CalculateScore(1, 3, 5, 0, 0);
-        Assert.Equal((10 + 5 - 2) * 50 * 25, gc.GameScore.RoomMoveScore);
-        Assert.Equal(10 * 35 * 25 + 10 * 11 * 25 + 16250, gc.GameScore.StageScore);
-        Assert.True(gc.GameScore.NewRecord);
-
-        pd.OnClearStage(3);             // GameClear
-        TestGame.Restart(folder);
-        Assert.Equal("1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.PLAY_COUNT));
-        Assert.Equal("1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.RESTART_COUNT));
-        Assert.Equal("1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.DEATH_COUNT));
-        Assert.Equal("2", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.MOVE_COUNT, 0));
-        Assert.Equal("3", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.PUZZLE_SCORE, 0));
-        Assert.Equal("-1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.REMAIN_ITEM_COUNT, 0)); // every play starts at 0
+        gc.playLog.DestroyMarionette();
+        gc.playLog.ApplyGamePlayData();
+        gc.playLog.ApplyGamePlayData();
+        Assert.Equal((1, 1, 2), (sdm.GetLampCount(), sdm.GetRoomRotateCount(), sdm.GetDestroyMarionetteCount()));
     }
 
     [Fact]
@@ -173,22 +165,26 @@ public class SaveTests
         string folder = TestGame.NewSaveFolder();
         TestGame.Restart(folder);
         PlayDataCollector pd = SaveDataManager.GetInstance.PlayData;
+        pd.OnRestartStage(2, 3);              // GameField.ResetGame, then Stage.OnStageStart
         pd.OnStartStage(2, 3);
-        pd.OnAnnDead();
+        pd.OnAnnDead();                       // Character
         SaveDataManager.GetInstance.Save();   // quit during a play that was not cleared
 
         TestGame.Restart(folder);
         pd = SaveDataManager.GetInstance.PlayData;
         pd.OnStartStage(2, 3);
         pd.OnRoomMove();
+        pd.OnUseItem();
         pd.OnClearStage(3);
 
         TestGame.Restart(folder);
         Assert.Equal("2", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.PLAY_COUNT));
+        Assert.Equal("1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.RESTART_COUNT));
         Assert.Equal("1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.DEATH_COUNT));
         Assert.Equal("0", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.MOVE_COUNT, 0));
         Assert.Equal("1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.MOVE_COUNT, 1));
         Assert.Equal("3", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.PUZZLE_SCORE, 1));
+        Assert.Equal("-1", Play(2, 3, PlayDataCollector.PLAYDATA_TYPE.REMAIN_ITEM_COUNT, 1)); // every play starts at 0 items
     }
 
     [Fact]
