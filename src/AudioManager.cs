@@ -3,13 +3,15 @@ using System.Collections;
 
 /// <summary>
 /// Music and sound effects ("AudioPlayer", made by GameContext; lives across scene loads). The BGM
-/// plays on this object's AudioSource (this.audio, which SettingPanel also plays and stops); the
-/// current music, the last effect and both volumes are held here. A volume step maps to
+/// plays on this object's AudioSource (this.audio, which SettingPanel also plays and stops), effects
+/// on a second one; the current music, the last effect and both volumes are held here and set on
+/// the two sources. A volume step maps to
 /// step * 0.33, as SettingPanel sets it.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
 	private AudioSource	m_srcBGM;
+	private AudioSource	m_srcSE;
 	private string		m_strBGMName	= string.Empty;
 	private bool		m_bBGMLoop		= false;
 	private bool		m_bBGMPlaying	= false;
@@ -23,6 +25,7 @@ public class AudioManager : MonoBehaviour
 	{
 		DontDestroyOnLoad(gameObject);
 		m_srcBGM = gameObject.AddComponent<AudioSource>();
+		m_srcSE = gameObject.AddComponent<AudioSource>();
 	}
 
 	/// <summary>
@@ -90,11 +93,13 @@ public class AudioManager : MonoBehaviour
 	public void SetBGMVolume(float fVolume)
 	{
 		m_fBGMVolume = fVolume < 0f ? 0f : (fVolume > 1f ? 1f : fVolume);
+		m_srcBGM.volume = m_fBGMVolume;
 	}
 
 	public void SetSEVolume(float fVolume)
 	{
 		m_fSEVolume = fVolume < 0f ? 0f : (fVolume > 1f ? 1f : fVolume);
+		m_srcSE.volume = m_fSEVolume;
 	}
 
 	public void SetEnableLowPass(bool bIsEnable)

@@ -735,10 +735,10 @@ public class SettingPanel : MonoBehaviour
 		switch(m_eCurrFocusButton)
 		{
 		case eOptionButtonType.OptionButton_Music:
-			eNextButton = eOptionButtonType.OptionButton_ToggleRatio;
+			eNextButton = eOptionButtonType.OptionButton_ToggleResolution;
 			break;
 		case eOptionButtonType.OptionButton_SE:
-			eNextButton = eOptionButtonType.OptionButton_ToggleResolution;
+			eNextButton = eOptionButtonType.OptionButton_ToggleRatio;
 			break;
 		case eOptionButtonType.OptionButton_ToggleFullScreen:
 			eNextButton = eOptionButtonType.OptionButton_Reset;

@@ -112,6 +112,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
+        public float volume { get; set; } = 1f;
         public void Play() { }
         public void Stop() { }
     }
