@@ -96,10 +96,13 @@ namespace UnityEngine
             return hits;
         }
 
+        /// As in the engine, a miss only clears hitInfo's collider: its point and distance keep the values it held.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = ~0)
         {
             var hits = Cast(ray.origin, ray.direction, distance, layerMask);
-            hitInfo = hits.Count > 0 ? hits[0] : default;
+            System.Runtime.CompilerServices.Unsafe.SkipInit(out hitInfo);
+            if (hits.Count > 0) hitInfo = hits[0];
+            else hitInfo.col = null;
             return hits.Count > 0;
         }
 

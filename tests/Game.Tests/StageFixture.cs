@@ -15,7 +15,8 @@ using Xunit;
 ///   StageFixture.Start(1, 7, () => { ...change the scene or the prefab arrays before the stage is built... });
 ///   StageFixture.Click(worldPoint); StageFixture.ClickUI(uiObject); StageFixture.Arrow(room, type);
 ///
-/// Start returns once all rooms have slid in and the game has started (GameContext.isGameStart).
+/// Start returns once all rooms have slid in, the game has started (GameContext.isGameStart) and the
+/// heroine's room shows its arrows.
 /// Scene objects are reachable by name (GameObject.Find) or through the fields below.
 /// </summary>
 static class StageFixture
@@ -75,6 +76,7 @@ static class StageFixture
         InGameUI.main = Gear.GetComponent<InGameUI>();
         gc.RestartStage();
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart, 300), "the stage did not start");
+        EngineDriver.Frame();   // the rooms show their arrows in their next Update
         return gc;
     }
 
