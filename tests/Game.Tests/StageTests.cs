@@ -105,4 +105,96 @@ public class StageTests
         Assert.Equal(inside, StageFixture.Gear.transform.localPosition);
         Assert.Equal("gears", StageFixture.Counter.transform.parent.name);
     }
+
+    [Fact]
+    public void J13_MovesWaitForRestAndTheGrid()
+    {
+        GameContext gc = StageFixture.Start(1, 1);
+        Room room = RoomManager.GetInstance.GetRoom(0, 0);
+        Character ann = gc.stage.mainCharacter;
+        // Off the map and into the occupied cell the room has no arrow, and a refused arrow counts nothing.
+        Assert.False(StageFixture.Arrow(room, Left).gameObject.activeSelf);
+        StageFixture.Arrow(room, Left).RoomArrow();
+        Assert.False(gc.stage.GetEvent());
+        Assert.Equal(0, room.positionX);
+
+        // While the room slides, clicks are ignored: the heroine rides along, no second move is counted.
+        Vector3 at = ann.transform.position;
+        StageFixture.Click(StageFixture.Arrow(room, Right).transform.position);
+        Assert.True(gc.stage.GetEvent());
+        StageFixture.Click(room.transform.position + new Vector3(-5, -3, 0));
+        StageFixture.Click(StageFixture.Arrow(room, Right).transform.position);
+        Assert.True(EngineDriver.RunUntil(() => !gc.stage.GetEvent(), 60));
+        Assert.Equal(1, room.positionX);
+        Assert.Equal(at.x + 17, ann.transform.position.x, 3);
+        Assert.Equal(CharacterState.Idle, ann.State);
+        Assert.Equal(3, gc.PuzzleCount);
+        Assert.False(StageFixture.Arrow(room, Right).gameObject.activeSelf);
+        Assert.True(StageFixture.Arrow(room, Left).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J13_WallsStopTheHeroine()
+    {
+        // Beside an empty cell the room's barrier stops her.
+        GameContext gc = StageFixture.Start(1, 1);
+        Room room = RoomManager.GetInstance.GetRoom(0, 0);
+        StageFixture.Click(RoomManager.GetInstance.GetRoom(2, 0).transform.position);
+        EngineDriver.Frames(30);
+        Assert.Equal(room.transform.position.x + 7, gc.stage.mainCharacter.transform.position.x, 3);
+        Assert.Same(room, RoomManager.GetInstance.GetFocusRoom());
+
+        // Theme 1 stage 3: a gold wall (1) on the right of her room, the exit next to it. She stops
+        // at the wall and, in the first stages, says so.
+        StageFixture.Map(2, 1, 1, 2, StageFixture.Room(0, 0, 0, 0, new[] { 0, 1, 0, 0 }), StageFixture.Room(1, 0, 1, 0)).CreateStage(1, 3, 1);
+        gc = StageFixture.Start(1, 3);
+        room = RoomManager.GetInstance.GetRoom(0, 0);
+        StageFixture.Click(RoomManager.GetInstance.GetRoom(1, 0).transform.position);
+        EngineDriver.Frames(30);
+        Assert.Equal(room.transform.position.x + 7, gc.stage.mainCharacter.transform.position.x, 3);
+        Assert.Same(room, RoomManager.GetInstance.GetFocusRoom());
+        Assert.Equal(gc.UIText.GetText(UITextData.LIST.INGAME, 18), Bubble());
+        EngineDriver.Frames(60);
+        Assert.True(gc.isGameStart);
+    }
+
+    [Fact]
+    public void J16_ReplayKeepsTheBestGoldenPuzzleCount()
+    {
+        // A clear with two pieces (three moves) after one with three keeps three; the total stays.
+        GameContext gc = StageFixture.Start(1, 1);
+        SaveDataManager sdm = SaveDataManager.GetInstance;
+        sdm.SetGoldenPuzzle(3);
+        Room room = RoomManager.GetInstance.GetRoom(0, 0);
+        MoveRoom(gc, room, Right);
+        MoveRoom(gc, room, Left);
+        MoveRoom(gc, room, Right);
+        Assert.Equal(2, gc.PuzzleCount);
+        StageFixture.Click(RoomManager.GetInstance.GetRoom(2, 0).transform.position);
+        Assert.True(EngineDriver.RunUntil(() => !gc.isGameStart, 200));
+        Assert.Equal(3, sdm.GetGoldenPuzzle(1, 1));
+        Assert.Equal(3, sdm.GetTotalGoldPuzzle());
+        Assert.False(sdm.GetLockedStage(1, 2));
+    }
+
+    [Fact]
+    public void J22_LockedButtonsAndArrowClicks()
+    {
+        GameContext gc = StageFixture.Start(1, 1);
+        // While the level name shows, the buttons are locked and the hide button does nothing.
+        Assert.False(gc.UIButtonController.ButtonEnabled);
+        Vector3 inside = StageFixture.Gear.transform.localPosition;
+        StageFixture.ClickUI(StageFixture.HideButton);
+        EngineDriver.Frames(60);
+        Assert.Equal(inside, StageFixture.Gear.transform.localPosition);
+        Assert.Equal("gears", StageFixture.Counter.transform.parent.name);
+
+        // A click on a room arrow moves the room but places no marker.
+        Renderer finger = GameObject.Find("ClickedPoint").GetComponentInChildren<Renderer>();
+        Assert.True(EngineDriver.RunUntil(() => !finger.enabled, 30));
+        Room room = RoomManager.GetInstance.GetRoom(0, 0);
+        StageFixture.Click(StageFixture.Arrow(room, Right).transform.position);
+        Assert.True(gc.stage.GetEvent());
+        Assert.False(finger.enabled);
+    }
 }
