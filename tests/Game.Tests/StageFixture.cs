@@ -16,8 +16,16 @@ using Xunit;
 ///   StageFixture.Click(worldPoint); StageFixture.ClickUI(uiObject); StageFixture.Arrow(room, type);
 ///
 /// Start returns once all rooms have slid in, the game has started (GameContext.isGameStart) and the
-/// heroine's room shows its arrows.
-/// Scene objects are reachable by name (GameObject.Find) or through the fields below.
+/// heroine's room shows its arrows. Scene objects are reachable by name (GameObject.Find) or through
+/// the fields below. What is there: "Main Camera" (orthographic, tagged MainCamera, looking at the
+/// rooms around the origin), "BackGround" (BackGroundArt), "RoomSelector", "TrophyAlarm", "FXFactory",
+/// "ObjectFactory" (RoomComponent: room, walls, doors, chain lock; RoomsObject: one placeholder per
+/// object type, each with the type's component, an Animation child and a "highlightplane"; keys are
+/// triggers tagged "Key"; WodenDoll, InappObject), the heroine prefab "HeroCostume/InGame/Ann" with
+/// its "talk_bubble", and the HUD under "UI" (its own camera, "Gear" with InGameUI + EventManager,
+/// "counter", "gear01", "keyHolder", "lamp", "gears_hide_button", "pause", "ItemUsePanel",
+/// "ClickedPoint", "LevelNamePanel", "ControlPanels" with InGameUIPanelManager and the bare inactive
+/// panels "PauseMenuPanel" and "ClearPanel"). Add what a job needs beyond that in setup.
 /// </summary>
 static class StageFixture
 {
@@ -260,7 +268,9 @@ static class StageFixture
     static void DoorParts(GameObject go, float x)
     {
         go.transform.position = new Vector3(x, -5, 0);
-        Node(go, "lock");
+        GameObject lk = Node(go, "lock");
+        Add<MeshRenderer>(lk, "lock_LOD0");
+        Add<MeshRenderer>(lk, "lock_LOD1");
         Node(go, "door_ani").AddComponent<Animation>();
         Box(go, new Vector3(1, 10, 6), "Door");
     }
