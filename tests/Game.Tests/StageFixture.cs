@@ -14,6 +14,7 @@ using Xunit;
 ///                                                        // test binaries (the only folder the game reads maps from)
 ///   StageFixture.Start(1, 7, () => { ...change the scene or the prefab arrays before the stage is built... });
 ///   StageFixture.Click(worldPoint); StageFixture.ClickUI(uiObject); StageFixture.Arrow(room, type);
+///   StageFixture.MoveRoom(room, RoomUIArrow.TYPEARROW.MOVE_RIGHT);   // clicks the arrow, waits for rest
 ///
 /// Start returns once all rooms have slid in, the game has started (GameContext.isGameStart) and the
 /// heroine's room shows its arrows. Scene objects are reachable by name (GameObject.Find) or through
@@ -101,6 +102,15 @@ static class StageFixture
         EngineDriver.Frame();
         EngineDriver.ReleaseMouse(0);
         EngineDriver.Frame();
+    }
+
+    /// <summary>Clicks the room's arrow as the player does and waits until the rooms are at rest.</summary>
+    public static void MoveRoom(Room room, RoomUIArrow.TYPEARROW dir)
+    {
+        RoomUIArrow arrow = Arrow(room, dir);
+        Assert.True(EngineDriver.RunUntil(() => arrow.gameObject.activeSelf, 60), "no " + dir + " arrow");
+        Click(arrow.transform.position);
+        Assert.True(EngineDriver.RunUntil(() => !GameContext.GetInstance.stage.GetEvent(), 60));
     }
 
     /// <summary>The move or rotate arrow of a room.</summary>

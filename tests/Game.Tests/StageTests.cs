@@ -5,15 +5,6 @@ public class StageTests
 {
     static RoomUIArrow.TYPEARROW Right = RoomUIArrow.TYPEARROW.MOVE_RIGHT, Left = RoomUIArrow.TYPEARROW.MOVE_LEFT;
 
-    /// <summary>Clicks the room's arrow as the player does and waits until the rooms are at rest.</summary>
-    static void MoveRoom(GameContext gc, Room room, RoomUIArrow.TYPEARROW dir)
-    {
-        RoomUIArrow arrow = StageFixture.Arrow(room, dir);
-        Assert.True(EngineDriver.RunUntil(() => arrow.gameObject.activeSelf, 60), "no " + dir + " arrow");
-        StageFixture.Click(arrow.transform.position);
-        Assert.True(EngineDriver.RunUntil(() => !gc.stage.GetEvent(), 60));
-    }
-
     static string Bubble() { return GameObject.Find("talk_bubble").GetComponentInChildren<UILabel>().text; }
 
     [Fact]
@@ -23,10 +14,12 @@ public class StageTests
         RoomManager rm = RoomManager.GetInstance;
         Room start = rm.GetRoom(0, 0), exit = rm.GetRoom(2, 0);
         Assert.Equal(2, rm.GetRoomCount());
+        Assert.Equal(new Vector3(-17, 0, 0), start.transform.position);
+        Assert.Equal(new Vector3(17, 0, 0), exit.transform.position);
         Assert.Same(start, rm.GetFocusRoom());
         Assert.Null(gc.stage.mainCharacter.transform.parent);
 
-        MoveRoom(gc, start, Right);
+        StageFixture.MoveRoom(start, Right);
         Assert.Equal(1, start.positionX);
         Assert.Equal(start.id, gc.stage.rooms[1, 0]);
         Assert.Equal(0, gc.stage.rooms[0, 0]);
@@ -59,7 +52,7 @@ public class StageTests
         int[] expected = { 3, 2, 2, 2, 1, 1, 1, 1 };
         for (int move = 1; move <= 8; move++)
         {
-            MoveRoom(gc, room, room.positionX == 0 ? Right : Left);
+            StageFixture.MoveRoom(room, room.positionX == 0 ? Right : Left);
             Assert.Equal(expected[move - 1], gc.PuzzleCount);
         }
         Assert.False(pieceA.activeSelf);
@@ -166,9 +159,9 @@ public class StageTests
         SaveDataManager sdm = SaveDataManager.GetInstance;
         sdm.SetGoldenPuzzle(3);
         Room room = RoomManager.GetInstance.GetRoom(0, 0);
-        MoveRoom(gc, room, Right);
-        MoveRoom(gc, room, Left);
-        MoveRoom(gc, room, Right);
+        StageFixture.MoveRoom(room, Right);
+        StageFixture.MoveRoom(room, Left);
+        StageFixture.MoveRoom(room, Right);
         Assert.Equal(2, gc.PuzzleCount);
         StageFixture.Click(RoomManager.GetInstance.GetRoom(2, 0).transform.position);
         Assert.True(EngineDriver.RunUntil(() => !gc.isGameStart, 200));
