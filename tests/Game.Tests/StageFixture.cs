@@ -14,9 +14,19 @@ using Xunit;
 ///                                                        // test binaries (the only folder the game reads maps from)
 ///   StageFixture.Start(1, 7, () => { ...change the scene or the prefab arrays before the stage is built... });
 ///   StageFixture.Click(worldPoint); StageFixture.ClickUI(uiObject); StageFixture.Arrow(room, type);
+///   StageFixture.MoveRoom(room, RoomUIArrow.TYPEARROW.MOVE_RIGHT);   // clicks the arrow, waits for rest
 ///
-/// Start returns once all rooms have slid in and the game has started (GameContext.isGameStart).
-/// Scene objects are reachable by name (GameObject.Find) or through the fields below.
+/// Start returns once all rooms have slid in, the game has started (GameContext.isGameStart) and the
+/// heroine's room shows its arrows. Scene objects are reachable by name (GameObject.Find) or through
+/// the fields below. What is there: "Main Camera" (orthographic, tagged MainCamera, looking at the
+/// rooms around the origin), "BackGround" (BackGroundArt), "RoomSelector", "TrophyAlarm", "FXFactory",
+/// "ObjectFactory" (RoomComponent: room, walls, doors, chain lock; RoomsObject: one placeholder per
+/// object type, each with the type's component, an Animation child and a "highlightplane"; keys are
+/// triggers tagged "Key"; WodenDoll, InappObject), the heroine prefab "HeroCostume/InGame/Ann" with
+/// its "talk_bubble", and the HUD under "UI" (its own camera, "Gear" with InGameUI + EventManager,
+/// "counter", "gear01", "keyHolder", "lamp", "gears_hide_button", "pause", "ItemUsePanel",
+/// "ClickedPoint", "LevelNamePanel", "ControlPanels" with InGameUIPanelManager and the bare inactive
+/// panels "PauseMenuPanel" and "ClearPanel"). Add what a job needs beyond that in setup.
 /// </summary>
 static class StageFixture
 {
@@ -75,6 +85,7 @@ static class StageFixture
         InGameUI.main = Gear.GetComponent<InGameUI>();
         gc.RestartStage();
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart, 300), "the stage did not start");
+        EngineDriver.Frame();   // the rooms show their arrows in their next Update
         return gc;
     }
 
@@ -91,6 +102,15 @@ static class StageFixture
         EngineDriver.Frame();
         EngineDriver.ReleaseMouse(0);
         EngineDriver.Frame();
+    }
+
+    /// <summary>Clicks the room's arrow as the player does and waits until the rooms are at rest.</summary>
+    public static void MoveRoom(Room room, RoomUIArrow.TYPEARROW dir)
+    {
+        RoomUIArrow arrow = Arrow(room, dir);
+        Assert.True(EngineDriver.RunUntil(() => arrow.gameObject.activeSelf, 60), "no " + dir + " arrow");
+        Click(arrow.transform.position);
+        Assert.True(EngineDriver.RunUntil(() => !GameContext.GetInstance.stage.GetEvent(), 60));
     }
 
     /// <summary>The move or rotate arrow of a room.</summary>
@@ -258,7 +278,9 @@ static class StageFixture
     static void DoorParts(GameObject go, float x)
     {
         go.transform.position = new Vector3(x, -5, 0);
-        Node(go, "lock");
+        GameObject lk = Node(go, "lock");
+        Add<MeshRenderer>(lk, "lock_LOD0");
+        Add<MeshRenderer>(lk, "lock_LOD1");
         Node(go, "door_ani").AddComponent<Animation>();
         Box(go, new Vector3(1, 10, 6), "Door");
     }
