@@ -69,7 +69,7 @@ public class LampEventTests
     {
         // Data/event/events1.txt, level 101: 0 onAnneMoved → line 0; 1 onRoomMoved after 0 → line 1;
         // 2 onDialogFinished after 1 → line 2.
-        GameContext gc = StageFixture.Start(1, 1);
+        StageFixture.Start(1, 1);
         Room room = RoomAt(0, 0);
         Assert.False(Bubble.enabled);
 
