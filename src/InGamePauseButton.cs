@@ -62,12 +62,12 @@ public class InGamePauseButton : MonoBehaviour {
 
 
 			}
-			else if(Input.GetKey(KeyCode.Escape) == true)
+			else if(Input.GetKeyDown(KeyCode.Escape) == true)
 			{
 				OnShowHighLight(true);
 				uiPanelManager.SendMessage("Escape");
 			}
-			else if(XBoxController.GetInstance.IsKeyPress_Start() == true)
+			else if(XBoxController.GetInstance.IsKeyUp_Start() == true)
 			{
 				
 				OnShowHighLight(true);
@@ -83,13 +83,13 @@ public class InGamePauseButton : MonoBehaviour {
 		{
 			// Even when not enabled, Escape and Start still send "Escape", but the highlight stays
 			// off.
-			if(Input.GetKey(KeyCode.Escape) == true)
+			if(Input.GetKeyDown(KeyCode.Escape) == true)
 			{
 				uiPanelManager.SendMessage("Escape");
 			}
 
 			
-			else if(XBoxController.GetInstance.IsKeyPress_Start() == true)
+			else if(XBoxController.GetInstance.IsKeyUp_Start() == true)
 			{
 				uiPanelManager.SendMessage("Escape");
 			}

@@ -1,0 +1,158 @@
+using UnityEngine;
+using Xunit;
+
+/// J17 (pause menu), J18 (stage clear and next level), J23 (gamepad) on the stage of StageFixture, with the
+/// GamePlay scene's pause menu, clear panel and door board added below.
+public class InGameMenuTests
+{
+    static InGameUIPanelManager PM;
+    static GameObject Backdrop;
+
+    static UILabel Label(GameObject parent, string name)
+    {
+        UILabel label = StageFixture.Add<UILabel>(parent, name);
+        label.gameObject.AddComponent<SelectFont>();
+        return label;
+    }
+
+    static GameObject Door(string name, string lockName) => StageFixture.Prefab(name, go =>
+    {
+        StageFixture.Box(go, new Vector3(10, 10, 1), null, "touchObject");
+        GameObject parts = StageFixture.Node(go, "Parent");
+        StageFixture.Add<MeshRenderer>(parts, "Highlight");
+        StageFixture.Add<MeshRenderer>(parts, lockName);
+    });
+
+    /// The GamePlay scene's menus: the pause menu, and the clear panel (as it is at scene load: active, so
+    /// GameClear.Awake puts it away) holding the lamp bubble, the flying pieces, the progress panel and the door board.
+    static void Menus()
+    {
+        PM = StageFixture.ControlPanels.GetComponent<InGameUIPanelManager>();
+        StageFixture.Prefab("Languages/font_English", go => go.AddComponent<UIFont>());
+        StageFixture.Node(null, "FontFactory").AddComponent<LocalizeStringData>();
+        StageFixture.Node(null, "MainHandler").AddComponent<FullScreenFadeAnimation>();
+        Backdrop = StageFixture.Node(StageFixture.UI, "Backdrop");
+        EngineDriver.JoystickNames = new[] { "Controller (XBOX 360 For Windows)" };
+
+        GameObject pause = PM.transform.Find("PauseMenuPanel").gameObject;
+        StageFixture.Node(pause, "BottomBar");
+        foreach (string n in new[] { "Resume_button", "Restart_button", "Levels_button", "SelectThemeButton" })
+            StageFixture.Add<UISprite>(Label(pause, n).gameObject, "sprite");
+        PauseMenu menu = pause.AddComponent<PauseMenu>();
+        menu.UI_GearScript = StageFixture.Gear.GetComponent<InGameUI>();
+        menu.backdrop = Backdrop;
+
+        GameObject clear = PM.transform.Find("ClearPanel").gameObject;
+        StageFixture.Node(Label(clear, "GoMainMenuButton").gameObject, "XBox_LeftArrow");
+        GameObject lamp = StageFixture.Node(clear, "Clear_Lamp");
+        lamp.AddComponent<UIAnimation>();
+        StageFixture.Add<InterBubble>(lamp, "bubble").dialogBox = Label(lamp.transform.Find("bubble").gameObject, "DialogBox").gameObject;
+        GameObject pieces = StageFixture.Node(clear, "InterUI_Puzzle");
+        foreach (string n in new[] { "Puzzle_L", "Puzzle_C", "Puzzle_R" })
+            StageFixture.Add<MeshRenderer>(pieces, n);
+        pieces.AddComponent<EffectGetPuzzle>();
+        GameObject progress = StageFixture.Node(clear, "PuzzleProgressPanel");
+        foreach (string n in new[] { "Image_IconPuzzle", "Image_IconArrow", "Image_IconNextPresent", "Image_TextPerfect", "Image_PuzzleProgressBar" })
+            StageFixture.Node(progress, n);
+        Label(progress, "PuzzleIconPuzzleDialog");
+        progress.AddComponent<UIAnimation>();
+        progress.AddComponent<InGamePuzzleProgressPanel>();
+
+        GameObject board = StageFixture.Node(clear, "InGameLevelSelectPanel");
+        for (int t = 1; t <= 4; t++)
+        {
+            GameObject image = StageFixture.Node(board, "Image_Theme0" + t, 0, -200);
+            image.AddComponent<MeshRenderer>();
+            image.AddComponent<UIAnimation>();
+            StageFixture.Node(image, "Layer01");
+            StageFixture.Node(image, "Layer02");
+        }
+        StageFixture.Node(StageFixture.Node(board, "Btn_SelectLayer0"), "XBox_LB");
+        StageFixture.Node(StageFixture.Node(board, "Btn_SelectLayer1"), "XBox_RB");
+        InGameLevelSelectPanel panel = board.AddComponent<InGameLevelSelectPanel>();
+        panel.m_objXBoxHelpPanel = StageFixture.Node(board, "XBox_HelpPanel");
+        panel.T4_PuzzleFG = StageFixture.Node(board, "T4_PuzzleFG");
+        panel.T4_Puzzle = StageFixture.Node(board, "T4_Puzzle");
+        Door("Theme01_door", "Theme01_door_lock");
+        Door("Theme01_secret", "Theme01_secret_lock");
+        StageFixture.Prefab("Icon_Milestone", go =>
+        {
+            MilestoneIcon icon = go.AddComponent<MilestoneIcon>();
+            icon.on = StageFixture.Add<MeshRenderer>(go, "on").gameObject;
+            icon.light = StageFixture.Add<MeshRenderer>(go, "light").gameObject;
+            icon.off = StageFixture.Add<MeshRenderer>(go, "off").gameObject;
+            icon.IconTextures = new Texture2D[15];
+        });
+        clear.AddComponent<GameClear>().backdrop = Backdrop;
+        clear.SetActive(true);
+    }
+
+    static GameContext Play(int theme = 1, int stage = 1)
+    {
+        GameContext gc = StageFixture.Start(theme, stage, Menus);
+        Assert.True(EngineDriver.RunUntil(() => gc.UIButtonController.ButtonEnabled, 400));   // the level name has gone
+        return gc;
+    }
+
+    static void Press(KeyCode key, int frames = 1)
+    {
+        EngineDriver.PressKey(key);
+        EngineDriver.Frames(frames);
+        EngineDriver.ReleaseKey(key);
+        EngineDriver.Frame();
+    }
+
+    /// An axis pushed to value for a frame and let go (D-pad, trigger).
+    static void Push(string axis, float value)
+    {
+        EngineDriver.SetAxis(axis, value);
+        EngineDriver.Frame();
+        EngineDriver.SetAxis(axis, 0);
+        EngineDriver.Frame();
+    }
+
+    static bool Paused(GameContext gc)
+    {
+        bool paused = PM.state == InGameUIPanelManager.UIState.PAUSE;
+        Assert.Equal(paused, gc.IsPause);
+        Assert.Equal(paused ? 0f : 1f, Time.timeScale);
+        Assert.Equal(paused, PM.transform.Find("PauseMenuPanel").gameObject.activeSelf);
+        Assert.Equal(!paused, gc.stage.mainCharacter.enabled);
+        return paused;
+    }
+
+    [Fact]
+    public void J17_PauseMenu()
+    {
+        GameContext gc = Play();
+        Press(KeyCode.Escape, 30);              // held for a second: pauses once
+        Assert.True(Paused(gc));
+        EngineDriver.Frames(20);
+        Press(KeyCode.Escape);
+        Assert.False(Paused(gc));
+        EngineDriver.Frames(20);
+        Press(KeyCode.JoystickButton7);         // the pad's Start
+        Assert.True(Paused(gc));
+
+        for (int i = 0; i < 3; i++) Push("7th axis", -1);   // D-pad down to Theme
+        Press(KeyCode.JoystickButton0);          // A
+        Assert.Null(gc.stage);
+        Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "MainMenu_working", 200));
+    }
+
+    [Fact]
+    public void J17_RestartRebuildsTheStage()
+    {
+        GameContext gc = Play();
+        Room room = RoomManager.GetInstance.GetFocusRoom();
+        Press(KeyCode.JoystickButton1);          // B: the heroine's room slides right
+        Assert.True(EngineDriver.RunUntil(() => room.positionX == 1 && !room.isMove, 60));
+        EngineDriver.Frames(20);
+        Press(KeyCode.Escape);
+        Push("7th axis", -1);
+        Press(KeyCode.JoystickButton0);          // Restart
+        Assert.False(gc.IsPause);
+        Assert.True(EngineDriver.RunUntil(() => gc.isGameStart && RoomManager.GetInstance.GetRoomCount() == 2, 400));
+        Assert.Equal(0, RoomManager.GetInstance.GetFocusRoom().positionX);
+    }
+}
