@@ -2,10 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// The global UI input lock (GameContext.UIButtonController). SetButtonEnabled(false, ...) locks at
-/// once; SetButtonEnabled(true, realTime, time) keeps the lock for time seconds and then lifts it
-/// (at once for 0). realTime counts in unscaled time, so in-game unlocks also run out while the
-/// pause menu holds Time.timeScale at 0. The timer runs in Update, so it waits while the component
-/// is disabled. The object lives across scene loads, like the GameContext that made it.
+/// once; SetButtonEnabled(true, realTime, time) lifts a lock after time seconds (at once for 0) and
+/// leaves unlocked buttons unlocked. realTime counts in unscaled time, so in-game unlocks also run
+/// out while the pause menu holds Time.timeScale at 0. The timer is also checked when ButtonEnabled
+/// is read, so it runs out while the component is disabled (GameClear and the door board use
+/// enabled as their own gate). The object lives across scene loads, like the GameContext that made it.
 /// </summary>
 public class UIButtonController : MonoBehaviour
 {
@@ -13,7 +14,7 @@ public class UIButtonController : MonoBehaviour
 	private bool	m_bRealTime			= false;
 	private float	m_fEnableTime		= -1f;		// when the pending unlock falls due, below 0 when none
 
-	public bool ButtonEnabled { get { return m_bButtonEnabled; } }
+	public bool ButtonEnabled { get { Update(); return m_bButtonEnabled; } }
 
 	void Awake()
 	{
@@ -24,7 +25,6 @@ public class UIButtonController : MonoBehaviour
 	{
 		m_fEnableTime = -1f;
 		if (enable && time > 0f) {
-			m_bButtonEnabled = false;
 			m_bRealTime = realTime;
 			m_fEnableTime = Now() + time;
 		} else {

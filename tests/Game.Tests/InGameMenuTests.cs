@@ -61,7 +61,7 @@ public class InGameMenuTests
         GameObject board = StageFixture.Node(clear, "InGameLevelSelectPanel");
         for (int t = 1; t <= 4; t++)
         {
-            GameObject image = StageFixture.Node(board, "Image_Theme0" + t, 0, -200);
+            GameObject image = StageFixture.Node(board, "Image_Theme0" + t, 90, 9.1f, 100);   // where MoveIn slides it
             image.AddComponent<MeshRenderer>();
             image.AddComponent<UIAnimation>();
             StageFixture.Node(image, "Layer01");
@@ -154,5 +154,41 @@ public class InGameMenuTests
         Assert.False(gc.IsPause);
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart && RoomManager.GetInstance.GetRoomCount() == 2, 400));
         Assert.Equal(0, RoomManager.GetInstance.GetFocusRoom().positionX);
+    }
+
+    static InGameLevelSelectPanel Clear(GameContext gc)
+    {
+        ((GameField)gc.stage).EndGame(true);     // as GameField.Update does once the heroine is out by the exit
+        Assert.True(EngineDriver.RunUntil(() => PM.state == InGameUIPanelManager.UIState.CLEARMENU, 300));
+        return Object.FindObjectOfType<InGameLevelSelectPanel>();
+    }
+
+    static bool Lit(GameObject door) => door.transform.Find("Parent/Highlight").renderer.enabled;
+
+    [Fact]
+    public void J18_ClearShowsPiecesAndStartsTheNextLevel()
+    {
+        StageFixture.Map(3, 1, 1, 3, StageFixture.Room(0, 0, 1, 0), StageFixture.Room(2, 0, 2, 0)).CreateStage(1, 2, 1);
+        GameContext gc = Play();
+        InGameLevelSelectPanel board = Clear(gc);
+        EngineDriver.Frames(60);
+        Assert.Equal(3, SaveDataManager.GetInstance.GetGoldenPuzzle(1, 1));
+        foreach (string n in new[] { "Puzzle_L", "Puzzle_C", "Puzzle_R" })
+        {
+            GameObject piece = GameObject.Find(n);
+            Assert.Equal(board.GetDoor(1, 1).transform.position, piece.transform.position);
+            Assert.False(piece.renderer.enabled);
+        }
+        Assert.Equal(gc.endData.GetPuzzleString(3), GameObject.Find("DialogBox").GetComponent<UILabel>().text);
+        Assert.True(board.GetDoor(1, 2).collider.enabled);     // opened by the clear
+        Assert.False(board.GetDoor(1, 3).collider.enabled);
+        Assert.True(Lit(board.GetDoor(1, 2)));
+
+        EngineDriver.Frames(60);                 // the bubble has gone
+        Press(KeyCode.JoystickButton0);          // A on the lit door
+        Assert.True(EngineDriver.RunUntil(() => gc.stageLevel == 2 && gc.isGameStart && PM.state == InGameUIPanelManager.UIState.PLAY
+            && gc.UIButtonController.ButtonEnabled, 400));
+        Press(KeyCode.Escape);
+        Assert.True(Paused(gc));
     }
 }
