@@ -437,6 +437,7 @@ public class InGameLevelSelectPanel : MonoBehaviour {
 
         ShowSelectLayerButtons(true);
         ShowXBoxHelpPanel(true);
+        m_bIsClearCurrentLevel = false;
     }
 
     /// <summary>

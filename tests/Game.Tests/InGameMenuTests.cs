@@ -191,4 +191,94 @@ public class InGameMenuTests
         Press(KeyCode.Escape);
         Assert.True(Paused(gc));
     }
+
+    static void Layers(bool lower, bool upper)
+    {
+        Assert.Equal(lower, GameObject.Find("Image_Theme01").transform.Find("Layer01").gameObject.activeSelf);
+        Assert.Equal(upper, GameObject.Find("Image_Theme01").transform.Find("Layer02").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J18_BoardFloorsLockedDoorAndMainMenu()
+    {
+        GameContext gc = Play();
+        InGameLevelSelectPanel board = Clear(gc);
+        EngineDriver.Frames(150);
+        Layers(true, false);
+        board.SendMessage("OnClick_SelectLayer1");    // the upper floor's button
+        Layers(false, true);
+        Assert.True(Lit(board.GetDoor(1, 11)));
+        Assert.False(board.GetDoor(1, 11).collider.enabled);
+        Assert.True(gc.UIButtonController.enabled);
+        Press(KeyCode.JoystickButton0);          // A on the locked door: refused
+        EngineDriver.Frames(60);
+        Assert.Equal(1, gc.stageLevel);
+        Assert.Equal(InGameUIPanelManager.UIState.CLEARMENU, PM.state);
+        board.SendMessage("OnClick_SelectLayer0");
+        Layers(true, false);
+        Assert.True(Lit(board.GetDoor(1, 1)));
+
+        board.transform.parent.SendMessage("OnBtn_GoMainMenu");   // the main menu button
+        Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "MainMenu_working", 200));
+    }
+
+    [Fact]
+    public void J17_LevelsOpensTheDoorBoard()
+    {
+        GameContext gc = Play();
+        Press(KeyCode.Escape);
+        Push("7th axis", -1);
+        Push("7th axis", -1);
+        Press(KeyCode.JoystickButton0);          // Levels
+        InGameLevelSelectPanel board = null;
+        Assert.True(EngineDriver.RunUntil(() => (board = Object.FindObjectOfType<InGameLevelSelectPanel>()) != null, 300));
+        Assert.Equal(InGameUIPanelManager.UIState.CLEARMENU, PM.state);
+        Assert.False(gc.IsPause);
+        Assert.True(Lit(board.GetDoor(1, 1)));   // the level being played, no clear effects
+        Assert.Equal(0, SaveDataManager.GetInstance.GetGoldenPuzzle(1, 1));
+        Assert.True(gc.UIButtonController.enabled);
+    }
+
+    [Theory]
+    [InlineData(1, 21, 21, 0)]                   // a story door: the puppet story first
+    [InlineData(4, 25, 98, (int)EndingConditionType.ONLY_KILL_RABBIT)]   // the final puzzle: the ending
+    public void J18_StoryDoorsLoadTheCutScene(int theme, int level, int cutLevel, int ending)
+    {
+        GameContext gc = Play();
+        Clear(gc);
+        EngineDriver.Frames(150);                // the pieces and the bubble are done
+        gc.ThemeLevel = theme;                   // as the door board does before it hands the door on
+        gc.stageLevel = level;
+        GameObject.Find("ClearPanel").GetComponent<GameClear>().OnSelectNextLevel(theme, level);
+        Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "StoryCutScene", 200));
+        Assert.Equal(theme, gc.ThemeLevel);
+        Assert.Equal(cutLevel, gc.stageLevel);
+        Assert.Equal(ending, SaveDataManager.GetInstance.GetEndingCondition());
+    }
+
+    [Theory]
+    [InlineData(23, 2, 4)]                       // opens the next mansion
+    [InlineData(24, 5, 3)]                       // opens the underworld with its costume, then back to the menu
+    public void J18_MilestoneLevelsOpenThemes(int level, int opened, int tip)
+    {
+        StageFixture.Map(3, 1, 1, 3, StageFixture.Room(0, 0, 1, 0), StageFixture.Room(2, 0, 2, 0)).CreateStage(1, level, 1);
+        GameContext gc = Play(1, level);
+        Assert.False(SaveDataManager.GetInstance.IsUnLockTheme(opened));
+        SaveDataManager.GetInstance.SetTrophyGetState(6);   // the trophy for 1-24 was won before (its alarm is J25's)
+        Clear(gc);
+        Assert.True(SaveDataManager.GetInstance.IsUnLockTheme(opened));
+        Assert.Equal(gc.UIText.GetText(UITextData.LIST.TIP, tip), GameObject.Find("DialogBox").GetComponent<UILabel>().text);
+        Assert.Equal(level == 24, EngineDriver.RunUntil(() => Application.loadedLevelName == "MainMenu_working", 200));
+    }
+
+    [Fact]
+    public void J18_FailedStageReplays()
+    {
+        GameContext gc = Play();
+        ((GameField)gc.stage).EndGame(false);    // as GameField.Update does when the heroine is dead
+        Assert.False(gc.isGameStart);
+        Assert.True(EngineDriver.RunUntil(() => gc.isGameStart && RoomManager.GetInstance.GetRoomCount() == 2, 400));
+        Assert.Equal(InGameUIPanelManager.UIState.PLAY, PM.state);
+        Assert.Equal(1, SaveDataManager.GetInstance.GetGameOverCount());
+    }
 }
