@@ -6,7 +6,6 @@ using Xunit;
 public class InGameMenuTests
 {
     static InGameUIPanelManager PM;
-    static GameObject Backdrop;
 
     static UILabel Label(GameObject parent, string name)
     {
@@ -31,7 +30,7 @@ public class InGameMenuTests
         StageFixture.Prefab("Languages/font_English", go => go.AddComponent<UIFont>());
         StageFixture.Node(null, "FontFactory").AddComponent<LocalizeStringData>();
         StageFixture.Node(null, "MainHandler").AddComponent<FullScreenFadeAnimation>();
-        Backdrop = StageFixture.Node(StageFixture.UI, "Backdrop");
+        GameObject backdrop = StageFixture.Node(StageFixture.UI, "Backdrop");
         EngineDriver.JoystickNames = new[] { "Controller (XBOX 360 For Windows)" };
 
         GameObject pause = PM.transform.Find("PauseMenuPanel").gameObject;
@@ -40,7 +39,7 @@ public class InGameMenuTests
             StageFixture.Add<UISprite>(Label(pause, n).gameObject, "sprite");
         PauseMenu menu = pause.AddComponent<PauseMenu>();
         menu.UI_GearScript = StageFixture.Gear.GetComponent<InGameUI>();
-        menu.backdrop = Backdrop;
+        menu.backdrop = backdrop;
 
         GameObject clear = PM.transform.Find("ClearPanel").gameObject;
         StageFixture.Node(Label(clear, "GoMainMenuButton").gameObject, "XBox_LeftArrow");
@@ -83,7 +82,7 @@ public class InGameMenuTests
             icon.off = StageFixture.Add<MeshRenderer>(go, "off").gameObject;
             icon.IconTextures = new Texture2D[15];
         });
-        clear.AddComponent<GameClear>().backdrop = Backdrop;
+        clear.AddComponent<GameClear>().backdrop = backdrop;
         clear.SetActive(true);
     }
 
@@ -280,5 +279,51 @@ public class InGameMenuTests
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart && RoomManager.GetInstance.GetRoomCount() == 2, 400));
         Assert.Equal(InGameUIPanelManager.UIState.PLAY, PM.state);
         Assert.Equal(1, SaveDataManager.GetInstance.GetGameOverCount());
+    }
+
+    [Fact]
+    public void J23_GamepadDrivesPlayAndTheDoorBoard()
+    {
+        GameContext gc = Play();
+        Character ann = gc.stage.mainCharacter;
+        float x = ann.transform.position.x;
+        EngineDriver.SetAxis("JoystickX", 0.1f);   // the left stick, a little tilted, walks her right
+        EngineDriver.Frames(10);
+        EngineDriver.SetAxis("JoystickX", 0);
+        EngineDriver.Frames(10);
+        Assert.True(ann.transform.position.x > x + 1);
+        Room room = RoomManager.GetInstance.GetFocusRoom();
+        Press(KeyCode.JoystickButton1);          // B slides her room right
+        Assert.True(EngineDriver.RunUntil(() => room.positionX == 1 && !room.isMove, 60));
+
+        InGameLevelSelectPanel board = Clear(gc);
+        EngineDriver.Frames(150);
+        Push("6th axis", 1);                     // D-pad right: from the next door, 2, to 3
+        Assert.True(Lit(board.GetDoor(1, 3)));
+        Assert.False(Lit(board.GetDoor(1, 2)));
+        Press(KeyCode.JoystickButton5);          // RB: upper floor
+        Layers(false, true);
+        Press(KeyCode.JoystickButton4);          // LB: lower floor
+        Layers(true, false);
+        Press(KeyCode.JoystickButton6);          // Back: to the main menu
+        Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "MainMenu_working", 200));
+    }
+
+    static string Sprite(string button) => PM.transform.Find("PauseMenuPanel/" + button).GetComponentInChildren<UISprite>().spriteName;
+
+    [Fact]
+    public void J23_StickMovesTheMenuOncePerTilt()
+    {
+        Play();
+        Press(KeyCode.Escape);
+        EngineDriver.SetAxis("JoystickY", 1);   // held down for a third of a second
+        EngineDriver.Frames(10);
+        EngineDriver.SetAxis("JoystickY", 0);
+        EngineDriver.Frame();
+        Assert.Equal("endStage_replay_touch", Sprite("Restart_button"));
+        Assert.NotEqual("Pmenu_LevelSelect_touch", Sprite("Levels_button"));
+        EngineDriver.SetAxis("JoystickY", 1);   // a second tilt
+        EngineDriver.Frame();
+        Assert.Equal("Pmenu_LevelSelect_touch", Sprite("Levels_button"));
     }
 }
