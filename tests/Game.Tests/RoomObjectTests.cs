@@ -5,7 +5,7 @@ using F = StageFixture;
 
 /// <summary>
 /// J14 room objects, J15 marionettes, J20 costume abilities: stages written with MapTemplate.CreateStage
-/// (levels 211-224 and 311-314) and played through StageFixture. Objects are reached as the player reaches
+/// (levels 211-224 and 311-315) and played through StageFixture. Objects are reached as the player reaches
 /// them: clicks on rooms, objects, arrows and the item button, and the Space key.
 /// </summary>
 public class RoomObjectTests
@@ -296,15 +296,16 @@ public class RoomObjectTests
         locked.SetAttribute(DataRoom.ROOM_ATTRIBUTE.BETIED);
         neighbour.SetAttribute(DataRoom.ROOM_ATTRIBUTE.BETIED);
         Play(223, F.Map(3, 2, 1, 6, locked, neighbour));
+        Room mine = At(0, 0), next = At(1, 0);
 
         EngineDriver.PressKey(KeyCode.UpArrow);         // her own room, up into a free cell
         EngineDriver.Frame();
         EngineDriver.ReleaseKey(KeyCode.UpArrow);
         Settle();
-        Use(At(0, 0), RoomObject.ObjectType.Magnetic);  // the magnet pushes the chained neighbour
+        Use(mine, RoomObject.ObjectType.Magnetic);      // the magnet pushes the chained neighbour
 
-        Assert.Equal(0, At(0, 0).positionY);
-        Assert.Equal(1, At(1, 0).positionX);
+        Assert.Equal(0, mine.positionY);
+        Assert.Equal(1, next.positionX);
     }
 
     [Fact]
