@@ -99,9 +99,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = ~0)
         {
             var hits = Cast(ray.origin, ray.direction, distance, layerMask);
-            // As in the engine of the game's time, a miss leaves hitInfo as the caller had it.
-            System.Runtime.CompilerServices.Unsafe.SkipInit(out hitInfo);
-            if (hits.Count > 0) hitInfo = hits[0];
+            hitInfo = hits.Count > 0 ? hits[0] : default;
             return hits.Count > 0;
         }
 
