@@ -21,9 +21,7 @@ public class RoomObjectTests
         map.Costume = costume;
         map.m_nDefaultItemUseCount = uses;
         map.CreateStage(level / 100, level % 100, 1);
-        GameContext gc = F.Start(level / 100, level % 100, Props);
-        EngineDriver.Frames(2);                         // the focus room shows its arrows
-        return gc;
+        return F.Start(level / 100, level % 100, Props);
     }
 
     static DataRoom Doll(DataRoom room) { room.WoodenDoll = true; return room; }
