@@ -1,16 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Receives the sound events of a model's animation timeline and plays them.
+/// Marks a model's Animation object as carrying timeline sounds, and for which model.
 /// </summary>
 public class AniSoundEvent : MonoBehaviour
 {
 	public enum AnimationModel { ANN, MARIONETTE }
 
 	public AnimationModel model = AnimationModel.ANN;
-
-	void PlayAniSound(string strSound)
-	{
-		GameContext.GetInstance.Audio.PlaySound(strSound);
-	}
 }

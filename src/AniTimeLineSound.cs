@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Installs the timeline sound receiver on a model's Animation object (done once on the shared
-/// prefab, so every instance carries it).
+/// Puts the model's AniSoundEvent on its Animation object (done once on the shared prefab, so every
+/// instance carries it).
 /// </summary>
 public class AniTimeLineSound
 {

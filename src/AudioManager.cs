@@ -3,10 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// Music and sound effects ("AudioPlayer", made by GameContext; lives across scene loads). The BGM
-/// plays on this object's AudioSource (this.audio, which SettingPanel also plays and stops), effects
-/// on a second one; the current music, the last effect and both volumes are held here and set on
-/// the two sources. A volume step maps to
-/// step * 0.33, as SettingPanel sets it.
+/// plays on this object's first AudioSource (this.audio, which SettingPanel also plays and stops),
+/// effects on a second one. A volume step maps to step * 0.33, as SettingPanel sets it.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
@@ -15,9 +13,7 @@ public class AudioManager : MonoBehaviour
 	private string		m_strBGMName	= string.Empty;
 	private bool		m_bBGMLoop		= false;
 	private bool		m_bBGMPlaying	= false;
-	private float		m_fBGMVolume	= 0.66f;
 	private string		m_strSEName		= string.Empty;	// the last effect started
-	private float		m_fSEVolume		= 0.66f;
 	private bool		m_bLowPass		= false;
 	private bool		m_bReverb		= false;
 
@@ -73,7 +69,7 @@ public class AudioManager : MonoBehaviour
 
 	IEnumerator FadeOutBGM(float fFadeTime)
 	{
-		float fStart = m_fBGMVolume;
+		float fStart = m_srcBGM.volume;
 		for (float t = 0f; t < fFadeTime; t += Time.deltaTime) {
 			SetBGMVolume(fStart * (1f - t / fFadeTime));
 			yield return 0;
@@ -92,14 +88,12 @@ public class AudioManager : MonoBehaviour
 	/// </summary>
 	public void SetBGMVolume(float fVolume)
 	{
-		m_fBGMVolume = fVolume < 0f ? 0f : (fVolume > 1f ? 1f : fVolume);
-		m_srcBGM.volume = m_fBGMVolume;
+		m_srcBGM.volume = fVolume < 0f ? 0f : (fVolume > 1f ? 1f : fVolume);
 	}
 
 	public void SetSEVolume(float fVolume)
 	{
-		m_fSEVolume = fVolume < 0f ? 0f : (fVolume > 1f ? 1f : fVolume);
-		m_srcSE.volume = m_fSEVolume;
+		m_srcSE.volume = fVolume < 0f ? 0f : (fVolume > 1f ? 1f : fVolume);
 	}
 
 	public void SetEnableLowPass(bool bIsEnable)

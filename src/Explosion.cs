@@ -9,8 +9,6 @@ public class Explosion
 
 	public void Explode(Room room)
 	{
-		if (room == null)
-			return;
 		RoomManager rm = RoomManager.GetInstance;
 		for (int side = 0; side < 4; side++)
 		{

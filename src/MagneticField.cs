@@ -11,8 +11,6 @@ public class MagneticField
 
 	public void OccurEffect(Room room)
 	{
-		if (room == null)
-			return;
 		room.OccurMagneticField();
 		RoomManager rm = RoomManager.GetInstance;
 		int x = room.positionX, y = room.positionY;

@@ -256,10 +256,7 @@ public class StageSelectNew : MonoBehaviour
 		StartCoroutine(SelectLevelProcess());
 	}
 
-	/// <summary>
-	/// As UnderWorldPanel.SelectLevelProcess: door sound, fade to black with the music, then
-	/// "themeNN" and "GamePlay" on top.
-	/// </summary>
+	// Door sound, the screen and the music fade out together, then "themeNN" and "GamePlay" on top.
 	IEnumerator SelectLevelProcess()
 	{
 		GameContext gc = GameContext.GetInstance;
@@ -267,23 +264,13 @@ public class StageSelectNew : MonoBehaviour
 		gc.IsBackFromInGame = true;
 
 		yield return new WaitForSeconds(0.5f);
+		gc.Audio.OffBGM(1f);
 		FullScreenFadeAnimation fadeAnimator = GameObject.Find("TitlePanel").GetComponent<FullScreenFadeAnimation>();
-		if (fadeAnimator != null) {
-			fadeAnimator.SetScreenOverlayColor(new Color(0f, 0f, 0f, 0f));
-			fadeAnimator.StartFade(new Color(0f, 0f, 0f, 1f), 1f);
-			float fVolume = GameContext.m_nCurrBGMVolumeStep * 0.33f;
-			while (!fadeAnimator.IsFadeComplete) {
-				fVolume -= 0.02f;
-				gc.Audio.SetBGMVolume(fVolume);
-				yield return 0;
-			}
-			while (fVolume > 0f) {
-				fVolume -= 0.02f;
-				gc.Audio.SetBGMVolume(fVolume);
-				yield return 0;
-			}
+		fadeAnimator.SetScreenOverlayColor(new Color(0f, 0f, 0f, 0f));
+		fadeAnimator.StartFade(new Color(0f, 0f, 0f, 1f), 1f);
+		while (!fadeAnimator.IsFadeComplete) {
+			yield return 0;
 		}
-		gc.Audio.OffBGM(0f);
 
 		Application.LoadLevelAsync("theme" + gc.ThemeLevel.ToString("00"));
 		Application.LoadLevelAdditiveAsync("GamePlay");
