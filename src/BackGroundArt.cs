@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// The in-game map frame. At a stage end (ClearStage, FailedStage) and on RestartStage the rooms
-/// slide back out in a SlideRooms slide order, each to its side, then are removed from the
-/// RoomManager and destroyed, and the frame shrinks back to one room. A clear or a failure then
-/// hands over to InGameUIPanelManager.EndStage(isClear); a restart only empties the field, which
-/// GameField.ReadyToResetGame waits for before building the stage again.
+/// The in-game map frame. At a stage end or restart the rooms slide out in a SlideRooms order and
+/// are destroyed while the frame shrinks back to one room; a clear or failure then goes on to
+/// InGameUIPanelManager.EndStage.
 /// </summary>
 public class BackGroundArt : MapTestFrame
 {

@@ -35,7 +35,7 @@ public partial class Character
             }
         }
         // Nothing moved (the heroine was busy): the arrows Stage hid come back.
-        if (!moved && GameContext.GetInstance.stage != null)
+        if (!moved)
             GameContext.GetInstance.stage.ShowScientistArrow(true);
     }
 

@@ -5,20 +5,16 @@ using System.Collections.Generic;
 /// </summary>
 public class LevelPlayData
 {
-	private int moveCount;
-	private int puzzleScore;
-	private int remainItemCount;
-
 	public LevelPlayData(int nMoveCount, int nPuzzleScore, int nRemainItemCount)
 	{
-		moveCount = nMoveCount;
-		puzzleScore = nPuzzleScore;
-		remainItemCount = nRemainItemCount;
+		MoveCount = nMoveCount;
+		PuzzleScore = nPuzzleScore;
+		RemainItemCount = nRemainItemCount;
 	}
 
-	public int MoveCount { get { return moveCount; } }
-	public int PuzzleScore { get { return puzzleScore; } }
-	public int RemainItemCount { get { return remainItemCount; } }
+	public int MoveCount { get; private set; }
+	public int PuzzleScore { get; private set; }
+	public int RemainItemCount { get; private set; }
 }
 
 /// <summary>
@@ -27,12 +23,6 @@ public class LevelPlayData
 /// </summary>
 public class LevelData
 {
-	private int theme;
-	private int level;
-	private int playCount;
-	private int restartCount;
-	private int deathCount;
-
 	// the play under way
 	private int moveCount;
 	private int puzzleScore;
@@ -40,27 +30,24 @@ public class LevelData
 
 	private List<LevelPlayData> playDatas = new List<LevelPlayData>();
 
-	public int Theme { get { return theme; } set { theme = value; } }
-	public int Level { get { return level; } set { level = value; } }
-	/// <summary>
-	/// Times the level was started; clear records (GetPlayData) can be fewer.
-	/// </summary>
-	public int PlayCount { get { return playCount; } set { playCount = value; } }
-	public int RestartCount { get { return restartCount; } set { restartCount = value; } }
-	public int DeathCount { get { return deathCount; } set { deathCount = value; } }
+	public int Theme { get; set; }
+	public int Level { get; set; }
+	public int PlayCount { get; set; }		// times started; clear records (GetPlayData) can be fewer
+	public int RestartCount { get; set; }
+	public int DeathCount { get; set; }
 
 	/// <summary>
 	/// A new play begins with the given item count.
 	/// </summary>
 	public void OnStartStage(int nItemCount)
 	{
-		playCount++;
+		PlayCount++;
 		BeginPlay(nItemCount);
 	}
 
 	public void OnRestartStage(int nItemCount)
 	{
-		restartCount++;
+		RestartCount++;
 		BeginPlay(nItemCount);
 	}
 
@@ -83,7 +70,7 @@ public class LevelData
 
 	public void OnAnnDead()
 	{
-		deathCount++;
+		DeathCount++;
 	}
 
 	public void OnClearStage(int nPuzzleCount)
@@ -109,16 +96,16 @@ public class LevelData
 	/// </summary>
 	public LevelPlayData GetPlayData(int index)
 	{
-		if (index < 0 || index >= playCount)
+		if (index < 0 || index >= PlayCount)
 			return null;
 		return index < playDatas.Count ? playDatas[index] : new LevelPlayData(0, 0, 0);
 	}
 
 	public void OnReset()
 	{
-		playCount = 0;
-		restartCount = 0;
-		deathCount = 0;
+		PlayCount = 0;
+		RestartCount = 0;
+		DeathCount = 0;
 		BeginPlay(0);
 		playDatas.Clear();
 	}

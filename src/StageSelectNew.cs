@@ -2,14 +2,10 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The stage door board of the main menu ("Stages"). Its doors are descendants named "T{tt}S{ll}"
-/// (stages 1-20) and "TB{tt}S{ll}" (story stages 21-24) for themes 1-4, each with a BoxCollider on
-/// layer "touchObject". Layer 1 holds stages 1-10, 21 and 22, layer 2 stages 11-20, 23 and 24. Only
-/// the doors of the layer on view are active. A door shows the save through its parts: "*_lock"
-/// (shown until cleared), "*_light" (shown once unlocked), "*_clear" (cleared, i.e. a golden puzzle
-/// won), "Puzzle1".."Puzzle3" (the golden puzzles) and "Highlight" (focus). In the STAGES state a
-/// click or the pad's A/Start on an unlocked door starts its stage the way UnderWorldPanel does; a
-/// locked door only bumps.
+/// The stage door board of the main menu ("Stages"): doors "T{tt}S{ll}", story doors "TB{tt}S{ll}"
+/// (21-24); layer 1 holds stages 1-10, 21, 22, layer 2 the rest. The parts "*_lock", "*_light",
+/// "*_clear", "Puzzle1-3" and "Highlight" show the save and the focus; a click or A/Start on an
+/// unlocked door starts its stage.
 /// </summary>
 public class StageSelectNew : MonoBehaviour
 {

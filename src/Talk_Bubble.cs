@@ -19,7 +19,6 @@ public class Talk_Bubble : MonoBehaviour
 
 	public void ShowLine(string text, float time)
 	{
-		if (label == null) return;
 		label.text = text.Trim();
 		label.enabled = true;
 		remainTime = time;
@@ -27,7 +26,7 @@ public class Talk_Bubble : MonoBehaviour
 
 	void Update()
 	{
-		if (label == null || !label.enabled) return;
+		if (!label.enabled) return;
 		remainTime -= Time.deltaTime;
 		if (remainTime <= 0f)
 		{
@@ -38,27 +37,20 @@ public class Talk_Bubble : MonoBehaviour
 	private void HideLine()
 	{
 		itemUseEvent = false;
-		if (label != null)
-		{
-			label.text = "";
-			label.enabled = false;
-		}
+		label.text = "";
+		label.enabled = false;
 	}
 
 	// True when no scripted line is showing.
 	public bool GetDialogFinished()
 	{
-		return label == null || !label.enabled || itemUseEvent;
+		return !label.enabled || itemUseEvent;
 	}
 
 	// Off while paused: the bubble is hidden and its line's time stands still.
 	public void SetBubbleActive(bool active)
 	{
 		enabled = active;
-		UIPanel panel = GetComponent<UIPanel>();
-		if (panel != null)
-		{
-			panel.enabled = active;
-		}
+		GetComponent<UIPanel>().enabled = active;
 	}
 }

@@ -1,12 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The global UI input lock (GameContext.UIButtonController). SetButtonEnabled(false, ...) locks at
-/// once; SetButtonEnabled(true, realTime, time) lifts a lock after time seconds (at once for 0) and
-/// leaves unlocked buttons unlocked. realTime counts in unscaled time, so in-game unlocks also run
-/// out while the pause menu holds Time.timeScale at 0. The timer is also checked when ButtonEnabled
-/// is read, so it runs out while the component is disabled (GameClear and the door board use
-/// enabled as their own gate). The object lives across scene loads, like the GameContext that made it.
+/// The global UI input lock. SetButtonEnabled(true, realTime, time) lifts a lock after time seconds
+/// (unscaled with realTime, so it runs out in the pause menu) and leaves unlocked buttons unlocked;
+/// reading ButtonEnabled checks the timer too, so it also runs out while the component is disabled.
 /// </summary>
 public class UIButtonController : MonoBehaviour
 {
