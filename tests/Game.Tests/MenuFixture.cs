@@ -190,12 +190,13 @@ public static class Menu
     /// <summary>
     /// Boots over a fresh save, lets the test set the save, then runs the loading screen into the
     /// menu as on a first start, and waits until the title has settled (state MAIN). extend adds
-    /// to the menu scene (under its root) before the scene wakes up.
+    /// to the menu scene (under its root) before the scene wakes up; the save folder is
+    /// Application.persistentDataPath.
     /// </summary>
-    public static GameContext Open(Action<SaveDataManager, GameContext> save = null, Action<GameObject> extend = null)
+    public static GameContext Open(Action<SaveDataManager, GameContext> save = null, Action<GameObject> extend = null, SystemLanguage language = SystemLanguage.English)
     {
         Console.SetOut(log = new System.IO.StringWriter());
-        GameContext gc = TestGame.Boot(TestGame.NewSaveFolder());
+        GameContext gc = TestGame.Boot(TestGame.NewSaveFolder(), language);
         save?.Invoke(SaveDataManager.GetInstance, gc);
         gc.ThemeLevel = 1; gc.stageLevel = 1;
         RegisterPrefabs();
@@ -235,10 +236,13 @@ public static class Menu
     public const KeyCode A = KeyCode.JoystickButton0, B = KeyCode.JoystickButton1, LB = KeyCode.JoystickButton4, RB = KeyCode.JoystickButton5;
 
     /// <summary>A trigger pulled and let go: -1 is RT, 1 is LT (the "3rd axis").</summary>
-    public static void Trigger(float value, int settle = 20)
+    public static void Trigger(float value, int settle = 20) => Axis("3rd axis", value, settle);
+
+    /// <summary>A gamepad axis pushed for a frame and let go ("6th axis" D-pad -1 left / 1 right, "7th axis" -1 down).</summary>
+    public static void Axis(string axis, float value, int settle = 20)
     {
-        EngineDriver.SetAxis("3rd axis", value); EngineDriver.Frame();
-        EngineDriver.SetAxis("3rd axis", 0); EngineDriver.Frames(settle);
+        EngineDriver.SetAxis(axis, value); EngineDriver.Frame();
+        EngineDriver.SetAxis(axis, 0); EngineDriver.Frames(settle);
     }
 
     /// <summary>A left click on the point of the world, through the main camera.</summary>

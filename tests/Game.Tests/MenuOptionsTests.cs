@@ -4,111 +4,64 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J9-J12: settings, reset data, quit and the trophy cabinet, on a main menu built here with the
-/// names, children and inspector fields the menu classes look up.
+/// J9-J12: settings, reset data, quit and the trophy cabinet, on the main menu of MenuFixture with the
+/// quit and reset dialogs' parts and the trophy cabinet added to its scene.
 /// </summary>
 public class MenuOptionsTests
 {
-    readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
-    readonly List<GameObject> roots = new List<GameObject>();
     ControlUIPanel panel;
     GameObject settings;
     TrophyDisplay cabinet;
 
-    static readonly string[] OptionButtons = { "MusicButton", "SEButton", "FullScreenButton", "LanguageButton",
-        "ScreenResolutionButton", "ScreenRatioButton", "InitializeButton", "CreditButton" };
+    /// <summary>A part of the menu scene by its path under the scene root (also while inactive).</summary>
+    static GameObject Part(string path) => GameObject.Find("MainMenu_working").transform.Find(path).gameObject;
 
-    /// <summary>"a/b": made under "a"; roots stay inactive until Open, then wake in the order made.</summary>
-    GameObject N(string path, params Type[] comps)
+    static GameObject Label(string name, GameObject parent) => Menu.Obj(name, parent, typeof(UILabel), typeof(SelectFont));
+
+    /// <summary>The dialogs' labels and buttons, and the trophy cabinet, added to the menu scene under its root r.</summary>
+    void Build(GameObject r)
     {
-        int cut = path.LastIndexOf('/');
-        GameObject go = new GameObject(path.Substring(cut + 1));
-        if (cut < 0) { go.SetActive(false); roots.Add(go); }
-        else go.transform.parent = made[path.Substring(0, cut)].transform;
-        made[path] = go;
-        foreach (Type t in comps)
-            typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
-        return go;
-    }
-
-    GameObject Label(string path) { return N(path, typeof(UILabel), typeof(SelectFont)); }
-
-    GameObject Button(string path, params string[] children)
-    {
-        GameObject go = N(path, typeof(UIAnimation), typeof(UISprite), typeof(UIImageButton), typeof(BoxCollider));
-        foreach (string child in children) N(path + "/" + child);
-        return go;
-    }
-
-    /// <summary>Boots (then runs booted, e.g. to change the save), builds the main menu and lets the title settle.</summary>
-    void Open(string save, SystemLanguage language = SystemLanguage.English, bool pad = false, Action booted = null)
-    {
-        TestGame.Boot(save, language);
-        booted?.Invoke();
-        Camera cam = N("Main Camera", typeof(Camera)).GetComponent<Camera>();
-        cam.gameObject.tag = "MainCamera";
-        cam.orthographic = true;
-        N("FontFactory", typeof(LocalizeStringData));
-        N("TrophyAlarm", typeof(TrophyAlarm));
-        N("BackButton", typeof(UIAnimation)); N("BackButton/XBox_LeftArrow"); Label("BackButton/Label");
-        N("MainUI_bar", typeof(UIAnimation), typeof(MeshRenderer));
-        N("GeneralPanel", typeof(GeneralPanel));
-        N("TitlePanel", typeof(RoomsTitle), typeof(FullScreenFadeAnimation));
-        N("TitlePanel/Title", typeof(UIAnimation), typeof(UIImageButton), typeof(BoxCollider));
-        N("TitlePanel/Title/TitleSprite", typeof(UISprite));
-        N("TitlePanel/SettingButton", typeof(UIAnimation)); N("TitlePanel/SettingButton/XBox_RT");
-        N("TitlePanel/QuitButton", typeof(UIAnimation)); N("TitlePanel/QuitButton/XBox_LT");
-        N("TitlePanel/Copyright");
-        for (int i = 1; i <= 4; i++) Button("Theme" + i + "Button");
-        Button("GoUnderWorldButton", "XBox_RT"); Button("TrophyButton", "XBox_RT");
-        N("ThemePanel", typeof(ThemePanel));
-        settings = N("SettingPanel", typeof(SettingPanel));
-        N("SettingPanel/XBox_HelpPanel");
-        foreach (string b in OptionButtons) { Button("SettingPanel/" + b, "Highlight"); Label("SettingPanel/" + b + "/Label"); }
-        N("ScreenBlackPlane");
-        N("Stages", typeof(StageSelectNew));
-        for (int i = 1; i <= 4; i++)
+        panel = r.transform.Find("ControlUIPanels").GetComponent<ControlUIPanel>();
+        settings = r.transform.Find("SettingPanel").gameObject;
+        panel.QuitNotice.AddComponent<QuitGame>();
+        panel.InitNotice.AddComponent<InitNotice>();
+        Label("QuitTitle", panel.QuitNotice); Label("Quit", panel.QuitNotice);
+        Label("DialogBox", panel.InitNotice); Label("Title", panel.InitNotice);
+        foreach (string b in new[] { "QuitConfirm", "QuitCancel", "Confirm", "Cancel" })
         {
-            string t = "Theme0" + i;
-            N(t + "_exterior"); N(t + "_exterior/plane_glow", typeof(MeshRenderer)); N(t + "_exterior/" + t + "_light");
+            bool quit = b.StartsWith("Quit");
+            Label(quit ? "Label" : "DialogBox", Menu.Obj(b, quit ? panel.QuitNotice : panel.InitNotice, typeof(UIImageButton), typeof(UISprite)));
         }
-        foreach (string bare in new[] { "StageSelectPanel", "Additional_Art", "Mansions", "fence_light", "hero_dark", "MainMenu_sideL", "MainMenu_sideR", "Tree" })
-            N(bare);
-        cabinet = N("TrophyDisplay", typeof(TrophyDisplay)).GetComponent<TrophyDisplay>();
-        N("TrophyDisplay/XBox_HelpPanel"); N("TrophyDisplay/Container");
-        cabinet.trophyShadow_F = N("TrophyDisplay/Shadow");
-        cabinet.trophyShadow_F.SetActive(false);
-        cabinet.Text_TrophyName = N("TrophyDisplay/Name", typeof(UILabel)).GetComponent<UILabel>();
-        cabinet.Text_TrophyDesc = N("TrophyDisplay/Desc", typeof(UILabel)).GetComponent<UILabel>();
-        Material on = N("TrophyDisplay/On", typeof(MeshRenderer)).renderer.material, off = N("TrophyDisplay/Off", typeof(MeshRenderer)).renderer.material;
+        cabinet = Menu.Obj("TrophyDisplay", r, typeof(TrophyDisplay)).GetComponent<TrophyDisplay>();
+        GameObject display = cabinet.gameObject, container = Menu.Obj("Container", display);
+        Menu.Obj("XBox_HelpPanel", display);
+        cabinet.trophyShadow_F = Menu.Off(Menu.Obj("Shadow", display));
+        cabinet.Text_TrophyName = Menu.Obj("Name", display, typeof(UILabel)).GetComponent<UILabel>();
+        cabinet.Text_TrophyDesc = Menu.Obj("Desc", display, typeof(UILabel)).GetComponent<UILabel>();
+        Material on = Menu.Obj("On", display, typeof(MeshRenderer)).renderer.material, off = Menu.Obj("Off", display, typeof(MeshRenderer)).renderer.material;
         for (int i = 1; i <= 21; i++)
         {
-            Trophy t = N("TrophyDisplay/Container/" + i.ToString("00"), typeof(Trophy), typeof(BoxCollider), typeof(MeshRenderer)).GetComponent<Trophy>();
-            t.raycastCamera = cam; t.mat_active = on; t.mat_deactive = off;
+            Trophy t = Menu.Obj(i.ToString("00"), container, typeof(Trophy), typeof(BoxCollider), typeof(MeshRenderer)).GetComponent<Trophy>();
+            t.raycastCamera = Camera.main; t.mat_active = on; t.mat_deactive = off;
             cabinet.l_trophies.Add(t);
         }
-        panel = N("ControlUIPanels", typeof(ControlUIPanel)).GetComponent<ControlUIPanel>();
-        panel.QuitNotice = N("ControlUIPanels/QuitNotice", typeof(QuitGame));
-        Label("ControlUIPanels/QuitNotice/QuitTitle"); Label("ControlUIPanels/QuitNotice/Quit");
-        panel.InitNotice = N("ControlUIPanels/InitNotice", typeof(InitNotice));
-        Label("ControlUIPanels/InitNotice/DialogBox"); Label("ControlUIPanels/InitNotice/Title");
-        foreach (string b in new[] { "QuitNotice/QuitConfirm", "QuitNotice/QuitCancel", "InitNotice/Confirm", "InitNotice/Cancel" })
+    }
+
+    /// <summary>Opens the main menu (booted runs after the boot, e.g. to change the save) and lets the title settle.</summary>
+    void Open(SystemLanguage language = SystemLanguage.English, bool pad = false, Action booted = null)
+    {
+        Menu.Open((sdm, gc) =>
         {
-            N("ControlUIPanels/" + b, typeof(UIImageButton), typeof(UISprite));
-            Label("ControlUIPanels/" + b + (b.StartsWith("Quit") ? "/Label" : "/DialogBox"));
-        }
-        panel.QuitNotice.SetActive(false);
-        panel.InitNotice.SetActive(false);
-        if (pad) EngineDriver.JoystickNames = new[] { "Controller" };
-        foreach (GameObject r in roots) r.SetActive(true);
-        EngineDriver.Frames(20);
+            if (pad) EngineDriver.JoystickNames = new[] { "Controller" };
+            booted?.Invoke();
+        }, Build, language);
         Assert.Equal(ControlUIPanel.SceneState.MAIN, panel.CurrSceneState);
     }
 
     /// <summary>Opens the settings the way the title's setting button does.</summary>
-    void OpenSettings(string save, SystemLanguage language = SystemLanguage.English, bool pad = false, Action booted = null)
+    void OpenSettings(SystemLanguage language = SystemLanguage.English, bool pad = false, Action booted = null)
     {
-        Open(save, language, pad, booted);
+        Open(language, pad, booted);
         panel.MainToSetting();
         EngineDriver.Frames(20);
         Assert.Equal(ControlUIPanel.SceneState.SETTING, panel.CurrSceneState);
@@ -117,34 +70,29 @@ public class MenuOptionsTests
     /// <summary>An NGUI button message: the target gets the function with the button as argument.</summary>
     void Click(GameObject target, string function, string button = null)
     {
-        target.SendMessage(function, button == null ? null : made[button], SendMessageOptions.DontRequireReceiver);
+        target.SendMessage(function, button == null ? null : Part(button), SendMessageOptions.DontRequireReceiver);
         EngineDriver.Frames(20);
     }
 
-    static void Tap(KeyCode key) { EngineDriver.PressKey(key); EngineDriver.Frame(); EngineDriver.ReleaseKey(key); EngineDriver.Frames(2); }
-
-    /// <summary>A D-pad press and release: "6th axis" -1 left / 1 right, "7th axis" -1 down.</summary>
-    static void DPad(string axis, float value) { EngineDriver.SetAxis(axis, value); EngineDriver.Frame(); EngineDriver.SetAxis(axis, 0); EngineDriver.Frames(2); }
-
-    static string Sprite(GameObject go) { return go.GetComponent<UISprite>().spriteName; }
+    static string Sprite(GameObject go) { return go.GetComponentInChildren<UISprite>().spriteName; }
 
     static float SEVolume { get { return GameContext.GetInstance.Audio.gameObject.GetComponents<AudioSource>()[1].volume; } }
 
     [Fact]
     public void J9_Settings()
     {
-        string save = TestGame.NewSaveFolder();
-        OpenSettings(save);
+        OpenSettings();
+        string save = Application.persistentDataPath;
         GameContext gc = GameContext.GetInstance;
         foreach (string handler in new[] { "ClickMusic", "ClickSE", "ClickToggleFullScreen", "ClickToggleResolution", "ClickToggleRatio", "ClickLanguage" })
             Click(settings, handler);
 
         Assert.Equal(0.66f, gc.Audio.audio.volume, 3);
         Assert.Equal(0.66f, SEVolume, 3);
-        Assert.Equal("setting_music_v2", Sprite(made["SettingPanel/MusicButton"]));
+        Assert.Equal("setting_music_v2", Sprite(Part("SettingPanel/MusicButton")));
         Assert.Equal((1680, 1050, false), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal(LanguageState.German, gc.currentLanguage);
-        Assert.True(made["SettingPanel/LanguageButton"].GetComponent<BoxCollider>().enabled);
+        Assert.True(Part("SettingPanel/LanguageButton").GetComponent<BoxCollider>().enabled);
 
         Click(settings, "ClickCredit");
         Assert.Equal("Credit", Application.loadedLevelName);
@@ -161,7 +109,7 @@ public class MenuOptionsTests
     [Fact]
     public void J9_VolumeStepsWrapFromThreeToSilence()
     {
-        OpenSettings(TestGame.NewSaveFolder());
+        OpenSettings();
         SaveDataManager sdm = SaveDataManager.GetInstance;
         AudioSource bgm = GameContext.GetInstance.Audio.audio;
         // From the default step 1: 2, 3, then back to 0 (silent), then 1 again.
@@ -174,26 +122,26 @@ public class MenuOptionsTests
             Assert.Equal(v, SEVolume, 3);
         }
         Assert.Equal((1, 1), (sdm.GetBGMState(), sdm.GetSEState()));
-        Assert.Equal(("setting_music_v1", "setting_SE_v1"), (Sprite(made["SettingPanel/MusicButton"]), Sprite(made["SettingPanel/SEButton"])));
+        Assert.Equal(("setting_music_v1", "setting_SE_v1"), (Sprite(Part("SettingPanel/MusicButton")), Sprite(Part("SettingPanel/SEButton"))));
     }
 
     [Fact]
     public void J9_ScreenStepsWrapThroughTheSizeTable()
     {
-        OpenSettings(TestGame.NewSaveFolder());
+        OpenSettings();
         var sizes = new List<(int, int)>();
         for (int i = 0; i < 3; i++) { Click(settings, "ClickToggleResolution"); sizes.Add((Screen.width, Screen.height)); }
         for (int i = 0; i < 3; i++) { Click(settings, "ClickToggleRatio"); sizes.Add((Screen.width, Screen.height)); }
         Assert.Equal(new[] { (1600, 900), (1920, 1080), (1280, 720), (1280, 800), (960, 640), (1280, 720) }, sizes.ToArray());
         Assert.Equal((0, 0), (SaveDataManager.GetInstance.GetScreenSizeState(), SaveDataManager.GetInstance.GetScreenRatioState()));
-        Assert.Equal("setting_ratio_16-9", Sprite(made["SettingPanel/ScreenRatioButton"]));
+        Assert.Equal("setting_ratio_16-9", Sprite(Part("SettingPanel/ScreenRatioButton")));
     }
 
     [Fact]
     public void J9_LanguageChangeSwapsTheFontAndReloadsEveryTable()
     {
         var fonts = new Dictionary<string, UIFont>();
-        OpenSettings(TestGame.NewSaveFolder(), SystemLanguage.Japanese, booted: () =>
+        OpenSettings(SystemLanguage.Japanese, booted: () =>
         {
             foreach (string f in new[] { "font_Japanese", "font_Chinese" })
             {
@@ -203,7 +151,7 @@ public class MenuOptionsTests
             }
         });
         GameContext gc = GameContext.GetInstance;
-        UILabel music = made["SettingPanel/MusicButton/Label"].GetComponent<UILabel>();
+        UILabel music = Part("SettingPanel/MusicButton/Label").GetComponent<UILabel>();
         Assert.Equal(("Music", fonts["font_Japanese"]), (music.text, music.font));
 
         Click(settings, "ClickLanguage");
@@ -220,18 +168,18 @@ public class MenuOptionsTests
     [Fact]
     public void J9_PadDownFromMusicThenAClicksResolution()
     {
-        OpenSettings(TestGame.NewSaveFolder(), pad: true);
+        OpenSettings(pad: true);
         settings.GetComponent<SettingPanel>().SetFocusButton(SettingPanel.eOptionButtonType.OptionButton_Music);
-        DPad("7th axis", -1f);
-        Assert.True(made["SettingPanel/ScreenResolutionButton/Highlight"].activeSelf);
-        Tap(KeyCode.JoystickButton0);
+        Menu.Axis("7th axis", -1f, 2);
+        Assert.True(Part("SettingPanel/ScreenResolutionButton/Highlight").activeSelf);
+        Menu.Pad(KeyCode.JoystickButton0, 2);
         Assert.Equal((1600, 900), (Screen.width, Screen.height));
     }
 
     [Fact]
     public void J10_ResetData()
     {
-        OpenSettings(TestGame.NewSaveFolder());
+        OpenSettings();
         SaveDataManager sdm = SaveDataManager.GetInstance;
         GameContext gc = GameContext.GetInstance;
         sdm.UnLockAllData();
@@ -241,56 +189,56 @@ public class MenuOptionsTests
         Click(settings, "ClickInitialize");
         Assert.True(notice.activeSelf);
         Assert.Equal(ControlUIPanel.SceneState.NOTICE, panel.CurrSceneState);
-        Assert.Equal("Reset all progress?", made["ControlUIPanels/InitNotice/DialogBox"].GetComponent<UILabel>().text);
-        Assert.False(made["SettingPanel/MusicButton"].GetComponent<BoxCollider>().enabled);
-        Assert.True(made["ScreenBlackPlane"].activeSelf);
+        Assert.Equal("Reset all progress?", Part("InitNotice/DialogBox").GetComponent<UILabel>().text);
+        Assert.False(Part("SettingPanel/MusicButton").GetComponent<BoxCollider>().enabled);
+        Assert.True(Part("ScreenBlackPlane").activeSelf);
 
-        Click(notice, "ClickButton", "ControlUIPanels/InitNotice/Cancel");
+        Click(notice, "ClickButton", "InitNotice/Cancel");
         Assert.False(notice.activeSelf);
         Assert.Equal(ControlUIPanel.SceneState.SETTING, panel.CurrSceneState);
-        Assert.True(made["SettingPanel/MusicButton"].GetComponent<BoxCollider>().enabled);
+        Assert.True(Part("SettingPanel/MusicButton").GetComponent<BoxCollider>().enabled);
         Assert.False(sdm.GetLockedStage(2, 7));
         Assert.Equal(3, gc.ThemeLevel);
 
         Click(settings, "ClickInitialize");
-        Click(notice, "ClickButton", "ControlUIPanels/InitNotice/Confirm");
+        Click(notice, "ClickButton", "InitNotice/Confirm");
         Assert.False(notice.activeSelf);
         Assert.Equal(ControlUIPanel.SceneState.SETTING, panel.CurrSceneState);
         Assert.True(sdm.GetLockedStage(2, 7));
         Assert.False(sdm.GetLockedStage(1, 1));
         Assert.False(sdm.IsUnLockTheme(2));
         Assert.Equal((1, 1), (gc.ThemeLevel, gc.stageLevel));
-        Assert.Equal(("icon_mansion01_touch", "unknown_mansion02"), (Sprite(made["Theme1Button"]), Sprite(made["Theme2Button"])));
+        Assert.Equal(("icon_mansion01_touch", "unknown_mansion02"), (Sprite(Part("ControlUIPanels/ThemePanel/Theme1Button")), Sprite(Part("ControlUIPanels/ThemePanel/Theme2Button"))));
     }
 
     [Fact]
     public void J11_QuitGame()
     {
-        string save = TestGame.NewSaveFolder();
-        Open(save, pad: true);
+        Open(pad: true);
+        string save = Application.persistentDataPath;
         GameContext gc = GameContext.GetInstance;
         GameObject notice = panel.QuitNotice;
-        RoomsTitle title = made["TitlePanel"].GetComponent<RoomsTitle>();
+        RoomsTitle title = Part("TitlePanel").GetComponent<RoomsTitle>();
 
         title.OnClick_QuitGame();
         EngineDriver.Frames(20);
         Assert.Equal(ControlUIPanel.SceneState.NOTICE, panel.CurrSceneState);
-        Assert.Equal("Do you really want to quit?", made["ControlUIPanels/QuitNotice/Quit"].GetComponent<UILabel>().text);
-        Assert.Equal("popup_btn_touch", Sprite(made["ControlUIPanels/QuitNotice/QuitCancel"]));
+        Assert.Equal("Do you really want to quit?", Part("QuitNotice/Quit").GetComponent<UILabel>().text);
+        Assert.Equal("popup_btn_touch", Sprite(Part("QuitNotice/QuitCancel")));
 
-        Click(notice, "ClickButton", "ControlUIPanels/QuitNotice/QuitCancel");
+        Click(notice, "ClickButton", "QuitNotice/QuitCancel");
         Assert.False(notice.activeSelf);
         Assert.Equal(ControlUIPanel.SceneState.MAIN, panel.CurrSceneState);
-        Assert.True(made["TitlePanel/Copyright"].activeSelf);
+        Assert.True(Part("TitlePanel/Copyright").activeSelf);
         Assert.True(gc.UIButtonController.ButtonEnabled);
         Assert.False(EngineDriver.QuitRequested);
 
         title.OnClick_QuitGame();
         EngineDriver.Frames(20);
         SaveDataManager.GetInstance.SetThemeOpen(3);
-        DPad("6th axis", -1f);
-        Assert.Equal("popup_btn_touch", Sprite(made["ControlUIPanels/QuitNotice/QuitConfirm"]));
-        Tap(KeyCode.JoystickButton0);
+        Menu.Axis("6th axis", -1f, 2);
+        Assert.Equal("popup_btn_touch", Sprite(Part("QuitNotice/QuitConfirm")));
+        Menu.Pad(KeyCode.JoystickButton0, 2);
         Assert.True(EngineDriver.QuitRequested);
 
         TestGame.Boot(save);
@@ -300,24 +248,24 @@ public class MenuOptionsTests
     [Fact]
     public void J12_TrophyCabinet()
     {
-        Open(TestGame.NewSaveFolder(), pad: true, booted: () => SaveDataManager.GetInstance.SetTrophyGetState(2));
+        Open(pad: true, booted: () => SaveDataManager.GetInstance.SetTrophyGetState(2));
         GameContext gc = GameContext.GetInstance;
         Assert.Equal(new[] { false, false, true, false }, cabinet.l_trophies.GetRange(0, 4).ConvertAll(t => t.isActive).ToArray());
         Assert.Same(cabinet.l_trophies[2].mat_active, cabinet.l_trophies[2].renderer.material);
 
         panel.SetSceneState(ControlUIPanel.SceneState.TROPHY);
         cabinet.ShowTrophyDisplay();
-        Tap(KeyCode.JoystickButton0);
+        Menu.Pad(KeyCode.JoystickButton0, 2);
         Assert.True(cabinet.trophyShadow_F.activeSelf);
         Assert.Equal((gc.trophyData.trophyTexts[1][0], "Collect 30 golden puzzle pieces."), (cabinet.Text_TrophyName.text, cabinet.Text_TrophyDesc.text));
 
-        Tap(KeyCode.JoystickButton0);
+        Menu.Pad(KeyCode.JoystickButton0, 2);
         Assert.False(cabinet.trophyShadow_F.activeSelf);
         Assert.False(cabinet.Text_TrophyDesc.gameObject.activeSelf);
 
-        DPad("6th axis", 1f);
-        DPad("6th axis", 1f);
-        Tap(KeyCode.JoystickButton0);
+        Menu.Axis("6th axis", 1f, 2);
+        Menu.Axis("6th axis", 1f, 2);
+        Menu.Pad(KeyCode.JoystickButton0, 2);
         Assert.Equal((gc.trophyData.trophyTexts[3][0], gc.trophyData.trophyTexts[3][2]), (cabinet.Text_TrophyName.text, cabinet.Text_TrophyDesc.text));
         Assert.StartsWith("You collected", cabinet.Text_TrophyDesc.text);
     }
