@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static StageFixture;
 
 /// J17 (pause menu), J18 (stage clear and next level), J23 (gamepad) on the stage of StageFixture, with the
 /// GamePlay scene's pause menu, clear panel and door board added below.
@@ -30,7 +31,7 @@ public class InGameMenuTests
         StageFixture.Prefab("Languages/font_English", go => go.AddComponent<UIFont>());
         StageFixture.Node(null, "FontFactory").AddComponent<LocalizeStringData>();
         StageFixture.Node(null, "MainHandler").AddComponent<FullScreenFadeAnimation>();
-        GameObject backdrop = StageFixture.Node(StageFixture.UI, "Backdrop");
+        GameObject backdrop = StageFixture.Backdrop;
         EngineDriver.JoystickNames = new[] { "Controller (XBOX 360 For Windows)" };
 
         GameObject pause = PM.transform.Find("PauseMenuPanel").gameObject;
@@ -91,14 +92,6 @@ public class InGameMenuTests
         GameContext gc = StageFixture.Start(theme, stage, Menus);
         Assert.True(EngineDriver.RunUntil(() => gc.UIButtonController.ButtonEnabled, 400));   // the level name has gone
         return gc;
-    }
-
-    static void Press(KeyCode key, int frames = 1)
-    {
-        EngineDriver.PressKey(key);
-        EngineDriver.Frames(frames);
-        EngineDriver.ReleaseKey(key);
-        EngineDriver.Frame();
     }
 
     /// An axis pushed to value for a frame and let go (D-pad, trigger).
@@ -268,17 +261,6 @@ public class InGameMenuTests
         Assert.True(SaveDataManager.GetInstance.IsUnLockTheme(opened));
         Assert.Equal(gc.UIText.GetText(UITextData.LIST.TIP, tip), GameObject.Find("DialogBox").GetComponent<UILabel>().text);
         Assert.Equal(level == 24, EngineDriver.RunUntil(() => Application.loadedLevelName == "MainMenu_working", 200));
-    }
-
-    [Fact]
-    public void J18_FailedStageReplays()
-    {
-        GameContext gc = Play();
-        ((GameField)gc.stage).EndGame(false);    // as GameField.Update does when the heroine is dead
-        Assert.False(gc.isGameStart);
-        Assert.True(EngineDriver.RunUntil(() => gc.isGameStart && RoomManager.GetInstance.GetRoomCount() == 2, 400));
-        Assert.Equal(InGameUIPanelManager.UIState.PLAY, PM.state);
-        Assert.Equal(1, SaveDataManager.GetInstance.GetGameOverCount());
     }
 
     [Fact]

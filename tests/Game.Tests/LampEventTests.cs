@@ -9,16 +9,6 @@ public class LampEventTests
 
     static Room RoomAt(int x, int y) => RoomManager.GetInstance.GetRoom(x, y);
 
-    /// <summary>Clicks a move arrow of the heroine's room once it shows, and waits until the room has slid.</summary>
-    static void MoveRoom(Room room, RoomUIArrow.TYPEARROW dir)
-    {
-        RoomUIArrow arrow = StageFixture.Arrow(room, dir);
-        Assert.True(EngineDriver.RunUntil(() => arrow.gameObject.activeSelf, 300));
-        int x = room.positionX;
-        StageFixture.Click(arrow.transform.position);
-        Assert.True(EngineDriver.RunUntil(() => room.positionX != x && !room.isMove, 300));
-    }
-
     [Fact]
     public void J19_LampMapView()
     {
@@ -73,8 +63,8 @@ public class LampEventTests
         Room room = RoomAt(0, 0);
         Assert.False(Bubble.enabled);
 
-        MoveRoom(room, RoomUIArrow.TYPEARROW.MOVE_RIGHT);     // event 1's trigger before event 0: nothing
-        MoveRoom(room, RoomUIArrow.TYPEARROW.MOVE_LEFT);
+        StageFixture.MoveRoom(room, RoomUIArrow.TYPEARROW.MOVE_RIGHT);     // event 1's trigger before event 0: nothing
+        StageFixture.MoveRoom(room, RoomUIArrow.TYPEARROW.MOVE_LEFT);
         EngineDriver.Frames(10);
         Assert.False(Bubble.enabled);
 
@@ -83,7 +73,7 @@ public class LampEventTests
         Assert.Equal("Where am I? These rooms look like pieces of a puzzle.", Bubble.text);
         Assert.True(EngineDriver.RunUntil(() => !Bubble.enabled, 300));
 
-        MoveRoom(room, RoomUIArrow.TYPEARROW.MOVE_RIGHT);
+        StageFixture.MoveRoom(room, RoomUIArrow.TYPEARROW.MOVE_RIGHT);
         Assert.True(EngineDriver.RunUntil(() => Bubble.enabled, 60));
         Assert.Equal("The rooms slide! A room next to the empty space can be moved there.", Bubble.text);
         Assert.True(EngineDriver.RunUntil(() => Bubble.text.StartsWith("So that is how it works."), 300));
@@ -97,7 +87,6 @@ public class LampEventTests
         Assert.True(EngineDriver.RunUntil(() => Bubble.enabled, 60));
         Assert.True(EngineDriver.RunUntil(() => !Bubble.enabled, 300));  // event 0 done
 
-        StageFixture.Node(null, "Backdrop");                  // the pause menu's restart hides it
         StageFixture.ControlPanels.GetComponent<InGameUIPanelManager>().RestartStage();
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart, 600));
         EngineDriver.Frames(10);

@@ -87,6 +87,19 @@ public static class Menu
             EngineDriver.RegisterResource("Theme0" + i + "_door", Door("Theme0" + i + "_door", i, prefabs));
     }
 
+    /// <summary>The trophy alarm and its hidden parts (shadow, dim, 21 trophies, name, description) under parent.</summary>
+    public static TrophyAlarm Alarm(GameObject parent)
+    {
+        TrophyAlarm alarm = Obj("TrophyAlarm", parent, typeof(TrophyAlarm)).GetComponent<TrophyAlarm>();
+        alarm.trophyShadow_F = Off(Obj("trophyShadow_F", parent));
+        alarm.dim = Off(Obj("dim", parent));
+        for (int i = 0; i < 21; i++) alarm.l_trophies.Add(Off(Obj("alarmTrophy" + i, parent)));
+        alarm.Text_TrophyName = Off(Obj("Text_TrophyName", parent, typeof(UILabel))).GetComponent<UILabel>();
+        alarm.Text_TrophyDesc = Off(Obj("Text_TrophyDesc", parent, typeof(UILabel))).GetComponent<UILabel>();
+        alarm.ps_takeEffect = Obj("ps_takeEffect", parent, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        return alarm;
+    }
+
     static void BuildFactories()
     {
         Obj("FontFactory", null, typeof(LocalizeStringData));
@@ -168,14 +181,7 @@ public static class Menu
         Btn("NextLayer", r, "XBox_RB"); Btn("PrevLayer", r, "XBox_LB");
         Btn("BottomNextLayer", r); Btn("BottomPrevLayer", r);
 
-        TrophyAlarm alarm = Obj("TrophyAlarm", r, typeof(TrophyAlarm)).GetComponent<TrophyAlarm>();
-        alarm.trophyShadow_F = Off(Obj("trophyShadow_F", r));
-        alarm.dim = Off(Obj("dim", r));
-        for (int i = 0; i < 21; i++) alarm.l_trophies.Add(Off(Obj("alarmTrophy" + i, r)));
-        alarm.Text_TrophyName = Off(Obj("Text_TrophyName", r, typeof(UILabel))).GetComponent<UILabel>();
-        alarm.Text_TrophyDesc = Off(Obj("Text_TrophyDesc", r, typeof(UILabel))).GetComponent<UILabel>();
-        alarm.ps_takeEffect = Obj("ps_takeEffect", r, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-
+        Alarm(r);
         GameObject title = Obj("TitlePanel", r, typeof(RoomsTitle), typeof(FullScreenFadeAnimation));
         GameObject t1 = Obj("Title", title, typeof(UIImageButton), typeof(BoxCollider), typeof(UIAnimation));
         t1.GetComponent<BoxCollider>().enabled = false;

@@ -238,10 +238,7 @@ public class RoomObjectTests
     {
         Play(312, F.Map(3, 1, 1, 4, F.Room(0, 0, 0, 0), F.Room(1, 0, 1, 0), F.Room(2, 0, 2, 0, null, (Phone, 4f))),
             HeroCostume.HIGHSCHOOLGIRL, 1);
-        EngineDriver.PressKey(KeyCode.Space);
-        EngineDriver.Frame();
-        EngineDriver.ReleaseKey(KeyCode.Space);
-        EngineDriver.Frame();
+        F.Press(KeyCode.Space);
         F.Click(At(2, 0).GetRoomObject(RoomObject.ObjectType.Phone).transform.position);
         Settle();
         Assert.Same(At(2, 0), Focus);
@@ -253,9 +250,7 @@ public class RoomObjectTests
     {
         Play(313, F.Map(3, 1, 3, 4, F.Room(0, 0, 0, 0), F.Room(2, 0, 2, 0)), HeroCostume.ENGINEER);
         Room selected = At(0, 0);                       // the selector starts on cell 0,0
-        EngineDriver.PressKey(KeyCode.RightArrow);
-        EngineDriver.Frame();
-        EngineDriver.ReleaseKey(KeyCode.RightArrow);
+        F.Press(KeyCode.RightArrow);
         Settle();
         Assert.Equal(1, selected.positionX);
         Assert.Same(At(2, 0), Focus);
@@ -267,9 +262,7 @@ public class RoomObjectTests
         Play(314, F.Map(3, 2, 1, 7, F.Room(0, 0, 0, 0), F.Room(1, 0, 1, 0), F.Room(0, 1, 0, 1), F.Room(2, 1, 2, 1)),
             HeroCostume.SCIENTIST);
         Room mine = Focus, next = At(1, 0), above = At(0, 1), edge = At(2, 1);
-        EngineDriver.PressKey(KeyCode.RightArrow);
-        EngineDriver.Frame();
-        EngineDriver.ReleaseKey(KeyCode.RightArrow);
+        F.Press(KeyCode.RightArrow);
         Settle(200);
         Assert.Equal(new[] { 1, 2, 1, 2 }, new[] { mine.positionX, next.positionX, above.positionX, edge.positionX });
         Assert.Same(mine, Focus);
@@ -296,9 +289,7 @@ public class RoomObjectTests
         Play(223, F.Map(3, 2, 1, 6, locked, neighbour));
         Room mine = At(0, 0), next = At(1, 0);
 
-        EngineDriver.PressKey(KeyCode.UpArrow);         // her own room, up into a free cell
-        EngineDriver.Frame();
-        EngineDriver.ReleaseKey(KeyCode.UpArrow);
+        F.Press(KeyCode.UpArrow);                       // her own room, up into a free cell
         Settle();
         Use(mine, RoomObject.ObjectType.Magnetic);      // the magnet pushes the chained neighbour
 
@@ -329,37 +320,12 @@ public class RoomObjectTests
         F.Add<SkinnedMeshRenderer>(a, mesh + "_LOD1");
     }
 
-    static GameObject Obj(string name, Type type, Action<GameObject> build)
-    {
-        return F.Placeholder("j14_" + name, type, go =>
-        {
-            N(go, "ani").AddComponent<Animation>();
-            N(go, "highlightplane").AddComponent<MeshRenderer>().gameObject.AddComponent<HighlightPlane>();
-            F.Box(go, new Vector3(3, 5, 2), null, "touchObject");
-            build(go);
-        });
-    }
-
-    static GameObject Door(string name, float x)
-    {
-        return F.Placeholder(name, typeof(Door), go =>
-        {
-            go.transform.position = new Vector3(x, -5, 0);
-            GameObject lockMesh = N(go, "lock");
-            F.Add<MeshRenderer>(lockMesh, "lock_LOD0");
-            F.Add<MeshRenderer>(lockMesh, "lock_LOD1");
-            F.Add<Animation>(lockMesh, "lock_ani");
-            N(go, "door_ani").AddComponent<Animation>();
-            F.Box(go, new Vector3(1, 10, 6), "Door");
-        });
-    }
+    static GameObject Obj(string name, Type type, Action<GameObject> build) => F.ObjectPrefab("j14_" + name, type, true, build);
 
     static void Props()
     {
         ObjectFactory f = F.Factory;
         Color[] colors = { Color.white, Color.red };
-        f.RoomComponent[13] = Door("j14_door_R", 8.5f);
-        f.RoomComponent[14] = Door("j14_door_L", -8.5f);
         f.RoomsObject[0] = Obj("bomb", typeof(Bomb), go =>
         {
             go.transform.Find("ani").GetComponent<Animation>().GetClip("stand").length = 1;
@@ -425,14 +391,6 @@ public class RoomObjectTests
         // Scene templates of the costume arrows, cloned by Stage for the engineer and the scientist.
         foreach (var a in new[] { ("Left", RoomUIArrow.TYPEARROW.MOVE_LEFT), ("Right", RoomUIArrow.TYPEARROW.MOVE_RIGHT),
             ("Up", RoomUIArrow.TYPEARROW.MOVE_UP), ("Down", RoomUIArrow.TYPEARROW.MOVE_DOWN) })
-        {
-            GameObject arrow = F.Node(null, "Arrow_" + a.Item1, 5000, 0, 0);
-            arrow.SetActive(false);
-            foreach (string n in new[] { "arrow1", "arrow2", "circle", "highlightplane" })
-                N(arrow, n).AddComponent<MeshRenderer>();
-            F.Box(arrow, new Vector3(3, 3, 1));
-            arrow.AddComponent<RoomUIArrow>().arrowType = a.Item2;
-            arrow.SetActive(true);
-        }
+            F.ArrowObject(null, a.Item2, 5000, 0, "Arrow_" + a.Item1);
     }
 }

@@ -219,7 +219,7 @@ public class SaveTests
         Assert.Empty(gc.trophyData.RefreshTrophyGetState());
         Assert.Equal(1, sdm.GetTrophyGetState()[13]);
 
-        TrophyAlarm alarm = NewAlarm();
+        TrophyAlarm alarm = Menu.Alarm(null);
         EngineDriver.Frame();
         List<bool> calls = new List<bool>();
         alarm.InvokeTrophyAlarm(new List<int> { 13, 0 }, calls.Add, true);
@@ -259,21 +259,8 @@ public class SaveTests
         Assert.Equal(new[] { 0, 6, 15, 20 }, gc.trophyData.RefreshTrophyGetState());
 
         List<bool> calls = new List<bool>();
-        NewAlarm().InvokeTrophyAlarm(new List<int>(), calls.Add, false);
+        Menu.Alarm(null).InvokeTrophyAlarm(new List<int>(), calls.Add, false);
         EngineDriver.Frame();
         Assert.Equal(new[] { false }, calls);
-    }
-
-    static TrophyAlarm NewAlarm()
-    {
-        TrophyAlarm alarm = new GameObject("TrophyAlarm").AddComponent<TrophyAlarm>();
-        alarm.trophyShadow_F = new GameObject("trophyShadow_F");
-        alarm.dim = new GameObject("dim");
-        for (int i = 0; i < 21; i++) alarm.l_trophies.Add(new GameObject("Trophy" + i));
-        foreach (GameObject g in alarm.l_trophies.Append(alarm.dim).Append(alarm.trophyShadow_F)) g.SetActive(false);
-        alarm.Text_TrophyName = new GameObject("Text_TrophyName").AddComponent<UILabel>();
-        alarm.Text_TrophyDesc = new GameObject("Text_TrophyDesc").AddComponent<UILabel>();
-        alarm.ps_takeEffect = alarm.gameObject.AddComponent<ParticleSystem>();
-        return alarm;
     }
 }

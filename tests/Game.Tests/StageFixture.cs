@@ -25,13 +25,13 @@ using Xunit;
 /// triggers tagged "Key"; WodenDoll, InappObject), the heroine prefab "HeroCostume/InGame/Ann" with
 /// its "talk_bubble", and the HUD under "UI" (its own camera, "Gear" with InGameUI + EventManager,
 /// "counter", "gear01", "keyHolder", "lamp", "gears_hide_button", "pause", "ItemUsePanel",
-/// "ClickedPoint", "LevelNamePanel", "ControlPanels" with InGameUIPanelManager and the bare inactive
-/// panels "PauseMenuPanel" and "ClearPanel"). Add what a job needs beyond that in setup.
+/// "ClickedPoint", "LevelNamePanel", "Backdrop" (hidden by a restart), "ControlPanels" with
+/// InGameUIPanelManager and the bare inactive panels "PauseMenuPanel" and "ClearPanel"). Add what a job needs beyond that in setup.
 /// </summary>
 static class StageFixture
 {
     public static Camera Cam, UICam;
-    public static GameObject UI, Gear, Counter, ControlPanels, HideButton;
+    public static GameObject UI, Gear, Counter, ControlPanels, HideButton, Backdrop;
     public static ObjectFactory Factory;
     public static FXFactory FX;
 
@@ -104,13 +104,24 @@ static class StageFixture
         EngineDriver.Frame();
     }
 
-    /// <summary>Clicks the room's arrow as the player does and waits until the rooms are at rest.</summary>
+    /// <summary>Clicks the room's arrow once it shows, as the player does, and waits until the room has
+    /// moved and the rooms are at rest.</summary>
     public static void MoveRoom(Room room, RoomUIArrow.TYPEARROW dir)
     {
         RoomUIArrow arrow = Arrow(room, dir);
-        Assert.True(EngineDriver.RunUntil(() => arrow.gameObject.activeSelf, 60), "no " + dir + " arrow");
+        Assert.True(EngineDriver.RunUntil(() => arrow.gameObject.activeSelf, 300), "no " + dir + " arrow");
+        var at = (room.positionX, room.positionY);
         Click(arrow.transform.position);
-        Assert.True(EngineDriver.RunUntil(() => !GameContext.GetInstance.stage.GetEvent(), 60));
+        Assert.True(EngineDriver.RunUntil(() => (room.positionX, room.positionY) != at && !room.isMove && !GameContext.GetInstance.stage.GetEvent(), 300));
+    }
+
+    /// <summary>A key pressed for frames, then released for a frame.</summary>
+    public static void Press(KeyCode key, int frames = 1)
+    {
+        EngineDriver.PressKey(key);
+        EngineDriver.Frames(frames);
+        EngineDriver.ReleaseKey(key);
+        EngineDriver.Frame();
     }
 
     /// <summary>The move or rotate arrow of a room.</summary>
@@ -170,6 +181,16 @@ static class StageFixture
             build?.Invoke(go);
         });
     }
+
+    /// <summary>A room object prefab: the type's component, an Animation child "ani", a "highlightplane" and,
+    /// when touch, a box on "touchObject" that clicks find; build adds the rest.</summary>
+    public static GameObject ObjectPrefab(string name, Type component, bool touch, Action<GameObject> build) => Placeholder(name, component, go =>
+    {
+        Node(go, "ani").AddComponent<Animation>();
+        Node(go, "highlightplane").AddComponent<MeshRenderer>().gameObject.AddComponent<HighlightPlane>();
+        if (touch) Box(go, new Vector3(3, 5, 2), null, "touchObject");
+        build(go);
+    });
 
     static Material NewMaterial() { return new GameObject("material").AddComponent<MeshRenderer>().material; }
 
@@ -254,19 +275,13 @@ static class StageFixture
         for (int i = 0; i < objects.Length; i++)
         {
             int index = i;
-            Factory.RoomsObject[i] = Placeholder("object" + i, objects[i], go =>
+            Factory.RoomsObject[i] = ObjectPrefab("object" + i, objects[i], objects[i] != typeof(Key) && objects[i] != typeof(Exit), go =>
             {
-                Node(go, "ani").AddComponent<Animation>();
-                Node(go, "highlightplane").AddComponent<MeshRenderer>().gameObject.AddComponent<HighlightPlane>();
-                if (go.GetComponent<Key>() != null)
-                {
-                    go.GetComponent<Key>().KeyType = index - 3;
-                    go.transform.position = new Vector3(0, -6, 0);
-                    Node(go, "key_glow_plane").AddComponent<MeshRenderer>();
-                    Box(go, new Vector3(2, 2, 2), "Key", "touchObject", true);
-                }
-                else if (go.GetComponent<Exit>() == null)
-                    Box(go, new Vector3(3, 5, 2), null, "touchObject");
+                if (go.GetComponent<Key>() == null) return;
+                go.GetComponent<Key>().KeyType = index - 3;
+                go.transform.position = new Vector3(0, -6, 0);
+                Node(go, "key_glow_plane").AddComponent<MeshRenderer>();
+                Box(go, new Vector3(2, 2, 2), "Key", "touchObject", true);
             });
         }
         GameObject part = Placeholder("dollpart", typeof(WodenDollParts));
@@ -281,6 +296,7 @@ static class StageFixture
         GameObject lk = Node(go, "lock");
         Add<MeshRenderer>(lk, "lock_LOD0");
         Add<MeshRenderer>(lk, "lock_LOD1");
+        Add<Animation>(lk, "lock_ani");
         Node(go, "door_ani").AddComponent<Animation>();
         Box(go, new Vector3(1, 10, 6), "Door");
     }
@@ -316,9 +332,10 @@ static class StageFixture
         });
     }
 
-    static GameObject ArrowObject(GameObject parent, RoomUIArrow.TYPEARROW type, float x, float y)
+    /// <summary>A room arrow (a clickable box with its meshes and RoomUIArrow), named "arrow_TYPE" unless named.</summary>
+    public static GameObject ArrowObject(GameObject parent, RoomUIArrow.TYPEARROW type, float x, float y, string name = null)
     {
-        GameObject go = Node(parent, "arrow_" + type, x, y, -6);
+        GameObject go = Node(parent, name ?? "arrow_" + type, x, y, -6);
         foreach (string n in new[] { "arrow1", "arrow2", "circle", "highlightplane" })
             Node(go, n).AddComponent<MeshRenderer>();
         Box(go, new Vector3(3, 3, 1));
@@ -438,6 +455,7 @@ static class StageFixture
         finger.AddComponent<Animation>();
         marker.AddComponent<ClickedPoint>();
 
+        Backdrop = Node(UI, "Backdrop");
         ControlPanels = Node(UI, "ControlPanels");
         Node(ControlPanels, "PauseMenuPanel").SetActive(false);
         Node(ControlPanels, "ClearPanel").SetActive(false);
