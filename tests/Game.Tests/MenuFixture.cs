@@ -87,6 +87,19 @@ public static class Menu
             EngineDriver.RegisterResource("Theme0" + i + "_door", Door("Theme0" + i + "_door", i, prefabs));
     }
 
+    /// <summary>The trophy alarm and its hidden parts (shadow, dim, 21 trophies, name, description) under parent.</summary>
+    public static TrophyAlarm Alarm(GameObject parent)
+    {
+        TrophyAlarm alarm = Obj("TrophyAlarm", parent, typeof(TrophyAlarm)).GetComponent<TrophyAlarm>();
+        alarm.trophyShadow_F = Off(Obj("trophyShadow_F", parent));
+        alarm.dim = Off(Obj("dim", parent));
+        for (int i = 0; i < 21; i++) alarm.l_trophies.Add(Off(Obj("alarmTrophy" + i, parent)));
+        alarm.Text_TrophyName = Off(Obj("Text_TrophyName", parent, typeof(UILabel))).GetComponent<UILabel>();
+        alarm.Text_TrophyDesc = Off(Obj("Text_TrophyDesc", parent, typeof(UILabel))).GetComponent<UILabel>();
+        alarm.ps_takeEffect = Obj("ps_takeEffect", parent, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        return alarm;
+    }
+
     static void BuildFactories()
     {
         Obj("FontFactory", null, typeof(LocalizeStringData));
@@ -168,14 +181,7 @@ public static class Menu
         Btn("NextLayer", r, "XBox_RB"); Btn("PrevLayer", r, "XBox_LB");
         Btn("BottomNextLayer", r); Btn("BottomPrevLayer", r);
 
-        TrophyAlarm alarm = Obj("TrophyAlarm", r, typeof(TrophyAlarm)).GetComponent<TrophyAlarm>();
-        alarm.trophyShadow_F = Off(Obj("trophyShadow_F", r));
-        alarm.dim = Off(Obj("dim", r));
-        for (int i = 0; i < 21; i++) alarm.l_trophies.Add(Off(Obj("alarmTrophy" + i, r)));
-        alarm.Text_TrophyName = Off(Obj("Text_TrophyName", r, typeof(UILabel))).GetComponent<UILabel>();
-        alarm.Text_TrophyDesc = Off(Obj("Text_TrophyDesc", r, typeof(UILabel))).GetComponent<UILabel>();
-        alarm.ps_takeEffect = Obj("ps_takeEffect", r, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-
+        Alarm(r);
         GameObject title = Obj("TitlePanel", r, typeof(RoomsTitle), typeof(FullScreenFadeAnimation));
         GameObject t1 = Obj("Title", title, typeof(UIImageButton), typeof(BoxCollider), typeof(UIAnimation));
         t1.GetComponent<BoxCollider>().enabled = false;
@@ -190,12 +196,13 @@ public static class Menu
     /// <summary>
     /// Boots over a fresh save, lets the test set the save, then runs the loading screen into the
     /// menu as on a first start, and waits until the title has settled (state MAIN). extend adds
-    /// to the menu scene (under its root) before the scene wakes up.
+    /// to the menu scene (under its root) before the scene wakes up; the save folder is
+    /// Application.persistentDataPath.
     /// </summary>
-    public static GameContext Open(Action<SaveDataManager, GameContext> save = null, Action<GameObject> extend = null)
+    public static GameContext Open(Action<SaveDataManager, GameContext> save = null, Action<GameObject> extend = null, SystemLanguage language = SystemLanguage.English)
     {
         Console.SetOut(log = new System.IO.StringWriter());
-        GameContext gc = TestGame.Boot(TestGame.NewSaveFolder());
+        GameContext gc = TestGame.Boot(TestGame.NewSaveFolder(), language);
         save?.Invoke(SaveDataManager.GetInstance, gc);
         gc.ThemeLevel = 1; gc.stageLevel = 1;
         RegisterPrefabs();
@@ -235,10 +242,13 @@ public static class Menu
     public const KeyCode A = KeyCode.JoystickButton0, B = KeyCode.JoystickButton1, LB = KeyCode.JoystickButton4, RB = KeyCode.JoystickButton5;
 
     /// <summary>A trigger pulled and let go: -1 is RT, 1 is LT (the "3rd axis").</summary>
-    public static void Trigger(float value, int settle = 20)
+    public static void Trigger(float value, int settle = 20) => Axis("3rd axis", value, settle);
+
+    /// <summary>A gamepad axis pushed for a frame and let go ("6th axis" D-pad -1 left / 1 right, "7th axis" -1 down).</summary>
+    public static void Axis(string axis, float value, int settle = 20)
     {
-        EngineDriver.SetAxis("3rd axis", value); EngineDriver.Frame();
-        EngineDriver.SetAxis("3rd axis", 0); EngineDriver.Frames(settle);
+        EngineDriver.SetAxis(axis, value); EngineDriver.Frame();
+        EngineDriver.SetAxis(axis, 0); EngineDriver.Frames(settle);
     }
 
     /// <summary>A left click on the point of the world, through the main camera.</summary>
