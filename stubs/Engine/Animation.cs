@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1 }
+    public enum WrapMode { Once = 1 }
 
     public class AnimationClip : Object
     {
@@ -27,11 +27,11 @@ namespace UnityEngine
         public float length => clip.length;
         static float Now => Time.time;
 
-        float End => length <= 0 ? start : spd == 0 ? float.PositiveInfinity : start + (spd > 0 ? length - t0 : t0) / Math.Abs(spd);
+        float End => start + (spd > 0 ? length - t0 : t0) / Math.Abs(spd);
 
         void Sync()
         {
-            if (run && Now >= End) { t0 = length <= 0 || spd < 0 ? 0 : length; run = false; done = true; }
+            if (run && Now >= End) { t0 = spd < 0 ? 0 : length; run = false; done = true; }
         }
 
         internal bool Playing { get { Sync(); return run; } }
@@ -76,7 +76,7 @@ namespace UnityEngine
         public AnimationClip clip
         {
             get { return defaultClip; }
-            set { defaultClip = value; if (value != null && !states.ContainsKey(value.name)) states[value.name] = new AnimationState(value); }
+            set { defaultClip = value; if (!states.ContainsKey(value.name)) states[value.name] = new AnimationState(value); }
         }
 
         // Every name has a state; one not set up gets a clip of length 0.
@@ -92,24 +92,22 @@ namespace UnityEngine
 
         public AnimationClip GetClip(string name) => this[name].clip;
 
-        public bool Play(string animation)
+        public void Play(string animation)
         {
             AnimationState s = this[animation];
             foreach (AnimationState o in states.Values) if (o != s) o.Stop();
             s.Begin(Time.time, false);
-            return true;
         }
 
         public void CrossFade(string animation) => Play(animation);
 
         // Starts when everything now playing has ended.
-        public AnimationState CrossFadeQueued(string animation)
+        public void CrossFadeQueued(string animation)
         {
             float at = Time.time;
             foreach (AnimationState o in states.Values) at = Math.Max(at, o.EndTime);
             AnimationState s = this[animation];
             s.Begin(at, s.Playing);
-            return s;
         }
 
         public void Rewind(string animation) { this[animation].time = 0; }

@@ -13,7 +13,7 @@ namespace UnityEngine
     public static class Application
     {
         internal static string level = "", persistent = "";
-        internal static readonly List<KeyValuePair<string, AsyncOperation>> queued = new List<KeyValuePair<string, AsyncOperation>>();
+        internal static readonly List<(string name, bool additive, AsyncOperation op)> queued = new List<(string, bool, AsyncOperation)>();
         internal static readonly List<string> endOfFrameLoads = new List<string>();
         static readonly byte[] blankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR42mNgAAIAAAUAAen63NgAAAAASUVORK5CYII=");
@@ -32,25 +32,24 @@ namespace UnityEngine
         }
 
         /// Both async forms finish at the start of the next frame, in the order they were asked for.
-        public static AsyncOperation LoadLevelAsync(string name) { return Queue(name); }
-        public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Queue("+" + name); }
+        public static AsyncOperation LoadLevelAsync(string name) { return Queue(name, false); }
+        public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Queue(name, true); }
 
-        static AsyncOperation Queue(string key)
+        static AsyncOperation Queue(string name, bool additive)
         {
             AsyncOperation op = new AsyncOperation();
-            queued.Add(new KeyValuePair<string, AsyncOperation>(key, op));
+            queued.Add((name, additive, op));
             return op;
         }
 
         internal static void RunQueued()
         {
-            KeyValuePair<string, AsyncOperation>[] due = queued.ToArray();
+            var due = queued.ToArray();
             queued.Clear();
             foreach (var q in due)
             {
-                bool additive = q.Key.StartsWith("+");
-                PerformLoad(additive ? q.Key.Substring(1) : q.Key, additive);
-                q.Value.isDone = true;
+                PerformLoad(q.name, q.additive);
+                q.op.isDone = true;
             }
         }
 
@@ -79,11 +78,7 @@ namespace UnityEngine
         }
 
         /// Nothing is rendered: writes a blank 1x1 PNG at the path.
-        public static void CaptureScreenshot(string filename)
-        {
-            try { File.WriteAllBytes(filename, blankPng); }
-            catch (Exception e) { Debug.LogError("CaptureScreenshot: " + e.Message); }
-        }
+        public static void CaptureScreenshot(string filename) { File.WriteAllBytes(filename, blankPng); }
     }
 
     public static class Resources
@@ -95,7 +90,7 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             Object o;
-            if (assets.TryGetValue(path, out o) && o != null) return o;
+            if (assets.TryGetValue(path, out o)) return o;
             if (blanks.TryGetValue(path, out o)) return o;
             return blanks[path] = new GameObject(path.Substring(path.LastIndexOf('/') + 1), true);
         }
@@ -103,11 +98,11 @@ namespace UnityEngine
         public static Object[] LoadAll(string path)
         {
             string folder = path.TrimEnd('/') + "/";
-            return assets.Where(a => a.Key.StartsWith(folder, StringComparison.OrdinalIgnoreCase) && a.Value != null)
+            return assets.Where(a => a.Key.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
                 .OrderBy(a => a.Key, StringComparer.OrdinalIgnoreCase).Select(a => a.Value).ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+        public static void UnloadUnusedAssets() { }
     }
 
     /// Kept in memory until EngineDriver.Reset.
@@ -126,13 +121,12 @@ namespace UnityEngine
         public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
     }
 
-    /// Seeded the same on every Reset, so runs repeat.
+    /// Seeded with 0 on every Reset, so runs repeat.
     public static class Random
     {
-        internal static int seedValue;
         internal static System.Random rng = new System.Random(0);
-        public static int seed { get { return seedValue; } }
-        public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+        public static int seed { get { return 0; } }
+        public static int Range(int min, int max) { return rng.Next(min, max); }
     }
 
     /// Layer names from one fixed table: the built-in ones and those the game uses.
@@ -140,7 +134,7 @@ namespace UnityEngine
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "",
                                            "character", "room", "touchObject", "wodenDoll", "UI3" };
-        public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName); }
+        public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
         public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
     }
 }

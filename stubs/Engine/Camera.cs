@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; }
+        public static bool fullScreen { get; private set; }
         public static bool showCursor { get; set; } = true;
 
         static Screen()
@@ -31,13 +31,8 @@ namespace UnityEngine
         {
             get
             {
-                Resolution best = new Resolution { width = width, height = height };
-                Resolution[] all = EngineDriver.Resolutions;
-                if (all != null && all.Length > 0)
-                {
-                    best = all[0];
-                    foreach (Resolution r in all) if (r.width * r.height > best.width * best.height) best = r;
-                }
+                Resolution best = EngineDriver.Resolutions[0];
+                foreach (Resolution r in EngineDriver.Resolutions) if (r.width * r.height > best.width * best.height) best = r;
                 return best;
             }
         }
@@ -49,12 +44,11 @@ namespace UnityEngine
     {
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float near { get => nearClipPlane; set => nearClipPlane = value; }
-        public float far { get => farClipPlane; set => farClipPlane = value; }
-        public RenderTexture targetTexture { get; set; }
+        public float nearClipPlane { get; } = 0.3f;
+        public float farClipPlane { get; } = 1000f;
+        public float near => nearClipPlane;
+        public float far => farClipPlane;
+        public RenderTexture targetTexture { get; }
 
         /// The first enabled camera tagged "MainCamera" on an active object, else the first enabled camera.
         public static Camera main
@@ -76,8 +70,8 @@ namespace UnityEngine
 
         public bool RenderToCubemap(Cubemap cubemap, int faceMask) => true;
 
-        float Aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
-        float TanHalf => MathF.Tan(fieldOfView * MathF.PI / 360f);
+        float Aspect => (float)Screen.width / Screen.height;
+        static readonly float TanHalf = MathF.Tan(MathF.PI / 6f);   // a perspective camera sees 60 degrees vertically
 
         // Camera-space point of a screen point at view depth z.
         Vector3 Local(Vector3 p, float z)
@@ -106,7 +100,6 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 l = Quaternion.Inverse(t.rotation) * (position - t.position);
             float hh = orthographic ? orthographicSize : TanHalf * l.z;
-            if (hh == 0) hh = 1e-6f;
             return new Vector3((l.x / (hh * Aspect) + 1f) * 0.5f * Screen.width, (l.y / hh + 1f) * 0.5f * Screen.height, l.z);
         }
     }

@@ -4,28 +4,23 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        // World box: centre, half extents, rotation. False when the collider has no box shape.
-        internal virtual bool Box(out Vector3 c, out Vector3 h, out Quaternion r)
-        {
-            c = h = Vector3.zero; r = Quaternion.identity; return false;
-        }
+        // World box: centre, half extents, rotation.
+        internal abstract void Box(out Vector3 c, out Vector3 h, out Quaternion r);
 
         public Bounds bounds
         {
             get
             {
-                if (!Box(out Vector3 c, out Vector3 h, out Quaternion r)) return new Bounds(transform.position, Vector3.zero);
+                Box(out Vector3 c, out Vector3 h, out Quaternion r);
                 Vector3 e = Vector3.zero;
                 for (int i = 0; i < 3; i++)
                     for (int j = 0; j < 3; j++) e[j] += Math.Abs(Axis(r, i)[j]) * h[i];
-                return new Bounds(c, e * 2f);
+                return new Bounds(c, e);
             }
         }
 
@@ -48,7 +43,7 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
 
-        internal override bool Box(out Vector3 c, out Vector3 h, out Quaternion r)
+        internal override void Box(out Vector3 c, out Vector3 h, out Quaternion r)
         {
             Transform t = transform;
             Vector3 s = t.lossyScale;
@@ -56,15 +51,12 @@ namespace UnityEngine
             c = t.position + r * Vector3.Scale(center, s);
             Vector3 sz = Vector3.Scale(size, s);
             h = new Vector3(Math.Abs(sz.x), Math.Abs(sz.y), Math.Abs(sz.z)) * 0.5f;
-            return true;
         }
     }
 
     public class ControllerColliderHit
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Vector3 point { get; internal set; }
     }
 
     // The capsule is taken as its upright bounding box.
@@ -75,7 +67,7 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         List<Collider> triggers = new List<Collider>();
 
-        internal override bool Box(out Vector3 c, out Vector3 h, out Quaternion r)
+        internal override void Box(out Vector3 c, out Vector3 h, out Quaternion r)
         {
             Transform t = transform;
             Vector3 s = t.lossyScale;
@@ -83,7 +75,6 @@ namespace UnityEngine
             h = new Vector3(rad, Math.Max(height * Math.Abs(s.y) * 0.5f, rad), rad);
             c = t.position + t.rotation * Vector3.Scale(center, s);
             r = Quaternion.identity;
-            return true;
         }
 
         bool Mine(Collider col)
@@ -94,7 +85,7 @@ namespace UnityEngine
         }
 
         // Moves by motion, stopping at the first solid collider the swept box would enter.
-        public CollisionFlags Move(Vector3 motion)
+        public void Move(Vector3 motion)
         {
             const float eps = 1e-4f;
             float len = motion.magnitude, best = len;
@@ -105,24 +96,17 @@ namespace UnityEngine
             if (len > 0)
                 foreach (Collider col in all)
                 {
-                    if (col.isTrigger || Mine(col) || !col.Box(out Vector3 c, out Vector3 h, out Quaternion r)) continue;
+                    if (col.isTrigger || Mine(col)) continue;
+                    col.Box(out Vector3 c, out Vector3 h, out Quaternion r);
                     // Boxes the controller already overlaps at the start are ignored, so it can leave them.
                     if (Physics.Slab(c0, dir, c, Grow(h, hc, r), r, eps, out float t0, out float t1) && t0 >= -eps && t0 < best && t1 > eps)
                     { best = Math.Max(t0, 0); hit = col; }
                 }
             transform.position = transform.position + dir * best;
             Box(out Vector3 c1, out _, out _);
-            CollisionFlags flags = CollisionFlags.None;
             if (hit != null)
-            {
-                float hor = new Vector3(motion.x, 0, motion.z).magnitude;
-                flags = Math.Abs(motion.y) > hor ? (motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above) : CollisionFlags.Sides;
-                hit.Box(out Vector3 hcn, out Vector3 hh, out Quaternion hr);
-                var info = new ControllerColliderHit { collider = hit, point = Physics.Closest(c1, hcn, hh, hr) };
-                gameObject.SendMessage("OnControllerColliderHit", info, SendMessageOptions.DontRequireReceiver);
-            }
+                gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = hit }, SendMessageOptions.DontRequireReceiver);
             UpdateTriggers(all, c1, hc);
-            return flags;
         }
 
         void UpdateTriggers(List<Collider> all, Vector3 c1, Vector3 hc)
@@ -130,7 +114,8 @@ namespace UnityEngine
             var now = new List<Collider>();
             foreach (Collider col in all)
             {
-                if (!col.isTrigger || Mine(col) || !col.Box(out Vector3 c, out Vector3 h, out Quaternion r)) continue;
+                if (!col.isTrigger || Mine(col)) continue;
+                col.Box(out Vector3 c, out Vector3 h, out Quaternion r);
                 Vector3 l = Quaternion.Inverse(r) * (c1 - c), e = Grow(h, hc, r);
                 if (Math.Abs(l.x) < e.x && Math.Abs(l.y) < e.y && Math.Abs(l.z) < e.z) now.Add(col);
             }
@@ -144,8 +129,8 @@ namespace UnityEngine
 
         void Tell(Collider other, string message)
         {
-            if (this != null) gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
-            if (other != null) other.gameObject.SendMessage(message, this, SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            other.gameObject.SendMessage(message, this, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (lifecycle, Invoke, coroutines).
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -9,7 +8,7 @@ namespace UnityEngine
         internal GameObject go;
 
         public GameObject gameObject { get { return go; } }
-        public Transform transform { get { return go?.tr; } }
+        public Transform transform { get { return go.tr; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public Renderer renderer { get { return go.GetComponent<Renderer>(); } }
         public Collider collider { get { return go.GetComponent<Collider>(); } }
@@ -37,12 +36,7 @@ namespace UnityEngine
         public bool enabled
         {
             get { return on; }
-            set
-            {
-                if (on == value) return;
-                on = value;
-                if (!(go is null) && !destroyed) EngineLoop.Sync(this);
-            }
+            set { if (on != value) { on = value; EngineLoop.Sync(this); } }
         }
 
         internal bool Runnable { get { return live && !destroyed && !doomed && go.Live; } }
@@ -66,9 +60,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, false);
-            if (m is null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return EngineLoop.StartRoutine(this, m.Invoke(this, m.GetParameters().Length == 1 ? new object[1] : null) as IEnumerator, methodName);
+            return EngineLoop.StartRoutine(this, (IEnumerator)EngineLoop.FindMethod(GetType(), methodName, false).Invoke(this, null), methodName);
         }
 
         public void StopCoroutine(string methodName)

@@ -30,11 +30,11 @@ namespace UnityEngine
             EngineLoop.frame = 0; EngineLoop.inFrame = false;
             Application.level = "";
             Application.persistent = persistentDataPath;
-            if (!string.IsNullOrEmpty(persistentDataPath)) Directory.CreateDirectory(persistentDataPath);
+            Directory.CreateDirectory(persistentDataPath);
             Application.queued.Clear(); Application.endOfFrameLoads.Clear();
             Resources.assets.Clear(); Resources.blanks.Clear(); PlayerPrefs.values.Clear();
             Time.Reset(); Input.Reset();
-            Random.seedValue = 0; Random.rng = new System.Random(0);
+            Random.rng = new System.Random(0);
             SystemLanguage = SystemLanguage.English; Resolutions = DefaultResolutions(); JoystickNames = new string[0];
             SceneLoaded = null; QuitRequested = false; LoadedScenes.Clear();
             OnReset?.Invoke();
@@ -103,7 +103,7 @@ namespace UnityEngine
         public static void RegisterResource(string path, Object asset)
         {
             Resources.assets[path] = asset;
-            GameObject g = asset as GameObject ?? (asset as Component)?.go;
+            GameObject g = asset as GameObject;
             if (g is null || g.isAsset) return;
             g.tr.SetParentRaw(null);
             foreach (GameObject x in EngineLoop.Hierarchy(g)) { x.isAsset = true; EngineLoop.objects.Remove(x); }
@@ -202,9 +202,9 @@ namespace UnityEngine
                         objects.Remove(x);
                     }
                 }
-                else if (o is Transform) Debug.LogError("Can't destroy Transform component of '" + o.name + "'.");
-                else if (o is Component c)
+                else
                 {
+                    Component c = (Component)o;
                     if (c is Behaviour b)
                     {
                         if (b.live) { b.live = false; Call(b, "OnDisable", null, false); }
@@ -213,7 +213,6 @@ namespace UnityEngine
                     c.destroyed = true;
                     c.go.comps.Remove(c);
                 }
-                else o.destroyed = true;
             }
             finally { dying.Remove(o); }
         }
@@ -226,7 +225,7 @@ namespace UnityEngine
             for (Type x = t; !(x is null) && x != typeof(MonoBehaviour) && x != typeof(Behaviour) && x != typeof(Component) && best is null; x = x.BaseType)
                 foreach (MethodInfo m in x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
+                    if (m.Name != name) continue;
                     int n = m.GetParameters().Length;
                     if (n == (withArg ? 1 : 0)) { best = m; break; }
                     if (n <= 1 && best is null) best = m;
@@ -257,7 +256,6 @@ namespace UnityEngine
 
         internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string method)
         {
-            if (routine is null) return null;
             if (owner.destroyed || !owner.go.Live)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
@@ -287,7 +285,6 @@ namespace UnityEngine
             if (endOfFrame || frame <= co.frame) return false;
             if (co.wait is WaitForSeconds) return Time.now + 1e-5 >= co.resumeAt;
             if (co.wait is Coroutine sub) return sub.done;
-            if (co.wait is AsyncOperation op) return op.isDone;
             return true;
         }
 
@@ -309,7 +306,7 @@ namespace UnityEngine
                 if (p.owner.destroyed) { invokes.Remove(p); continue; }
                 if (frame <= p.frame || Time.now + 1e-5 < p.at) continue;
                 invokes.Remove(p);
-                if (!Call(p.owner, p.method, null, false)) Debug.LogError("Trying to Invoke method: " + p.method + " couldn't be called.");
+                Call(p.owner, p.method, null, false);
             }
         }
     }
@@ -320,7 +317,7 @@ namespace UnityEngine
     {
         static readonly Assembly engine = typeof(Object).Assembly;
 
-        internal static Dictionary<Object, Object> CloneHierarchy(GameObject src, Vector3 position, Quaternion rotation)
+        internal static GameObject CloneHierarchy(GameObject src, Vector3 position, Quaternion rotation)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<GameObject> made = new List<GameObject>();
@@ -333,7 +330,7 @@ namespace UnityEngine
             root.tr.rotation = rotation;
             EngineLoop.objects.AddRange(made);
             EngineLoop.Sync(root);
-            return map;
+            return root;
         }
 
         static GameObject Copy(GameObject s, Transform parent, Dictionary<Object, Object> map, List<GameObject> made,
@@ -385,27 +382,14 @@ namespace UnityEngine
             if (v is Object o) { Object m; return map.TryGetValue(o, out m) ? m : o; }
             if (v is Array a)
             {
-                Type et = a.GetType().GetElementType();
-                if (a.Rank != 1 || et.IsValueType || et == typeof(string)) return a.Clone();
-                Array n = Array.CreateInstance(et, a.Length);
-                for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), map), i);
+                Array n = (Array)a.Clone();
+                if (a.Rank == 1) for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), map), i);
                 return n;
             }
-            if (v is null || !v.GetType().IsGenericType) return v;
-            Type def = v.GetType().GetGenericTypeDefinition();
-            if (def == typeof(List<>))
-            {
-                IList n = (IList)Activator.CreateInstance(v.GetType());
-                foreach (object x in (IList)v) n.Add(Remap(x, map));
-                return n;
-            }
-            if (def == typeof(Dictionary<,>))
-            {
-                IDictionary n = (IDictionary)Activator.CreateInstance(v.GetType(), v.GetType().GetProperty("Comparer").GetValue(v));
-                foreach (DictionaryEntry e in (IDictionary)v) n[e.Key] = Remap(e.Value, map);
-                return n;
-            }
-            return v;
+            if (v is null || !v.GetType().IsGenericType || v.GetType().GetGenericTypeDefinition() != typeof(List<>)) return v;
+            IList list = (IList)Activator.CreateInstance(v.GetType());
+            foreach (object x in (IList)v) list.Add(Remap(x, map));
+            return list;
         }
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
         internal readonly List<Component> comps = new List<Component>();
         internal readonly Transform tr;
         internal bool act = true, isAsset, keep;
-        int lay;
-        string tg = "Untagged";
 
         public GameObject(string name) : this(name, false) { }
 
@@ -29,8 +27,8 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public int layer { get { return lay; } set { lay = value; } }
-        public string tag { get { return tg; } set { tg = value; } }
+        public int layer { get; set; }
+        public string tag { get; set; } = "Untagged";
         public bool activeSelf { get { return act; } }
 
         /// Active itself and through every parent (prefab assets included).
@@ -118,22 +116,16 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// Active scene objects only; "a/b" matches a "b" whose parent is "a" ("/a/b": "a" is a root).
+        /// Active scene objects only; "a/b" matches a "b" whose parent is "a".
         public static GameObject Find(string name)
         {
-            bool rooted = name.StartsWith("/");
-            string[] parts = name.Trim('/').Split('/');
+            string[] parts = name.Split('/');
             foreach (GameObject g in EngineLoop.objects)
             {
                 if (g.destroyed || !g.ActiveChain) continue;
-                Transform t = g.tr;
-                bool match = true;
-                for (int i = parts.Length - 1; i >= 0 && match; i--)
-                {
-                    if (t is null || t.go.objName != parts[i]) match = false;
-                    else if (i > 0) t = t.parentT;
-                }
-                if (match && (!rooted || t.parentT is null)) return g;
+                int i = parts.Length - 1;
+                for (Transform t = g.tr; i >= 0 && !(t is null) && t.go.objName == parts[i]; t = t.parentT) i--;
+                if (i < 0) return g;
             }
             return null;
         }
@@ -141,7 +133,7 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject g in EngineLoop.objects)
-                if (!g.destroyed && g.tg == tag && g.ActiveChain) return g;
+                if (!g.destroyed && g.tag == tag && g.ActiveChain) return g;
             return null;
         }
 

@@ -33,12 +33,12 @@ namespace UnityEngine
         JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton9 = 339
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Stationary, Ended }
 
     public struct Touch
     {
-        public TouchPhase phase { get; internal set; }
-        public Vector2 position { get; internal set; }
+        public TouchPhase phase { get; }
+        public Vector2 position { get; }
     }
 
     /// Keys and mouse buttons are held from the frame after the driver presses them; Down/Up last exactly one frame.
@@ -73,7 +73,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return mouse.up.Contains(button); }
         public static Vector3 mousePosition { get { return mousePos; } }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static string[] GetJoystickNames() { return (string[])EngineDriver.JoystickNames.Clone(); }
+        public static string[] GetJoystickNames() { return EngineDriver.JoystickNames; }
 
         /// No touch screen: always empty.
         public static Touch[] touches { get { return new Touch[0]; } }

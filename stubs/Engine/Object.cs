@@ -13,8 +13,8 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component c && !(c.go is null) ? c.go.objName : objName; }
-            set { if (this is Component c && !(c.go is null)) c.go.objName = value; else objName = value; }
+            get { return this is Component c ? c.go.objName : objName; }
+            set { if (this is Component c) c.go.objName = value; else objName = value; }
         }
 
         public int GetInstanceID() { return id; }
@@ -31,14 +31,6 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-
-        internal Object CloneRaw()
-        {
-            Object o = (Object)MemberwiseClone();
-            o.id = ++nextId;
-            o.destroyed = o.doomed = false;
-            return o;
-        }
 
         /// Deferred to the end of the frame (at once outside a frame); the object stays usable until then.
         public static void Destroy(Object obj)
@@ -82,24 +74,15 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            GameObject g = original as GameObject ?? (original as Component)?.go;
-            return g is null ? Instantiate(original, Vector3.zero, Quaternion.identity)
-                : Instantiate(original, g.transform.position, g.transform.rotation);
+            Transform t = ((GameObject)original).tr;
+            return Instantiate(original, t.position, t.rotation);
         }
 
-        /// A deep copy of the GameObject hierarchy (Awake/OnEnable on the active copies); other objects are copied as they are.
+        /// A deep copy of the GameObject hierarchy (the game only copies GameObjects); Awake/OnEnable run on the active copies.
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             if (IsNull(original)) throw new ArgumentException("The thing you want to instantiate is null.");
-            GameObject g = original as GameObject ?? (original as Component)?.go;
-            if (g is null)
-            {
-                Object copy = original.CloneRaw();
-                copy.objName = original.objName + "(Clone)";
-                return copy;
-            }
-            Dictionary<Object, Object> map = Cloner.CloneHierarchy(g, position, rotation);
-            return map[original];
+            return Cloner.CloneHierarchy((GameObject)original, position, rotation);
         }
     }
 

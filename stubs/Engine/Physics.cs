@@ -17,19 +17,17 @@ namespace UnityEngine
         internal float dist;
         public Collider collider => col;
         public Vector3 point => pt;
-        public float distance => dist;
         public Transform transform => col != null ? col.transform : null;
     }
 
     public struct Bounds
     {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size * 0.5f;
+        Vector3 center, extents;
+        internal Bounds(Vector3 center, Vector3 extents) { this.center = center; this.extents = extents; }
         public bool Contains(Vector3 p)
         {
-            Vector3 d = p - center, e = extents;
-            return Math.Abs(d.x) <= e.x && Math.Abs(d.y) <= e.y && Math.Abs(d.z) <= e.z;
+            Vector3 d = p - center;
+            return Math.Abs(d.x) <= extents.x && Math.Abs(d.y) <= extents.y && Math.Abs(d.z) <= extents.z;
         }
     }
 
@@ -74,7 +72,7 @@ namespace UnityEngine
         }
 
         // Nearest point of an oriented box to p.
-        internal static Vector3 Closest(Vector3 p, Vector3 c, Vector3 h, Quaternion r)
+        static Vector3 Closest(Vector3 p, Vector3 c, Vector3 h, Quaternion r)
         {
             Vector3 l = Quaternion.Inverse(r) * (p - c);
             for (int i = 0; i < 3; i++) l[i] = Math.Clamp(l[i], -h[i], h[i]);
@@ -88,15 +86,15 @@ namespace UnityEngine
             foreach (Collider c in Colliders(mask))
             {
                 // As in Unity, a ray that starts inside a collider does not hit it.
-                if (c.Box(out Vector3 bc, out Vector3 bh, out Quaternion br) && Slab(origin, d, bc, bh, br, 0, out float t0, out _)
-                    && t0 >= 0 && t0 <= maxDistance)
+                c.Box(out Vector3 bc, out Vector3 bh, out Quaternion br);
+                if (Slab(origin, d, bc, bh, br, 0, out float t0, out _) && t0 >= 0 && t0 <= maxDistance)
                     hits.Add(new RaycastHit { col = c, pt = origin + d * t0, dist = t0 });
             }
             hits.Sort((a, b) => a.dist.CompareTo(b.dist));
             return hits;
         }
 
-        /// As in the engine, a miss only clears hitInfo's collider: its point and distance keep the values it held.
+        /// As in the engine, a miss only clears hitInfo's collider: its point keeps the value it held.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = ~0)
         {
             var hits = Cast(ray.origin, ray.direction, distance, layerMask);
@@ -106,17 +104,19 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = ~0) =>
+        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask = ~0) =>
             Cast(ray.origin, ray.direction, distance, layerMask).ToArray();
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = ~0) =>
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask = ~0) =>
             Cast(origin, direction, distance, layerMask).ToArray();
 
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = ~0)
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask)
         {
             foreach (Collider c in Colliders(layerMask))
-                if (c.Box(out Vector3 bc, out Vector3 bh, out Quaternion br) && (Closest(position, bc, bh, br) - position).sqrMagnitude <= radius * radius)
-                    return true;
+            {
+                c.Box(out Vector3 bc, out Vector3 bh, out Quaternion br);
+                if ((Closest(position, bc, bh, br) - position).sqrMagnitude <= radius * radius) return true;
+            }
             return false;
         }
     }

@@ -25,7 +25,6 @@ namespace UnityEngine
     public class Material : Object
     {
         Dictionary<string, object> values = new Dictionary<string, object>();
-        internal Material() { }
 
         internal Material Copy()
         {
@@ -37,7 +36,7 @@ namespace UnityEngine
         T Get<T>(string key, T fallback) => values.TryGetValue(key, out object v) ? (T)v : fallback;
 
         public Shader shader { get; set; }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Color color { set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return Get<Texture>("t_MainTex", null); } set { SetTexture("_MainTex", value); } }
 
         public Color GetColor(string n) => Get("c" + n, Color.white);
@@ -52,18 +51,12 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-        static readonly Dictionary<string, float> globals = new Dictionary<string, float>();
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        static Shader() { EngineDriver.OnReset += () => { globals.Clear(); globalMaximumLOD = int.MaxValue; }; }
+        static Shader() { EngineDriver.OnReset += () => globalMaximumLOD = int.MaxValue; }
 
-        public static Shader Find(string name)
-        {
-            if (!shaders.TryGetValue(name, out Shader s)) shaders[name] = s = new Shader { name = name };
-            return s;
-        }
-
-        public static void SetGlobalFloat(string propertyName, float value) { globals[propertyName] = value; }
+        public static Shader Find(string name) => new Shader { name = name };
+        // Nothing is drawn, so no shader reads a global value.
+        public static void SetGlobalFloat(string propertyName, float value) { }
     }
 
     public class Texture : Object { }
@@ -93,10 +86,10 @@ namespace UnityEngine
         }
     }
 
+    // Nothing is drawn, so no level of detail is ever chosen: the levels are not kept.
     public class LODGroup : Component
     {
-        LOD[] lods = new LOD[0];
-        public void SetLODS(LOD[] scriptingLODs) { lods = scriptingLODs; }
+        public void SetLODS(LOD[] scriptingLODs) { }
         public void RecalculateBounds() { }
     }
 

@@ -4,15 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
         Vector3 lp;
         Quaternion lr = Quaternion.identity;
         Vector3 ls = Vector3.one;
-
-        internal Transform() { }
 
         /// Setting keeps the world position, rotation and scale.
         public Transform parent
@@ -21,7 +19,6 @@ namespace UnityEngine
             set
             {
                 if (ReferenceEquals(value, parentT)) return;
-                for (Transform t = value; !(t is null); t = t.parentT) if (ReferenceEquals(t, this)) return;
                 Vector3 wp = position, wsc = lossyScale;
                 Quaternion wr = rotation;
                 SetParentRaw(value);
@@ -40,7 +37,7 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get { return lp; } set { lp = value; } }
-        public Quaternion localRotation { get { return lr; } set { lr = value; } }
+        public Quaternion localRotation { set { lr = value; } }
         public Vector3 localScale { get { return ls; } set { ls = value; } }
         public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
@@ -56,7 +53,7 @@ namespace UnityEngine
             set { lr = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
 
-        public Vector3 lossyScale { get { return parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls); } }
+        internal Vector3 lossyScale { get { return parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls); } }
 
         public Vector3 forward
         {

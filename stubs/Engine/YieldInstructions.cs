@@ -1,22 +1,20 @@
-// Stand-in for UnityEngine's yield instructions: YieldInstruction, WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation.
+// Stand-in for UnityEngine's yield instructions (WaitForSeconds, WaitForEndOfFrame, Coroutine) and AsyncOperation.
 using System.Collections;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
     /// Waits the given seconds of scaled time (at least one frame).
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     /// Resumes after LateUpdate of the same frame.
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     /// A running coroutine; yielding it waits until it has finished.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -27,8 +25,8 @@ namespace UnityEngine
         internal double resumeAt;
     }
 
-    /// A scene load or unload; yielding it waits until isDone.
-    public class AsyncOperation : YieldInstruction
+    /// A scene load, done when it has been performed.
+    public sealed class AsyncOperation
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0f; } }

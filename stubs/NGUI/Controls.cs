@@ -8,9 +8,8 @@ public class UICamera : MonoBehaviour
 	// Each frame the collider under the mouse, seen through this camera, gives the hovered object.
 	void Update()
 	{
-		Camera cam = camera;
 		RaycastHit hit;
-		hoveredObject = cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.gameObject : null;
+		hoveredObject = Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.gameObject : null;
 	}
 }
 

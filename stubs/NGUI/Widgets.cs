@@ -5,7 +5,7 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
-	public float alpha { get { return color.a; } set { color.a = value; } }
+	public float alpha { set { color.a = value; } }
 
 	// Snaps the widget to whole pixels.
 	public void MakePixelPerfect()

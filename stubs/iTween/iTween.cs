@@ -83,7 +83,7 @@ public class iTween : MonoBehaviour
 		tween.args = args;
 		tween.time = tween.FloatOf("time", 1f);
 		tween.delay = tween.FloatOf("delay", 0f);
-		tween.isLocal = args["islocal"] is bool && (bool)args["islocal"];
+		tween.isLocal = args["islocal"] is true;
 		tween.realTime = Defaults.useRealTime;
 		tween.lastRealTime = Time.realtimeSinceStartup;
 		return tween;
@@ -119,7 +119,7 @@ public class iTween : MonoBehaviour
 		}
 		float p = time <= 0f ? 1f : Math.Min(elapsed / time, 1f);
 		Apply(p);
-		Send("onupdate", kind == Kind.Value ? Lerp(fromValue, toValue, p) : args["onupdateparams"]);
+		Send("onupdate", kind == Kind.Value ? Lerp(fromValue, toValue, p) : null);
 		if (p >= 1f)
 		{
 			Send("oncomplete", args["oncompleteparams"]);

@@ -5,7 +5,7 @@ namespace pumpkin.events
 
 	public class CEvent
 	{
-		public object currentTarget { get; private set; }
+		public object currentTarget { get; }
 		internal CEvent(object target) { currentTarget = target; }
 	}
 }
