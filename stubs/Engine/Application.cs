@@ -133,7 +133,7 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "",
-                                           "character", "room", "touchObject", "wodenDoll", "UI3" };
+                                           "character", "room", "touchObject", "wodenDoll", "UI2", "UI3" };
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
         public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
     }

@@ -12,11 +12,11 @@ public class BootTests
         SaveDataManager.GetInstance.SetScreenRatioState(1);
         SaveDataManager.GetInstance.Save();
 
-        GameContext gc = TestGame.Boot(folder, SystemLanguage.German);
+        GameContext gc = TestGame.Boot(folder, SystemLanguage.Chinese);
 
-        Assert.Equal(LanguageState.German, gc.currentLanguage);
-        Assert.Equal(LanguageState.German, SaveDataManager.GetInstance.GetGameLanguage());
-        Assert.Equal("Spring 1", gc.stageName.GetName(1, 1));
+        Assert.Equal(LanguageState.Chinese_Sim, gc.currentLanguage);
+        Assert.Equal(LanguageState.Chinese_Sim, SaveDataManager.GetInstance.GetGameLanguage());
+        Assert.Equal("春 1", gc.stageName.GetName(1, 1));
         Assert.False(string.IsNullOrEmpty(gc.UIText.GetText(UITextData.LIST.INGAME, (int)UITextData.INGAME.RESUME)));
         Assert.Equal(22, gc.trophyData.trophyTexts.Count);
         Assert.Equal(new[] { "ObjectFactory", "Intro" }, EngineDriver.LoadedScenes.ToArray());
