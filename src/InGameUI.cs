@@ -24,8 +24,8 @@ public class InGameUI : MonoBehaviour {
 	
 	public void StageStart()                        // 스테이지 처음 시작시 초기화처리 
 	{
-        // Each call starts a new coroutine, and Start calls this after InsideMove, so a second
-        // slide-in begins after the one-second wait.
+        // Each call starts a new coroutine; the stage build calls this before Start, whose
+        // slide-in is followed by a second one after the one-second wait.
         StartCoroutine(ResetUI());
         enabled = true;
 		
@@ -69,8 +69,6 @@ public class InGameUI : MonoBehaviour {
 		levelNamePanel.ShowLevelName();
 
 		InsideMove();
-
-        StageStart();
 	}
 	
 	// Update is called once per frame

@@ -201,7 +201,6 @@ public static class Menu
     /// </summary>
     public static GameContext Open(Action<SaveDataManager, GameContext> save = null, Action<GameObject> extend = null, SystemLanguage language = SystemLanguage.English)
     {
-        Console.SetOut(log = new System.IO.StringWriter());
         GameContext gc = TestGame.Boot(TestGame.NewSaveFolder(), language);
         save?.Invoke(SaveDataManager.GetInstance, gc);
         gc.ThemeLevel = 1; gc.stageLevel = 1;
@@ -219,12 +218,10 @@ public static class Menu
         return gc;
     }
 
-    static System.IO.StringWriter log;
-
     /// <summary>No exception was reported by the engine's loop (Awake, Update, coroutines...) so far.</summary>
     public static void NoErrors()
     {
-        string text = log.ToString();
+        string text = TestGame.Log.ToString();
         int at = text.IndexOf("Exception in ");
         Assert.True(at < 0, at < 0 ? "" : text.Substring(at, Math.Min(1500, text.Length - at)));
     }

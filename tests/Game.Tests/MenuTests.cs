@@ -138,11 +138,16 @@ public class MenuTests
         Pad(LB);
         Assert.Equal(1, gc.LayerLevel);
 
+        StageFixture.Map(2, 1, 1, 2, StageFixture.Room(0, 0, 0, 0), StageFixture.Room(1, 0, 1, 0)).CreateStage(1, 2, 1);
+        EngineDriver.SceneLoaded += name => { if (name == "GamePlay") StageFixture.GamePlayScene(); };
         Click("T01S02");
         Assert.True(Started());
         Assert.Equal(new[] { "theme01", "GamePlay" }, LastScenes(2));
         Assert.Equal(2, gc.stageLevel);
         Assert.Equal(1, gc.ThemeLevel);
+        Assert.True(EngineDriver.RunUntil(() => gc.isGameStart, 300), "the stage was not built");
+        Assert.Equal(2, RoomManager.GetInstance.GetRoomCount());      // the rooms of its map
+        Assert.NotNull(gc.stage.mainCharacter);
         NoErrors();
     }
 

@@ -166,6 +166,11 @@ public class RoomObjectTests
         Assert.Equal(RoomWallType.Gold, At(0, 0).GetWallType(RoomConstants.RIGHT));
         Assert.Equal(RoomWallType.None, At(0, 0).GetWallType(RoomConstants.UP));
         Assert.Equal(RoomWallType.Gold, At(1, 0).GetWallType(RoomConstants.LEFT));
+        F.Click(F.Arrow(At(0, 0), RoomUIArrow.TYPEARROW.ROTATE_LEFT).transform.position);   // and back
+        Settle(200);
+        Assert.Equal(RoomWallType.Gold, At(0, 0).GetWallType(RoomConstants.UP));
+        Assert.Equal(RoomWallType.Gold, At(1, 0).GetWallType(RoomConstants.DOWN));
+        Menu.NoErrors();
     }
 
     // ---- J15 marionettes ----------------------------------------------------------------------

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -138,7 +139,11 @@ public class SaveTests
         Assert.True(gc.GameScore.NewRecord);
         Assert.False(sdm.SetStageScore(1, 1, gc.GameScore.StageScore));
 
+        var rooms = (GamePlayData)typeof(SaveDataManager).GetField("gameData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sdm);
+        Assert.Equal("1", rooms.GetData(GamePlayData.DATATYPE.STAGE_STARTCNT, 101));    // one entered stage, one start
+
         TestGame.Restart(folder);
+        Assert.Equal("1", Play(1, 1, PlayDataCollector.PLAYDATA_TYPE.PLAY_COUNT));       // and one play
         Assert.Equal("1", Play(1, 1, PlayDataCollector.PLAYDATA_TYPE.RESTART_COUNT));
         Assert.Equal("1", Play(1, 1, PlayDataCollector.PLAYDATA_TYPE.MOVE_COUNT, 0));
         Assert.Equal("3", Play(1, 1, PlayDataCollector.PLAYDATA_TYPE.PUZZLE_SCORE, 0));

@@ -1,14 +1,13 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The in-game scene a stage needs, built in code with placeholder prefabs carrying the game's own
-/// components, and play started through GameContext.RestartStage as the game does (from then on
-/// GameContextWorker.Update ticks GameField.Update each frame).
+/// The in-game scene a stage needs ("GamePlay"), built in code with placeholder prefabs carrying the
+/// game's own components when the engine loads it; its SceneStarter builds the stage as the game does
+/// (from then on GameContextWorker.Update ticks GameField.Update each frame).
 ///
-///   GameContext gc = StageFixture.Start(1, 1);          // boots, builds the scene, plays Data/map/theme1stage01_1.map
+///   GameContext gc = StageFixture.Start(1, 1);          // boots, loads "GamePlay", plays Data/map/theme1stage01_1.map
 ///   StageFixture.Map(3, 1, 1, 3, StageFixture.Room(0, 0, 1, 0), ...).CreateStage(1, 7, 1);
 ///                                                        // writes theme1stage07_1.map into the Data copied beside the
 ///                                                        // test binaries (the only folder the game reads maps from)
@@ -74,16 +73,10 @@ static class StageFixture
     public static GameContext Start(int theme = 1, int stage = 1, Action setup = null, string saveFolder = null)
     {
         GameContext gc = TestGame.Boot(saveFolder ?? TestGame.NewSaveFolder());
-        typeof(Room).GetField("arrangeRoomCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-        global::Room.isSwap = false;
-        BuildScene();
-        setup?.Invoke();
-
         gc.ThemeLevel = theme;
         gc.stageLevel = stage;
-        // The scene's own InGameUI stands as InGameUI.main (the HUD object of the GamePlay scene).
-        InGameUI.main = Gear.GetComponent<InGameUI>();
-        gc.RestartStage();
+        EngineDriver.SceneLoaded += name => { if (name == "GamePlay") GamePlayScene(setup); };
+        Application.LoadLevel("GamePlay");
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart, 300), "the stage did not start");
         EngineDriver.Frame();   // the rooms show their arrows in their next Update
         return gc;
@@ -196,6 +189,15 @@ static class StageFixture
 
     // ---- the scene --------------------------------------------------------------------------
 
+    /// <summary>The "GamePlay" scene as the engine loads it; setup changes it before its SceneStarter
+    /// (created last, once the rest is awake) builds the stage.</summary>
+    public static void GamePlayScene(Action setup = null)
+    {
+        BuildScene();
+        setup?.Invoke();
+        Node(null, "SceneStarter").AddComponent<SceneStarter>();
+    }
+
     static void BuildScene()
     {
         GameObject cam = Node(null, "Main Camera", 0, 0, -100);
@@ -226,8 +228,8 @@ static class StageFixture
 
     static void BuildFX()
     {
-        GameObject fx = Placeholder("fx", null, go => Node(go, "fx0"));
-        FX = Node(null, "FXFactory").AddComponent<FXFactory>();
+        GameObject fx = Placeholder("fx", null, go => Node(go, "fx0").AddComponent<MeshRenderer>());
+        FX = Kept<FXFactory>("FXFactory");
         FX.RoomObjectEffects = Fill(12, fx);
         FX.RoomEffects = Fill(16, fx);
         FX.InGameUIEffects = Fill(16, fx);
@@ -235,6 +237,13 @@ static class StageFixture
         FX.RoomWalls = new[] { NewMaterial(), NewMaterial() };
         FX.Shaders = new[] { Shader.Find("lamp off"), Shader.Find("lamp on") };
         FX.BombTex = new Texture();
+    }
+
+    /// <summary>A factory kept from the menu's scenes, else a new one; the stage's prefabs go into it.</summary>
+    static T Kept<T>(string name) where T : Component
+    {
+        GameObject kept = GameObject.Find(name);
+        return kept != null ? kept.GetComponent<T>() : Node(null, name).AddComponent<T>();
     }
 
     static GameObject[] Fill(int n, GameObject prefab)
@@ -246,7 +255,7 @@ static class StageFixture
 
     static void BuildObjectFactory()
     {
-        Factory = Node(null, "ObjectFactory").AddComponent<ObjectFactory>();
+        Factory = Kept<ObjectFactory>("ObjectFactory");
         Factory.CharacterCore = new GameObject[3];   // the heroine is loaded from Resources on first use
         Factory.RoomComponent = new GameObject[16];
         Factory.RoomComponent[0] = RoomPrefab();

@@ -31,6 +31,8 @@ public class StoryCreditTests
     {
         StoryCutScene scs = LoadCutScene(2, 1);
         GameContext gc = GameContext.GetInstance;
+        StageFixture.Map(2, 1, 1, 2, StageFixture.Room(0, 0, 0, 0), StageFixture.Room(1, 0, 1, 0)).CreateStage(2, 1, 1);
+        EngineDriver.SceneLoaded += name => { if (name == "GamePlay") StageFixture.GamePlayScene(); };
         EngineDriver.PressMouse(0);
         EngineDriver.Frame();                 // the movie starts; the first click only plays the skip button on
         EngineDriver.ReleaseMouse(0);
@@ -43,6 +45,10 @@ public class StoryCreditTests
 
         Assert.True(EngineDriver.RunUntil(() => EngineDriver.LoadedScenes.Contains("GamePlay"), 200));
         Assert.Equal(new[] { "StoryCutScene", "theme02", "GamePlay" }, EngineDriver.LoadedScenes.GetRange(2, 3).ToArray());
+        Assert.True(EngineDriver.RunUntil(() => gc.isGameStart, 300), "the stage was not built");
+        Assert.Equal(2, RoomManager.GetInstance.GetRoomCount());      // the rooms of map 2-1
+        Assert.NotNull(gc.stage.mainCharacter);
+        Menu.NoErrors();
     }
 
     [Fact]

@@ -19,12 +19,18 @@ static class TestGame
         return dir;
     }
 
+    /// <summary>What the engine's loop printed since the last restart (Menu.NoErrors reads it).</summary>
+    public static StringWriter Log;
+
     /// <summary>Restarts the process state over the given save folder, as a new boot would.</summary>
     public static void Restart(string saveFolder, SystemLanguage language = SystemLanguage.English)
     {
+        Console.SetOut(Log = new StringWriter());
         Directory.SetCurrentDirectory(saveFolder);
         foreach (Type t in new[] { typeof(GameContext), typeof(SaveDataManager), typeof(RoomManager), typeof(XBoxController) })
             typeof(Singleton<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(Room).GetField("arrangeRoomCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        Room.isSwap = false;
         EngineDriver.Reset(saveFolder);
         EngineDriver.SystemLanguage = language;
     }
