@@ -11,9 +11,7 @@ public class AudioManager : MonoBehaviour
 	private AudioSource	m_srcBGM;
 	private AudioSource	m_srcSE;
 	private string		m_strBGMName	= string.Empty;
-	private bool		m_bBGMLoop		= false;
 	private bool		m_bBGMPlaying	= false;
-	private string		m_strSEName		= string.Empty;	// the last effect started
 	private bool		m_bLowPass		= false;
 	private bool		m_bReverb		= false;
 
@@ -35,7 +33,8 @@ public class AudioManager : MonoBehaviour
 
 	public void PlaySound(string strName)
 	{
-		m_strSEName = strName;
+		m_srcSE.clip = Resources.Load(strName, typeof(AudioClip)) as AudioClip;
+		m_srcSE.Play();
 	}
 
 	/// <summary>
@@ -49,7 +48,8 @@ public class AudioManager : MonoBehaviour
 			return;
 		}
 		m_strBGMName = strName;
-		m_bBGMLoop = bLoop;
+		m_srcBGM.clip = Resources.Load(strName, typeof(AudioClip)) as AudioClip;
+		m_srcBGM.loop = bLoop;
 		SetBGMVolume(GameContext.m_nCurrBGMVolumeStep * 0.33f);
 		m_bBGMPlaying = GameContext.m_nCurrBGMVolumeStep > 0;
 		if (m_bBGMPlaying) {

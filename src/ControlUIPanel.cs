@@ -516,6 +516,17 @@ public class ControlUIPanel : MonoBehaviour
           MoveOutBackBtn();
      }
 
+     /// <summary>
+     /// Closes the underworld warning notice and goes back to the normal world as Back does.
+     /// </summary>
+     public void DePopUnderworldWarningNotice()
+     {
+          UnderworldWarningNotice.SetActive(false);
+          _state = SceneState.THEME;
+          MoveInBackBtn();
+          ClickBack();
+     }
+
      public void OpenInitNotice()
      {
           this.InitNotice.SetActive(true);

@@ -19,7 +19,7 @@ public class LevelPlayData
 
 /// <summary>
 /// Play statistics of one theme and level for PlayDataCollector: starts, restarts and deaths, the
-/// play under way, and a record per clear.
+/// play under way, and a record per play (blank unless it was cleared).
 /// </summary>
 public class LevelData
 {
@@ -79,11 +79,13 @@ public class LevelData
 	}
 
 	/// <summary>
-	/// Records the play under way.
+	/// Records the play under way as play PlayCount - 1; earlier plays without a record stay blank.
 	/// </summary>
 	public void AddPlayData()
 	{
-		AddPlayData(moveCount, puzzleScore, remainItemCount);
+		while (playDatas.Count < PlayCount)
+			playDatas.Add(new LevelPlayData(0, 0, 0));
+		playDatas[PlayCount - 1] = new LevelPlayData(moveCount, puzzleScore, remainItemCount);
 	}
 
 	public void AddPlayData(int nMoveCount, int nPuzzleScore, int nRemainItemCount)

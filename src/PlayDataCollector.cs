@@ -251,7 +251,7 @@ public class PlayDataCollector : IData
 		if(m_CurrentData != null)
 		{
 			m_CurrentData.OnClearStage(nPuzzleCount);
-			// The play record is appended before OnSaveData, so the clear that just happened is
+			// The play record is stored before OnSaveData, so the clear that just happened is
 			// part of the save.
 			m_CurrentData.AddPlayData();
 		}

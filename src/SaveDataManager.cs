@@ -205,11 +205,13 @@ public class SaveDataManager
 	}
 
 	/// <summary>
-	/// Opens the theme. Opening an underworld theme (5-8) lifts the warning of its mansion (theme - 4).
+	/// Opens the theme and unlocks its stage 1. Opening an underworld theme (5-8) lifts the warning of
+	/// its mansion (theme - 4).
 	/// </summary>
 	public void SetThemeOpen(int theme)
 	{
 		gameData.SetData<int>(GamePlayData.DATATYPE.THEME_OPEN, 1, theme);
+		gameData.SetData<int>(GamePlayData.DATATYPE.STAGE_UNLOCK, 1, StageIndex(theme, 1));
 		if (theme >= 5)
 			gameData.SetData<int>(WarningType(theme), 0);
 	}

@@ -19,7 +19,7 @@ public class UIPanelManager : MonoBehaviour, IQuitAction
     #region Helper
     public void ActivateUiPanel(string panelName)
     {
-        this.ActivateUiPanel(panelName, false);
+        this.ActivateUiPanel(panelName, true);
     }
 
     public void ActivateUiPanel(string panelName, bool setRecursive)

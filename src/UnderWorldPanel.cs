@@ -57,8 +57,10 @@ public class UnderWorldPanel : MonoBehaviour
 			m_objXBoxPanel.SetActive(false);
 		}
 		// While the warning notice is up, all door input is ignored. The gamepad help panel is
-		// still updated.
+		// still updated, and once the buttons are enabled a click, A or B closes the notice.
 		if (cUIPanel.UnderworldWarningNotice.activeSelf == true) {
+			if (gc.UIButtonController.ButtonEnabled && (Input.GetMouseButtonUp(0) || XBoxController.GetInstance.IsKeyUp_A() || XBoxController.GetInstance.IsKeyUp_B()))
+				cUIPanel.DePopUnderworldWarningNotice();
 			return;
 		}
 		

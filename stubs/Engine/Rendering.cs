@@ -103,11 +103,16 @@ namespace UnityEngine
         public void Emit(int count) { }
     }
 
+    public class AudioClip : Object { }
+
     public class AudioSource : Behaviour
     {
         public float volume { get; set; } = 1f;
-        public void Play() { }
-        public void Stop() { }
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
     }
 
     public enum CursorMode { Auto = 0 }

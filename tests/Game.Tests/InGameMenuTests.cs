@@ -146,6 +146,14 @@ public class InGameMenuTests
         Assert.False(gc.IsPause);
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart && RoomManager.GetInstance.GetRoomCount() == 2, 400));
         Assert.Equal(0, RoomManager.GetInstance.GetFocusRoom().positionX);
+
+        Assert.True(EngineDriver.RunUntil(() => gc.UIButtonController.ButtonEnabled, 400));
+        Press(KeyCode.Escape);                   // the next pause shows its four buttons again
+        Assert.True(Paused(gc));
+        foreach (string n in new[] { "Resume_button", "Restart_button", "Levels_button", "SelectThemeButton" })
+            Assert.True(PM.transform.Find("PauseMenuPanel/" + n).gameObject.activeSelf, n);
+        Push("7th axis", -1);
+        Menu.NoErrors();
     }
 
     static InGameLevelSelectPanel Clear(GameContext gc)
@@ -259,6 +267,7 @@ public class InGameMenuTests
         SaveDataManager.GetInstance.SetTrophyGetState(6);   // the trophy for 1-24 was won before (its alarm is J25's)
         Clear(gc);
         Assert.True(SaveDataManager.GetInstance.IsUnLockTheme(opened));
+        Assert.False(SaveDataManager.GetInstance.GetLockedStage(opened, 1));   // its first door opens
         Assert.Equal(gc.UIText.GetText(UITextData.LIST.TIP, tip), GameObject.Find("DialogBox").GetComponent<UILabel>().text);
         Assert.Equal(level == 24, EngineDriver.RunUntil(() => Application.loadedLevelName == "MainMenu_working", 200));
     }

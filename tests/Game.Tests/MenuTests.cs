@@ -141,6 +141,8 @@ public class MenuTests
         StageFixture.Map(2, 1, 1, 2, StageFixture.Room(0, 0, 0, 0), StageFixture.Room(1, 0, 1, 0)).CreateStage(1, 2, 1);
         EngineDriver.SceneLoaded += name => { if (name == "GamePlay") StageFixture.GamePlayScene(); };
         Click("T01S02");
+        AudioSource[] sources = gc.Audio.gameObject.GetComponents<AudioSource>();   // music, effects
+        Assert.Equal(("snd_Door_open", true), (sources[1].clip.name, sources[1].isPlaying));
         Assert.True(Started());
         Assert.Equal(new[] { "theme01", "GamePlay" }, LastScenes(2));
         Assert.Equal(2, gc.stageLevel);
@@ -148,6 +150,7 @@ public class MenuTests
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart, 300), "the stage was not built");
         Assert.Equal(2, RoomManager.GetInstance.GetRoomCount());      // the rooms of its map
         Assert.NotNull(gc.stage.mainCharacter);
+        Assert.Equal(("Rooms_Spring", true, true), (sources[0].clip.name, sources[0].loop, sources[0].isPlaying));
         NoErrors();
     }
 
@@ -188,6 +191,8 @@ public class MenuTests
         Assert.Equal(21f, Camera.main.transform.position.y, 2);
 
         Trigger(-1, 50);
+        Click("T05S03", 60);                           // a locked door
+        Assert.DoesNotContain("GamePlay", EngineDriver.LoadedScenes);
         Click("T05S02");
         Assert.True(Started());
         Assert.Equal(new[] { "theme01", "GamePlay" }, LastScenes(2));
@@ -204,13 +209,18 @@ public class MenuTests
         Trigger(-1, 50);
         Assert.True(UI.UnderworldWarningNotice.activeSelf);
         Assert.Equal(State_.NOTICE, State);
-        Click("T05S01", 60);                           // no door while the notice is up
+        Click("T05S01", 70);                           // a click closes the notice, and starts no door
         Assert.DoesNotContain("GamePlay", EngineDriver.LoadedScenes);
+        Assert.False(UI.UnderworldWarningNotice.activeSelf);
+        Assert.False(gc.IsUnderWorld);                 // back in the mansion's world, as Back does
+        Assert.Equal((1, State_.THEME), (gc.ThemeLevel, State));
 
-        UI.UnderworldWarningNotice.SetActive(false);   // the notice closed
-        Click("T05S02", 60);                           // a locked door
-        Assert.DoesNotContain("GamePlay", EngineDriver.LoadedScenes);
-        Assert.Equal(1, gc.stageLevel);
+        Trigger(-1, 50);
+        Pad(B, 70);                                    // B closes it too
+        Assert.False(UI.UnderworldWarningNotice.activeSelf);
+        Assert.Equal((false, 1, State_.THEME), (gc.IsUnderWorld, gc.ThemeLevel, State));
+        Pad(B, 40);                                    // and Back goes on from the theme select
+        Assert.Equal(State_.MAIN, State);
         NoErrors();
     }
 }

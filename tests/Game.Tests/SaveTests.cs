@@ -193,6 +193,22 @@ public class SaveTests
     }
 
     [Fact]
+    public void J24_ClearRecordGoesToItsPlay()
+    {
+        TestGame.Restart(TestGame.NewSaveFolder());
+        PlayDataCollector pd = SaveDataManager.GetInstance.PlayData;
+        pd.OnStartStage(1, 4);                // a play left without a clear
+        pd.OnStartStage(1, 4);
+        pd.OnRoomMove();
+        pd.OnClearStage(2);
+        pd.OnStartStage(1, 4);
+        pd.OnClearStage(3);
+        var score = PlayDataCollector.PLAYDATA_TYPE.PUZZLE_SCORE;
+        Assert.Equal(("0", "2", "3"), (Play(1, 4, score, 0), Play(1, 4, score, 1), Play(1, 4, score, 2)));
+        Assert.Equal("1", Play(1, 4, PlayDataCollector.PLAYDATA_TYPE.MOVE_COUNT, 1));
+    }
+
+    [Fact]
     public void J24_ScoreMarginRecordAndZeroLimit()
     {
         GameContext gc = TestGame.Boot(TestGame.NewSaveFolder());
