@@ -95,13 +95,12 @@ namespace UnityEngine
             return blanks[path] = new GameObject(path.Substring(path.LastIndexOf('/') + 1), true);
         }
 
-        /// The asset registered under the path if it is of the type, else a GameObject as Load gives
-        /// it, or a blank asset of the type named after the last path segment (a sound, say).
+        /// The asset registered under the path if it is of the type, else a blank asset of the type
+        /// named after the last path segment (a missing sound).
         public static Object Load(string path, Type type)
         {
             Object o;
             if (assets.TryGetValue(path, out o) && type.IsInstanceOfType(o)) return o;
-            if (type == typeof(GameObject)) return Load(path);
             o = (Object)Activator.CreateInstance(type, true);
             o.name = path.Substring(path.LastIndexOf('/') + 1);
             return o;

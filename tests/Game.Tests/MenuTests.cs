@@ -139,7 +139,7 @@ public class MenuTests
         Assert.Equal(1, gc.LayerLevel);
 
         StageFixture.Map(2, 1, 1, 2, StageFixture.Room(0, 0, 0, 0), StageFixture.Room(1, 0, 1, 0)).CreateStage(1, 2, 1);
-        EngineDriver.SceneLoaded += name => { if (name == "GamePlay") StageFixture.GamePlayScene(); };
+        StageFixture.OnGamePlay();
         Click("T01S02");
         AudioSource[] sources = gc.Audio.gameObject.GetComponents<AudioSource>();   // music, effects
         Assert.Equal(("snd_Door_open", true), (sources[1].clip.name, sources[1].isPlaying));

@@ -75,7 +75,7 @@ static class StageFixture
         GameContext gc = TestGame.Boot(saveFolder ?? TestGame.NewSaveFolder());
         gc.ThemeLevel = theme;
         gc.stageLevel = stage;
-        EngineDriver.SceneLoaded += name => { if (name == "GamePlay") GamePlayScene(setup); };
+        OnGamePlay(setup);
         Application.LoadLevel("GamePlay");
         Assert.True(EngineDriver.RunUntil(() => gc.isGameStart, 300), "the stage did not start");
         EngineDriver.Frame();   // the rooms show their arrows in their next Update
@@ -189,9 +189,14 @@ static class StageFixture
 
     // ---- the scene --------------------------------------------------------------------------
 
-    /// <summary>The "GamePlay" scene as the engine loads it; setup changes it before its SceneStarter
-    /// (created last, once the rest is awake) builds the stage.</summary>
-    public static void GamePlayScene(Action setup = null)
+    /// <summary>Builds the "GamePlay" scene when the engine loads it; setup changes it before its
+    /// SceneStarter (created last, once the rest is awake) builds the stage.</summary>
+    public static void OnGamePlay(Action setup = null)
+    {
+        EngineDriver.SceneLoaded += name => { if (name == "GamePlay") GamePlayScene(setup); };
+    }
+
+    static void GamePlayScene(Action setup)
     {
         BuildScene();
         setup?.Invoke();

@@ -32,7 +32,7 @@ public class StoryCreditTests
         StoryCutScene scs = LoadCutScene(2, 1);
         GameContext gc = GameContext.GetInstance;
         StageFixture.Map(2, 1, 1, 2, StageFixture.Room(0, 0, 0, 0), StageFixture.Room(1, 0, 1, 0)).CreateStage(2, 1, 1);
-        EngineDriver.SceneLoaded += name => { if (name == "GamePlay") StageFixture.GamePlayScene(); };
+        StageFixture.OnGamePlay();
         EngineDriver.PressMouse(0);
         EngineDriver.Frame();                 // the movie starts; the first click only plays the skip button on
         EngineDriver.ReleaseMouse(0);
