@@ -28,6 +28,10 @@ public class DepthCamera : MonoBehaviour {
 
 	private bool cameraWork = false;
 
+	// While a zoom change runs, and after a full zoom, the size is the zoom's and the follow step
+	// leaves it.
+	private bool zoomSize = false;
+
 	void Awake(){
 		Initialization();
 	}
@@ -93,11 +97,12 @@ public class DepthCamera : MonoBehaviour {
 			pos.z = myTrans.position.z;
 			myTrans.position = pos;
 			// Zoomed views use a size 1.2 times the base, so 40 becomes 48.
-			myCamera.orthographicSize = fixedSize * 1.2f;
+			if(!zoomSize)
+				myCamera.orthographicSize = fixedSize * 1.2f;
 		}
 		else
 		{
-			if(myCamera.orthographicSize != fixedSize)
+			if(!zoomSize && myCamera.orthographicSize != fixedSize)
 			{
 				myCamera.orthographicSize = fixedSize;
 			}
@@ -149,6 +154,7 @@ public class DepthCamera : MonoBehaviour {
 	// CameraChange
 	IEnumerator CameraSizeChange(ZoomState state)
 	{
+		zoomSize = true;
 		switch(state)
 		{
 		case ZoomState.FullZoom:
@@ -179,6 +185,7 @@ public class DepthCamera : MonoBehaviour {
 			break;
              
 		}
+		zoomSize = state == ZoomState.FullZoom;
 		yield return 0;
 	}
 

@@ -227,7 +227,7 @@ public class ObjectFactory : MonoBehaviour
 
 			if(obj != null)
 			{
-				// RoomWallType[4~7] -> LockType[0~3]
+				// RoomWallType[4~7] -> lock type -1 (none), 0~2 (gold, silver, bronze)
 				int lockType = (int)wallType - 4 - 1;
 				Door door = obj.GetComponent<Door>();
 				door.InitLockType(lockType);

@@ -208,9 +208,9 @@ public class RoomManager {
 	
 	//EventIdからRoomを取得
 	public Room GetEventRoom(int eventid){
-		for(int i = 1; i <= _pool.Count; i++){
-			if(_pool[i].eventID == eventid){
-				return _pool[i];	
+		foreach(Room room in _pool.Values){
+			if(room.eventID == eventid){
+				return room;	
 			}
 		}
 		

@@ -15,7 +15,7 @@ public class Subway : RoomObject {
 			return false;
 
 		// Both stations must be registered.
-		if (subway [1] == null)
+		if (subway [0] == null || subway [1] == null)
 			return false;
 
 		// The destination must be another room on the same row, with x between the two stations
@@ -48,8 +48,9 @@ public class Subway : RoomObject {
 	public override void SetRoom (Room room)
 	{
 		base.SetRoom (room);
-		// ids are 0 and 1; a third registration while two exist is out of the array's range.
-		id = subwayCount;
+		// ids are 0 and 1, slot 0 first while it is free; a third registration while two exist is
+		// out of the array's range.
+		id = subway [0] == null ? 0 : subwayCount;
 		subway [id] = this;
 		subwayCount ++;
 	}

@@ -31,7 +31,7 @@ public class WallState : MonoBehaviour
 		myTransform = transform;
 	}
 	
-	void FixedUpdate()
+	void Update()
 	{		
 		if(GameContext.GetInstance.stage == null)
 		{
