@@ -86,8 +86,7 @@ public class CellPhone : RoomObject,IPhoneAnimtion
 	{
 		base.SetRoom(room);
 
-		// The id is the list size at install time. Example: a third phone gets id 2 even after an
-		// earlier phone has been removed.
+		// The id is the phone's place in the list; OnDestroy renumbers the phones left.
 		poneId=phoneList.Count;
 		phoneList.Add(this);
 
@@ -111,6 +110,8 @@ public class CellPhone : RoomObject,IPhoneAnimtion
 	void OnDestroy()
 	{
 		phoneList.Remove(this);
+		for(int i=0; i<phoneList.Count; i++)
+			phoneList[i].poneId=i;
 	}
 
 }

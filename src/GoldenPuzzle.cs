@@ -50,8 +50,7 @@ public class GoldenPuzzle : MonoBehaviour {
     {
         m_nCurrentPuzzleCount = nCount;
 
-        // The stored count is clamped to 1..3, but the loop below compares against the unclamped
-        // nCount, so SetPuzzleCount(0) stores 1 yet hides all three gears.
+        // The count is clamped to 1..3, and the gears shown follow the clamped count.
         if (m_nCurrentPuzzleCount < 1)
         {
             m_nCurrentPuzzleCount = 1;
@@ -69,7 +68,7 @@ public class GoldenPuzzle : MonoBehaviour {
 
             // Hiding a gear plays the burst effect and sound, so a full reset to 3 produces no
             // effects.
-            if (i < nCount)
+            if (i < m_nCurrentPuzzleCount)
             {
                 bCurrShow = true;
             }

@@ -66,14 +66,12 @@ public class KeyHolder : MonoBehaviour
 			if(keySilver.activeSelf == false && b.IsGetKey(Character._getKey.SILVER))
 			{
 				keySilver.SetActive(true);
-				// Every key effect spawns at the gold key's position; only the second argument
-				// tells the three apart.
-				fxFactory.CreateKeyEffect(keyGold.transform.position,1, 2);
+				fxFactory.CreateKeyEffect(keySilver.transform.position,1, 2);
 			}
 			if(keyBronze.activeSelf == false && b.IsGetKey(Character._getKey.BRONZE))
 			{
 				keyBronze.SetActive(true);
-				fxFactory.CreateKeyEffect(keyGold.transform.position,2, 2);
+				fxFactory.CreateKeyEffect(keyBronze.transform.position,2, 2);
 			}
 		}
 		

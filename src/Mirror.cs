@@ -35,7 +35,7 @@ public class Mirror : RoomObject {
 	public void SetLinkMirror(Mirror anotherMirror )
 	{
 		linkMirror = anotherMirror;
-		TurnHaloEffect(transform.Find("mirror_halo").particleSystem.enableEmission);
+		linkMirror.TurnHaloEffect(transform.Find("mirror_halo").particleSystem.enableEmission);
 	}
 	
 	public void TurnHaloEffect(bool visibility)

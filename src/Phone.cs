@@ -139,7 +139,7 @@ public class Phone : RoomObject, IPhoneAnimtion {
 		ani = GetComponentInChildren<Animation> ();
 
 		ani ["phone_on"].speed = 1.7f;
-		ani ["phone_on"].speed = 1.7f;
+		ani ["phone_off"].speed = 1.7f;
 
 	}
 

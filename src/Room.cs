@@ -105,7 +105,7 @@ public class Room : MonoBehaviour
 
         // Cell (x, y) maps to startPosition + (x*17, y*19). For example, cell (2, 1) sits at
         // startPosition + (34, 19), keeping the current z.
-        t.position = gc.stage.startPosition + new Vector3(positionX * ROOMWIDTH, positionY * ROOMHEIGHT, t.position.z);
+        t.position = new Vector3(gc.stage.startPosition.x + positionX * ROOMWIDTH, gc.stage.startPosition.y + positionY * ROOMHEIGHT, t.position.z);
     }
 
     public void InitRoomPosition(int x, int y, string dir, int waitFrame, bool lastRoom = false)
@@ -766,9 +766,6 @@ public class Room : MonoBehaviour
     // 주인공이 문을 통과시 방이 슬라이드 하듯이 한칸 움직이는걸 리턴해준다	
     public bool MoveRoomEvent(RoomMoveDirection direction, bool checkMove = false)
     {
-        // isInitialRoom marks the room the player moved directly. EndMove uses it to move a linked
-        // mirror room, then clears it.
-        isInitialRoom = true;
         GameContext gc = GameContext.GetInstance;
         if (checkMove)
         {
@@ -789,6 +786,9 @@ public class Room : MonoBehaviour
             }
         }
         
+        // isInitialRoom marks the room the player moved directly. EndMove uses it to move a linked
+        // mirror room, then clears it.
+        isInitialRoom = true;
         isMove = true;
         
         StartCoroutine(PreMove(direction));
@@ -1031,7 +1031,7 @@ public class Room : MonoBehaviour
             {
                 // Up and down walls use effect 14 and side walls use effect 15.
                 int effectIndex = (i == RoomConstants.UP || i == RoomConstants.DOWN) ? 14 : 15;
-                MonoBehaviour.Instantiate(fxFactory.RoomEffects[effectIndex], wallObject[i].transform.position + fxFactory.RoomEffects[14].transform.position, Quaternion.identity);
+                MonoBehaviour.Instantiate(fxFactory.RoomEffects[effectIndex], wallObject[i].transform.position + fxFactory.RoomEffects[effectIndex].transform.position, Quaternion.identity);
                 Destroy(wallObject[i]);
                 wallObject[i] = null;
                 wall[i] = RoomWallType.None;

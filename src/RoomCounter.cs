@@ -248,6 +248,7 @@ public class RoomCounter : MonoBehaviour
 					m_nCurrentMoveCount = 0;
 					// roll radial wheels 
 					UpdateCounterWheel(m_nMoveCountStep3);
+					ShowEffectWarning(false);
 				}
 				else
 				{

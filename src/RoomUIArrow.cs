@@ -466,6 +466,8 @@ public class RoomUIArrow : MonoBehaviour
     }
 
 	private void OnDestroy(){
+		Destroy(normalMaterial);
+		Destroy(remoteMaterial);
 		normalMaterial = null;
 		remoteMaterial = null;
 	}

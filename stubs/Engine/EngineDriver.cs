@@ -202,9 +202,8 @@ namespace UnityEngine
                         objects.Remove(x);
                     }
                 }
-                else
+                else if (o is Component c)
                 {
-                    Component c = (Component)o;
                     if (c is Behaviour b)
                     {
                         if (b.live) { b.live = false; Call(b, "OnDisable", null, false); }
@@ -213,6 +212,7 @@ namespace UnityEngine
                     c.destroyed = true;
                     c.go.comps.Remove(c);
                 }
+                else o.destroyed = true;   // an asset, e.g. a material instance
             }
             finally { dying.Remove(o); }
         }
