@@ -80,10 +80,6 @@ public class HeroInMainMenu : MonoBehaviour
 	}
 
 	costume = gc.WearsCostume;
-	// Overrides the value just read, so the rebuilt body is always DEFAULT whatever is worn. The
-	// early-return check above still compares against the worn costume, so later calls keep
-	// rebuilding.
-	costume = HeroCostume.DEFAULT;
 
 	// Old nodes are removed immediately so the ann.Find calls below do not pick up the previous
 	// body.

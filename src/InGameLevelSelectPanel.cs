@@ -524,9 +524,10 @@ public class InGameLevelSelectPanel : MonoBehaviour {
             m_nCurrentLayer = (nLevel - 21) / 2;
         }
 
-        // A theme of 0 means no board has been built yet. If the same theme is already built, its
-        // doors exist and only the floor needs reselecting.
-        if (m_nCurrentTheme == 0) {
+        // A theme other than the one built (0 means none yet) becomes current and its board is
+        // built. If the same theme is already built, its doors exist and only the floor needs
+        // reselecting.
+        if (m_nCurrentTheme != nTheme) {
             m_nCurrentTheme = nTheme;
         }
         else if (m_nCurrentTheme == nTheme) {
@@ -751,7 +752,7 @@ public class InGameLevelSelectPanel : MonoBehaviour {
     private void MakeThemeLevelsUnderWorld(int nTheme, int nLevel) {
         m_nCurrentLayer = 0;
 
-        if (m_nCurrentTheme == 0) {
+        if (m_nCurrentTheme != nTheme) {
             m_nCurrentTheme = nTheme;
         }
         else if (m_nCurrentTheme == nTheme) {

@@ -41,6 +41,7 @@ public class InGameUI : MonoBehaviour {
 		gPuzzle.ResetPuzzleCount();
         uiKeyHolder.ResetKeyHolder();
         _hide = false;             // UI숨김처리 관련
+        uiControl.InitHideState();
         EventManager em = GetComponent<EventManager>();
         em.ResetEvent();
         uiControl.RotateUI(false);

@@ -137,8 +137,8 @@ public class InGameUIPanelManager : UIPanelManager
 		GameObject obj = GameObject.Find("ClearPanel");
 		if(obj != null)
 		{
-			GameClear clearPanel = obj.GetComponent<GameClear>();
-			clearPanel.ClearStage(isClear);
+			ClearMenuUI = obj.GetComponent<GameClear>();
+			ClearMenuUI.ClearStage(isClear);
 		}
 	}
 

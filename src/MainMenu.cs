@@ -104,9 +104,9 @@ public class MainMenu : MonoBehaviour {
 
     IEnumerator DeactivatePanel()
     {
-        // Loops only while all four are moving, so it stops as soon as any one of them has
+        // Loops while any of the four is still moving, so the panel goes only once every slide has
         // finished.
-        while (ani_backButton.IsMove && ani_mansionName.IsMove && ani_settingButton.IsMove && ani_quitButton.IsMove)
+        while (ani_backButton.IsMove || ani_mansionName.IsMove || ani_settingButton.IsMove || ani_quitButton.IsMove)
         {
             yield return 0;
         }

@@ -77,11 +77,11 @@ public class SelectFont : MonoBehaviour
         if( label.relativeSize.x > maxLabelWidth)
         {
             // cut the text and add an ellipsis
-			string s = setText.Remove(setText.Length - 2);
+			string s = setText.Remove(System.Math.Max(setText.Length - 2, 0));
 			s += "...";
 			label.text = s; 
 			
-			while(label.relativeSize.x > maxLabelWidth)
+			while(s.Length > 3 && label.relativeSize.x > maxLabelWidth)
 			{
 				s = s.Remove(s.Length - 4, 1);
 				label.text = s;

@@ -43,7 +43,7 @@ public class ThemePanel : MonoBehaviour
 	private UISprite spr_Theme4;
 	private UISprite spr_BtnUnder;
 	
-	private ParticleSystem ps;
+	public ParticleSystem ps;
 	#endregion
 	
 	private GameContext gc;

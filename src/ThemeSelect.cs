@@ -116,7 +116,7 @@ public class ThemeSelect : MonoBehaviour {
 		} else {
 			if(objGameContext.PlayedStageLevel == 24) {
 				objGameContext.PlayedThemeLevel = objGameContext.PlayedThemeLevel + 1;
-				if(objGameContext.PlayedThemeLevel < lastThemeLevel) {
+				if(objGameContext.PlayedThemeLevel <= lastThemeLevel) {
 					objGameContext.PlayedStageLevel = 1;
 				}
 			

@@ -122,7 +122,7 @@ public class UnderWorldDoor {
 				transRoomNumber.Find("Number_ten").renderer.enabled = true;
 
 				Material tenMaterial = transRoomNumber.Find("Number_ten").renderer.material;
-				if(m_nLevel == 20) {
+				if(m_nLevel >= 20) {
 					tenMaterial.SetTextureOffset("_MainTex", new Vector2(0.4f, 0));
 				} else {
 					tenMaterial.SetTextureOffset("_MainTex", new Vector2(0.2f, 0));

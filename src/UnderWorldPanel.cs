@@ -528,12 +528,12 @@ public class UnderWorldPanel : MonoBehaviour
 		}
 		
 		UnderWorldDoor scriptDoor = m_Doors[m_nFocusLevel];
-		if (scriptDoor == null) {
+		if (scriptDoor == null || IsEnableSelectLevel(scriptDoor.GetTransform.name) == false) {
 			return;
 		}
 		
 		GameContext gc = GameContext.GetInstance;
-		if (gc.UIButtonController.ButtonEnabled == false) {
+		if (gc.UIButtonController.ButtonEnabled == false || gc.UIButtonController.enabled == false) {
 			return;
 		}
 		

@@ -192,6 +192,19 @@ public class InGameMenuTests
         Assert.True(Paused(gc));
     }
 
+    [Fact]
+    public void J18_BackFromTheStageSelectGoesBackToTheClearMenu()
+    {
+        GameContext gc = Play();
+        Clear(gc);
+        EngineDriver.Frames(150);
+        PM.SendMessage("SelectStage");           // as its button does
+        PM.SendMessage("ClickBackMenu");         // the back button
+        Assert.Equal(InGameUIPanelManager.UIState.CLEARMENU, PM.state);
+        Assert.True(EngineDriver.RunUntil(() => gc.UIButtonController.ButtonEnabled, 60));
+        Menu.NoErrors();
+    }
+
     static void Layers(bool lower, bool upper)
     {
         Assert.Equal(lower, GameObject.Find("Image_Theme01").transform.Find("Layer01").gameObject.activeSelf);

@@ -66,10 +66,13 @@ public static class Menu
     static void RegisterPrefabs()
     {
         prefabs = Off(new GameObject("Prefabs"));
-        GameObject body = Prefab("HeroCostume/ShopCostume/pajamas");
-        Obj("ann_grp", body);
-        Obj("ann_key_base", Obj("ann_key_grp", body));
-        EngineDriver.RegisterResource("HeroCostume/ShopCostume/pajamas", body);
+        foreach (string costume in new[] { "pajamas", "student" })
+        {
+            GameObject body = Prefab("HeroCostume/ShopCostume/" + costume);
+            Obj(costume, Obj("ann_grp", body), typeof(MeshRenderer));
+            Obj("ann_key_base", Obj("ann_key_grp", body));
+            EngineDriver.RegisterResource("HeroCostume/ShopCostume/" + costume, body);
+        }
 
         GameObject ann = Prefab("HeroCostume/InGame/Ann", typeof(Character), typeof(CharacterController));
         Obj("ann_ani", ann, typeof(Animation), typeof(LODGroup));

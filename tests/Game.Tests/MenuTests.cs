@@ -77,8 +77,9 @@ public class MenuTests
     [Fact]
     public void J6_ThemeSelect()
     {
-        GameContext gc = Open((sdm, g) => sdm.SetThemeOpen(2));
+        GameContext gc = Open((sdm, g) => { sdm.SetThemeOpen(2); g.WearsCostume = HeroCostume.HIGHSCHOOLGIRL; });
         Transform mansions = GameObject.Find("Mansions").transform, hero = GameObject.Find("hero_dark").transform;
+        Assert.NotNull(hero.Find("ann_ani/ann_grp/student"));   // the heroine wears her costume
         ToThemes();
         Assert.Equal(new Vector3(-170, 140, 50), GameObject.Find("BackButton").transform.localPosition);
         Pad(RB, 30);
@@ -100,6 +101,14 @@ public class MenuTests
         Assert.Null(GameObject.Find("T01S01"));
         Pad(B);                                        // back: title
         Assert.Equal(State_.MAIN, State);
+        NoErrors();
+    }
+
+    [Fact]
+    public void J6_BackFromAMansionsLastStageShowsTheNextFromItsFirst()
+    {
+        GameContext gc = Open((sdm, g) => { sdm.SetThemeOpen(4); g.IsBackFromInGame = true; g.PlayedThemeLevel = 3; g.PlayedStageLevel = 24; });
+        Assert.Equal((State_.THEME, 4, 4, 1), (State, gc.ThemeLevel, gc.PlayedThemeLevel, gc.PlayedStageLevel));
         NoErrors();
     }
 
@@ -192,12 +201,18 @@ public class MenuTests
 
         Trigger(-1, 50);
         Click("T05S03", 60);                           // a locked door
+        Axis("6th axis", 1); Axis("6th axis", 1);      // the pad's focus onto it
+        Pad(A, 60);
         Assert.DoesNotContain("GamePlay", EngineDriver.LoadedScenes);
+        Axis("6th axis", -1); Axis("6th axis", -1);
         Click("T05S02");
+        Pad(A, 0);                                     // A on door 1 while door 2 loads starts nothing
         Assert.True(Started());
         Assert.Equal(new[] { "theme01", "GamePlay" }, LastScenes(2));
         Assert.Equal(5, gc.ThemeLevel);
         Assert.Equal(2, gc.stageLevel);
+        EngineDriver.Frames(60);
+        Assert.Single(EngineDriver.LoadedScenes, "GamePlay");
         NoErrors();
     }
 

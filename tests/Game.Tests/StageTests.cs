@@ -100,6 +100,23 @@ public class StageTests
     }
 
     [Fact]
+    public void J22_HudHiddenBeforeAReplayHidesOnTheNextPress()
+    {
+        GameContext gc = StageFixture.Start(1, 1);
+        Assert.True(EngineDriver.RunUntil(() => gc.UIButtonController.ButtonEnabled, 300));
+        StageFixture.ClickUI(StageFixture.HideButton);
+        EngineDriver.Frames(90);
+        ((GameField)gc.stage).EndGame(false);    // she dies with the HUD hidden: the stage replays with it shown
+        Assert.True(EngineDriver.RunUntil(() => gc.isGameStart && gc.UIButtonController.ButtonEnabled, 600));
+        EngineDriver.Frames(90);
+        Vector3 inside = StageFixture.Gear.transform.localPosition;
+        StageFixture.ClickUI(StageFixture.HideButton);
+        EngineDriver.Frames(90);
+        Assert.Equal(inside - new Vector3(65, 0, 0), StageFixture.Gear.transform.localPosition);
+        Assert.Same(StageFixture.HideButton.transform, StageFixture.Counter.transform.parent);
+    }
+
+    [Fact]
     public void J13_MovesWaitForRestAndTheGrid()
     {
         GameContext gc = StageFixture.Start(1, 1);
