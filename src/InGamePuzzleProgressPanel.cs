@@ -103,6 +103,11 @@ public class InGamePuzzleProgressPanel : MonoBehaviour {
 
 			//다음 기능으로 이동
 			int nNextThemeLevel = nCurrentThemeLevel + 1;
+			// Themes 5 and up map back to 1 to 4 before picking the next theme's icon.
+			while(nNextThemeLevel >= 5)
+			{
+				nNextThemeLevel -= 4;
+			}
 			string strSpriteName = "ProgressBar_IconT" + nNextThemeLevel.ToString();
 			SetPanelObjectSprite("Image_IconNextPresentSprite", strSpriteName);
 		}
@@ -110,6 +115,11 @@ public class InGamePuzzleProgressPanel : MonoBehaviour {
 		{
 			//다음 테마 해금 완료
 			int nNextThemeLevel = nCurrentThemeLevel + 1;
+			// Themes 5 and up share icons with themes four lower, as in RefreshIconUnLockNextTheme.
+			if(nCurrentThemeLevel >= 5)
+			{
+				nNextThemeLevel -= 4;
+			}
 			string strSpriteName = "ProgressBar_IconT" + nNextThemeLevel.ToString() + "_on";
 			SetPanelObjectSprite("PuzzleIconUnlockNextThemeSprite", strSpriteName);
 			ShowEffectGetPresent(nPuzzleCount_Next);

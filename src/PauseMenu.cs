@@ -208,7 +208,9 @@ public class PauseMenu : MonoBehaviour
     {
         backdrop.SetActive(true);
 
-        // The Resume sprite is not set to its highlighted state here.
+        // The entry left highlighted at the last close is cleared; the Resume sprite is not set to
+        // its highlighted state here.
+        _HighLightSelectMenu(false);
         m_objSelectMenu = resumeBox.gameObject;
         GameContext.GetInstance.stage.SetTalkBubbleActive(false);
     }
@@ -311,9 +313,9 @@ public class PauseMenu : MonoBehaviour
     // checks for a 4:3 resolution
     bool GetRes4_3(int height, int width)
     {
-        // Integer division, so e.g. 1024x768 gives 3072/768 = 4 and counts as 4:3, and 1280x1024
-        // gives 3840/1024 = 3 and does not.
-        if((width * 3 )/ height == 4)
+        // Compared without division, so e.g. 1024x768 (3072 = 3072) counts as 4:3, while 1280x1024
+        // and 16:10 screens such as 1280x800 do not.
+        if(width * 3 == height * 4)
         {
         	return true;
         }

@@ -341,7 +341,7 @@ public class PuzzleProgressPanel : MonoBehaviour
 		{
 			// Next theme wraps past 4 back to 1, e.g. theme 4 gives 5 - 4 = 1.
 			int nNextThemeLevel = nCurrentThemeLevel+1;
-			if(nNextThemeLevel >= 5)
+			while(nNextThemeLevel >= 5)
 				nNextThemeLevel -= 4;
 
 			strIconSprite = "ProgressBar_IconT"+nNextThemeLevel.ToString();

@@ -46,7 +46,10 @@ public class Trophy : MonoBehaviour {
 				}
 			}
 			
-			wasHit = true;
+			if(wasHit && hit.collider.gameObject != this.gameObject){
+				RayOnMouseExit();
+			}
+			wasHit = hit.collider.gameObject == this.gameObject;
 		}else{ 
 			if(wasHit){
 				RayOnMouseExit();
