@@ -40,7 +40,7 @@ public class StageEndData
 	private bool FileReadManual(LanguageState state)
 	{
 		if(contents!=null){
-			contents = String.Empty;
+			contents = null;
 		}
 		CFileManager cFileManager= CFileManager.GetInstance;
 		System.IO.Stream stream =  cFileManager.LoadFile(LocalizationScript.GetLocalizePathManual(state)+m_Filename);		
@@ -80,24 +80,24 @@ public class StageEndData
 	{
 		if(FileReadManual(state))
 		{
-			for(int i = 0;i<interString.Length;i++)
+			for(int i = 0;interString != null && i<interString.Length;i++)
 			{
 				interString[i] = string.Empty;
 			}
-			for(int i = 0; i<puzzle3.Length;i++)
+			for(int i = 0; puzzle3 != null && i<puzzle3.Length;i++)
 			{
 				puzzle3[i] = string.Empty;
 			}
-			for(int i = 0; i<puzzle2.Length;i++)
+			for(int i = 0; puzzle2 != null && i<puzzle2.Length;i++)
 			{
 				puzzle2[i] = string.Empty;
 			}
-			for(int i = 0; i<puzzle1.Length;i++)
+			for(int i = 0; puzzle1 != null && i<puzzle1.Length;i++)
 			{
 				puzzle1[i] = string.Empty;
 			}
 			// A file with no section for a puzzle number leaves that array filled with empty
-			// strings from the loops above.
+			// strings from the loops above, or null when it had none.
 			interString = contents.Split('*');
 			
 			foreach(string str in interString)

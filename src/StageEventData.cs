@@ -43,8 +43,8 @@ public class StageEventData
 		
 		CFileManager cFileManager = CFileManager.GetInstance;
 		
-		// No null check is made on these streams, unlike the other loaders, so a missing file
-		// fails inside the StreamReader constructor.
+		// No null check is made on the event streams, unlike the other loaders, so a missing event
+		// file fails inside the StreamReader constructor; a missing dialog file reads as empty.
 		System.IO.Stream stream = cFileManager.LoadFile(eventFile1);
 		System.IO.Stream stream2 = cFileManager.LoadFile(eventFile2);
 		System.IO.Stream stream3 = cFileManager.LoadFile(eventFile3);
@@ -55,7 +55,7 @@ public class StageEventData
 		System.IO.StreamReader sr2 = new System.IO.StreamReader(stream2, System.Text.Encoding.Default, true);
 		System.IO.StreamReader sr3 = new System.IO.StreamReader(stream3, System.Text.Encoding.Default, true);
 		System.IO.StreamReader sr4 = new System.IO.StreamReader(stream4, System.Text.Encoding.Default, true);
-		System.IO.StreamReader sr5 = new System.IO.StreamReader(stream5, System.Text.Encoding.Default, true);
+		System.IO.StreamReader sr5 = new System.IO.StreamReader(stream5 ?? System.IO.Stream.Null, System.Text.Encoding.Default, true);
 		
 		contents[0] = sr.ReadToEnd().Trim();
 		contents[1] = sr2.ReadToEnd().Trim();
@@ -84,6 +84,7 @@ public class StageEventData
 
 		CFileManager cFileManager = CFileManager.GetInstance;
 		System.IO.Stream stream5 =  cFileManager.LoadFile(dialogFile);
+		if (stream5 == null) return false;
 		System.IO.StreamReader sr5 = new System.IO.StreamReader(stream5, System.Text.Encoding.Default, true);
 		scripts = sr5.ReadToEnd().Trim();
 		sr5.Close();

@@ -200,7 +200,7 @@ public class TrophyData
 	private bool FileReadManual(LanguageState state)
 	{
 		if(contents!=null){
-			contents = String.Empty;
+			contents = null;
 		}
 		CFileManager cFileManager= CFileManager.GetInstance;
 		System.IO.Stream stream =  cFileManager.LoadFile(LocalizationScript.GetLocalizePathManual(state)+m_Filename);		

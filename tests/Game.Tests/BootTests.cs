@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +25,38 @@ public class BootTests
         Assert.Equal(new[] { "ObjectFactory", "Intro" }, EngineDriver.LoadedScenes.ToArray());
         Assert.Equal(1680, Screen.width);
         Assert.Equal(1050, Screen.height);
+    }
+
+    /// <summary>Moves the given files of Data/Localization/ aside until disposed, as an install that lacks them.</summary>
+    sealed class Missing : IDisposable
+    {
+        readonly string[] paths;
+        public Missing(params string[] files)
+        {
+            paths = files.Select(f => Path.Combine(CFileManager.GetInstance.ParentDirectory(), "Localization", f)).ToArray();
+            foreach (string p in paths) File.Move(p, p + ".missing");
+        }
+        public void Dispose() { foreach (string p in paths) File.Move(p + ".missing", p); }
+    }
+
+    [Fact]
+    public void J1_BootWithLanguageFilesMissing()
+    {
+        string folder = TestGame.NewSaveFolder();
+        string[] perfect = { "Perfect!", "All the pieces!" };
+        using (new Missing("Eng/dialog.txt"))
+            TestGame.Boot(folder);                                        // read when the texts are made
+        Menu.NoErrors();
+        using (new Missing("Spa/dialog.txt", "Spa/inter.txt", "Spa/trophy.txt"))
+        {
+            TestGame.Boot(folder, SystemLanguage.Spanish);                // the reload finds none of them
+            Menu.NoErrors();
+            GameContext gc = TestGame.Boot(folder, SystemLanguage.Spanish);
+            Assert.Contains(gc.endData.GetPuzzleString(3), perfect);      // a later boot reads them again
+            Assert.Equal(22, gc.trophyData.trophyTexts.Count);
+        }
+        using (new Missing("Eng/inter.txt"))                              // first read fails, the reload works
+            Assert.Contains(TestGame.Boot(folder, SystemLanguage.Spanish).endData.GetPuzzleString(3), perfect);
     }
 
     [Fact]
