@@ -36,11 +36,11 @@ public class MapTemplate
  }	
 
  /// <summary>
- /// Removes four characters starting at index 1 of the stored path.
+ /// The stored path without its four-character folder prefix "map/".
  /// </summary>
  public string FileName
  {
-  get { return mFilepath.Remove(1, 4); }
+  get { return mFilepath.Remove(0, 4); }
  }
 
  /// <summary>

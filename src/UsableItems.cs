@@ -34,8 +34,8 @@ public class UsableItems
 		int id = 0;
 		IAPItem[] item = null;
 		
-		// With 49 values per row, (49-1)/6 gives 8 themes.
-		themeCount = (int)(csvLoader.ValueMaxNum-1)/(itemCount-2);
+		// With 49 values per row, (49-1)/8 gives 6 themes.
+		themeCount = (int)(csvLoader.ValueMaxNum-1)/itemCount;
 		
 		do
 		{
