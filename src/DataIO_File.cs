@@ -131,9 +131,11 @@ public class DataIO_File: IDataIO
         string fullPath = GetFullFilepath(fileName);
 
         // FileMode.Create truncates an existing file. Exceptions here are not caught.
-        FileStream fs = new FileStream(fullPath, FileMode.Create, FileAccess.Write);
-        fs.Write(data, 0, data.Length);
-        fs.Close();
+        using(FileStream fs = new FileStream(fullPath, FileMode.Create, FileAccess.Write))
+        {
+            fs.Write(data, 0, data.Length);
+            fs.Close();
+        }
         return true;
     }
 

@@ -15,13 +15,13 @@ public class DataIO_Prefs : IDataIO
     }
     
     /// <summary>
-    /// This always returns false, even after a successful save.
+    /// This returns true once the value is set and saved.
     /// </summary>
     public bool Save(string dataName, string data)
     {
 		PlayerPrefs.SetString(dataName, data);
 		PlayerPrefs.Save();
-        return false;
+        return true;
     }
 
     public bool CheckDataExsits(string dataName)

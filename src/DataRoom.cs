@@ -201,6 +201,9 @@ using UnityEngine;
  	bSetWoodenDoll = false; 
  	startPoint = (POINT)Vector2.zero; 
  	goalPoint = (POINT)Vector2.zero; 
+ 	attribute = ROOM_ATTRIBUTE.DEFAULT; 
+ 	eventRoomID = 0; 
+ 	iapPhonePosition = 0; 
  } 
 
  public void ClearGeneralObjectList () 
