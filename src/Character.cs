@@ -920,6 +920,7 @@ public partial class Character : MonoBehaviour
         {
             dontMove = true;
 			door = hit.collider.GetComponent<Door>();
+			nextDoor = null;
 			// A ray 2 units long along the walk direction finds a second door directly behind this
 			// one. Exactly two hits means a door pair that must be unlocked together.
 			RaycastHit[] rayHits = Physics.RaycastAll(door.transform.position, Vector3.right * (float)moveDirection, 2);

@@ -202,8 +202,8 @@ public class ClickedPoint : MonoBehaviour {
 	// 부유체 Processor
 	void UpdateFloating()
 	{
-		// Floating mode uses the same show routine as click mode, which moves the marker.
-		ShowClickedPoint();
+		// Floating mode fades like click mode but leaves the marker where it was put.
+		ShowClickedPointFloating();
 	}
 
 	//

@@ -640,8 +640,8 @@ public class EventManager : MonoBehaviour
 							{
 								" "[0]
 							});
-							this.levelEvent.events[num].actions[num2].guideTarget.x = float.Parse(array20[0]);
-							this.levelEvent.events[num].actions[num2].guideTarget.y = float.Parse(array20[1]);
+							this.levelEvent.events[num].actions[num2].guideTarget.x = float.Parse(array20[0], System.Globalization.CultureInfo.InvariantCulture);
+							this.levelEvent.events[num].actions[num2].guideTarget.y = float.Parse(array20[1], System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 					else if (text2.StartsWith("ActionObjectType"))
@@ -769,7 +769,7 @@ public class EventManager : MonoBehaviour
 							{
 								if (this.levelEvent.events[num] != null)
 								{
-									this.levelEvent.events[num].actions[num2].time = float.Parse(array26[1]);
+									this.levelEvent.events[num].actions[num2].time = float.Parse(array26[1], System.Globalization.CultureInfo.InvariantCulture);
 								}
 							}
 						}

@@ -18,10 +18,9 @@ public class SpeechBubble2 : MonoBehaviour {
 
 	public void SetSpeechText(string setText, bool setReverse){
 		if (isReversed && !setReverse) {
-			// A quaternion of all zeros is not a unit rotation; the result depends on how Unity
-			// normalizes it.
-			bubbleFrame.transform.rotation = new Quaternion (0, 0, 0, 0);
-			speechText.transform.localRotation = new Quaternion (0, 0, 0, 0);
+			// Back to upright.
+			bubbleFrame.transform.rotation = Quaternion.identity;
+			speechText.transform.localRotation = Quaternion.identity;
 
 			isReversed = false;
 		} else if(!isReversed && setReverse) {

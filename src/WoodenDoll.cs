@@ -612,6 +612,10 @@ public class WoodenDoll : Enemy {
 
 	private void OnMove() {
 		if (m_queueMovement.Count <= 0) {
+			// The last entry was blocked and dropped: the move ends where the doll stands.
+			if (!m_bIsNowMoving) {
+				OnMoveEnd();
+			}
 			return;
 		}
 

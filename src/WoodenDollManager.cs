@@ -335,9 +335,8 @@ public class WoodenDollManager {
 								
 								if(doll.IsLive()) {
 									doll.OnChangeState(WoodenDollState.WoodenDollState_Attack);
-									// This return leaves the rest of the dolls and the remaining
-									// queued moves unprocessed for this frame.
-									return;
+									// The attacker stays; the other dolls still get this move.
+									continue;
 								}
 							}	
 						}

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -94,5 +96,28 @@ public class LampEventTests
         StageFixture.Click(RoomAt(0, 0).transform.position + new Vector3(5, -5, 0));
         Assert.True(EngineDriver.RunUntil(() => Bubble.enabled, 60));
         Assert.Equal("Where am I? These rooms look like pieces of a puzzle.", Bubble.text);
+    }
+
+    [Fact]
+    public void J21_DottedEventTimesUnderACommaLocale()
+    {
+        // Level 101's lines shown for 1.5 s, read on a machine whose locale writes 1,5.
+        string file = Path.Combine(CFileManager.GetInstance.ParentDirectory(), "event", "events1.txt");
+        string events = File.ReadAllText(file);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            File.WriteAllText(file, events.Replace("Time=3", "Time=1.5"));
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            StageFixture.Start(1, 1);
+            StageFixture.Click(RoomAt(0, 0).transform.position + new Vector3(5, -5, 0));
+            Assert.True(EngineDriver.RunUntil(() => Bubble.enabled, 60));
+            Assert.True(EngineDriver.RunUntil(() => !Bubble.enabled, 60), "the line stayed past 1.5 s");
+        }
+        finally
+        {
+            File.WriteAllText(file, events);
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

@@ -5,7 +5,7 @@ using F = StageFixture;
 
 /// <summary>
 /// J14 room objects, J15 marionettes, J20 costume abilities: stages written with MapTemplate.CreateStage
-/// (levels 211-224 and 311-315) and played through StageFixture. Objects are reached as the player reaches
+/// (levels 211-224 and 311-318) and played through StageFixture. Objects are reached as the player reaches
 /// them: clicks on rooms, objects, arrows and the item button, and the Space key.
 /// </summary>
 public class RoomObjectTests
@@ -13,15 +13,15 @@ public class RoomObjectTests
     // ---- ids as the map stores them (type*100 + extra, ObjectIDInSaveLoadData) ----------------
     const int Ladder = 100, Phone = 300, Closet = 400, Mirror = 500, Vent = 700, GasVent = 701, Magnet = 800,
         Compass = 900, Bomb = 1000, GoldKey = 1200, VentSwitch = 1300;
-    const int Gold = (int)RoomWallType.Gold, Crack = (int)RoomWallType.Crack, DoorGold = (int)RoomWallType.DoorGold;
+    const int Gold = (int)RoomWallType.Gold, Crack = (int)RoomWallType.Crack, UnlockedDoor = (int)RoomWallType.Door, DoorGold = (int)RoomWallType.DoorGold;
 
     /// <summary>Writes the map as level theme*100+stage and plays it.</summary>
-    static GameContext Play(int level, MapTemplate map, HeroCostume costume = HeroCostume.DEFAULT, int uses = 0)
+    static GameContext Play(int level, MapTemplate map, HeroCostume costume = HeroCostume.DEFAULT, int uses = 0, Action setup = null)
     {
         map.Costume = costume;
         map.m_nDefaultItemUseCount = uses;
         map.CreateStage(level / 100, level % 100, 1);
-        return F.Start(level / 100, level % 100, Props);
+        return F.Start(level / 100, level % 100, () => { Props(); setup?.Invoke(); });
     }
 
     static DataRoom Doll(DataRoom room) { room.WoodenDoll = true; return room; }
@@ -69,6 +69,24 @@ public class RoomObjectTests
 
         F.Click(exit.transform.position + new Vector3(3, -4, 0));
         Assert.True(EngineDriver.RunUntil(() => Focus == exit, 150), "the door did not let her through");
+    }
+
+    [Fact]
+    public void J14_SingleDoorAfterRefusedDoorPair()
+    {
+        // Doors hinged at the room's edge: her right door and the next room's left door make a locked
+        // pair; her left door is a single unlocked one.
+        Play(317, F.Map(3, 1, 2, 4, F.Room(0, 0, 0, 0), F.Room(1, 0, 1, 0, new[] { 0, DoorGold, 0, UnlockedDoor }),
+            F.Room(2, 0, 2, 0, new[] { 0, 0, 0, DoorGold })), setup: () =>
+        {
+            F.Factory.RoomComponent[13] = F.Placeholder("door_R_hinged", typeof(Door), go => F.DoorParts(go, 8.5f, -0.5f));
+            F.Factory.RoomComponent[14] = F.Placeholder("door_L_hinged", typeof(Door), go => F.DoorParts(go, -8.5f, 0.5f));
+        });
+        WalkTo(At(2, 0));                               // no key: the pair stays shut
+        Assert.Same(At(1, 0), Focus);
+
+        F.Click(At(0, 0).transform.position + new Vector3(-3, -4, 0));
+        Assert.True(EngineDriver.RunUntil(() => Focus == At(0, 0), 150), "the single door did not let her through");
     }
 
     [Fact]
@@ -190,6 +208,15 @@ public class RoomObjectTests
     }
 
     [Fact]
+    public void J15_AttackLeavesOtherDollsMirroringHer()
+    {
+        Play(318, F.Map(2, 2, 2, 5, Doll(F.Room(0, 0, 0, 0)), F.Room(1, 0, 1, 0), F.Room(0, 1, 0, 1), Doll(F.Room(1, 1, 1, 1))));
+        WoodenDoll other = DollAt(1, 1);
+        F.Click(At(0, 0).transform.position + new Vector3(-3, -4, 0));  // into the first doll's room
+        Assert.True(EngineDriver.RunUntil(() => other.CurrState == WoodenDollState.WoodenDollState_Move, 60), "the other doll did not step left");
+    }
+
+    [Fact]
     public void J15_BombKillsDoll()
     {
         Play(221, F.Map(3, 1, 2, 4, Doll(F.Room(0, 0, 0, 0)), F.Room(1, 0, 1, 0, null, (Bomb, 4f)), F.Room(2, 0, 2, 0)));
@@ -271,6 +298,24 @@ public class RoomObjectTests
         Settle(200);
         Assert.Equal(new[] { 1, 2, 1, 2 }, new[] { mine.positionX, next.positionX, above.positionX, edge.positionX });
         Assert.Same(mine, Focus);
+    }
+
+    [Fact]
+    public void J20_PhonePointerStaysOverThePhone()
+    {
+        // The scene's pointer template, cloned over each phone while the phones are offered.
+        Play(316, F.Map(2, 1, 1, 4, F.Room(0, 0, 0, 0), F.Room(1, 0, 1, 0, null, (Phone, 4f))), HeroCostume.HIGHSCHOOLGIRL, 1, () =>
+        {
+            GameObject pointer = F.Node(null, "Point_Game");
+            F.Add<MeshRenderer>(pointer, "finger").gameObject.AddComponent<Animation>();
+            pointer.AddComponent<ClickedPoint>();
+        });
+        F.Press(KeyCode.Space);
+        Transform finger = GameObject.Find("Point_Game(Clone)").transform;
+        Vector3 shown = finger.position;
+        EngineDriver.Frames(30);
+        Assert.Equal(shown, finger.position);
+        Assert.True(finger.GetComponentInChildren<Renderer>().enabled);
     }
 
     // ---- rules the objects rest on ------------------------------------------------------------

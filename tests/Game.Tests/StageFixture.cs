@@ -304,7 +304,8 @@ static class StageFixture
             Placeholder("inappbomb", typeof(InappBomb)) };
     }
 
-    static void DoorParts(GameObject go, float x)
+    /// <summary>A door's parts at room-local x, its box boxX from its origin (a door hinged at the room's edge).</summary>
+    public static void DoorParts(GameObject go, float x, float boxX = 0)
     {
         go.transform.position = new Vector3(x, -5, 0);
         GameObject lk = Node(go, "lock");
@@ -312,7 +313,7 @@ static class StageFixture
         Add<MeshRenderer>(lk, "lock_LOD1");
         Add<Animation>(lk, "lock_ani");
         Node(go, "door_ani").AddComponent<Animation>();
-        Box(go, new Vector3(1, 10, 6), "Door");
+        Box(go, new Vector3(1, 10, 6), "Door").center = new Vector3(boxX, 0, 0);
     }
 
     /// <summary>RoomComponent[0]: the Room on the root (layer "room", a trigger box the size of
