@@ -58,8 +58,7 @@ public class ClickedPoint : MonoBehaviour {
 				showClickStep = 3;
 				ShowClickedPoint();
 			}
-			
-			if(showClickStep >= 1)
+			else if(showClickStep >= 1)
 			{
 				ShowClickedPoint();
 			}
@@ -152,6 +151,7 @@ public class ClickedPoint : MonoBehaviour {
 			
 		    // Animation 보간 처리
 			{
+				anim["point_idle_ani"].speed = Mathf.Abs(anim["point_idle_ani"].speed);
 				anim.Play("point_idle_ani");
 			}
 			
@@ -177,10 +177,10 @@ public class ClickedPoint : MonoBehaviour {
 			{
 				if(!anim.IsPlaying("point_idle_ani"))
 				{
-					// The idle clip is played backwards from its end; the speed sign flips on
-					// every call.
+					// The idle clip is played backwards from its end; fading in plays it forwards
+					// again.
 					anim["point_idle_ani"].time = anim["point_idle_ani"].length;
-					anim["point_idle_ani"].speed = -anim["point_idle_ani"].speed;
+					anim["point_idle_ani"].speed = -Mathf.Abs(anim["point_idle_ani"].speed);
 					anim.CrossFade("point_idle_ani");
 				}
 			}

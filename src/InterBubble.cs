@@ -155,9 +155,7 @@ public class InterBubble : MonoBehaviour {
 		
 		
 		
-		// Trim returns a new string that is not assigned, so label.text keeps its surrounding
-		// whitespace.
-		label.text.Trim();
+		label.text = label.text.Trim();
 		
 		
 		switch (label.maxLineCount)

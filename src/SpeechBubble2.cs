@@ -48,7 +48,7 @@ public class SpeechBubble2 : MonoBehaviour {
 			//줄수가 많아짐에 따라서 조금씩 늘리지 않으면 정사각형 비율이 되도록 늘려줌
 			//즉, 4줄일 때에 비율이 정사각형이 되도록 0.42배율 사용중
 			//글자 한칸의 너비 : 딱 1
-			xScale = (speechText.relativeSize.x)*0.42f - 0.9f;
+			xScale = Mathf.Max(xScale, (speechText.relativeSize.x)*0.42f - 0.9f);
 		}
 
 		// Example: 3 lines give yScale 0.1 + 0.9 = 1.0.

@@ -369,6 +369,9 @@ public class WoodenDoll : Enemy {
 			myAnimation["faint"].time = myAnimation["faint"].length;
 			myAnimation["faint"].speed = -1.0f;
 			myAnimation.CrossFade("faint");
+		} else {
+			// Still fainting: the clip turns back from where it is.
+			myAnimation["faint"].speed = -1.0f;
 		}
 	}
 	
