@@ -369,6 +369,9 @@ public class WoodenDoll : Enemy {
 			myAnimation["faint"].time = myAnimation["faint"].length;
 			myAnimation["faint"].speed = -1.0f;
 			myAnimation.CrossFade("faint");
+		} else {
+			// Still fainting: the clip turns back from where it is.
+			myAnimation["faint"].speed = -1.0f;
 		}
 	}
 	
@@ -612,6 +615,10 @@ public class WoodenDoll : Enemy {
 
 	private void OnMove() {
 		if (m_queueMovement.Count <= 0) {
+			// The last entry was blocked and dropped: the move ends where the doll stands.
+			if (!m_bIsNowMoving) {
+				OnMoveEnd();
+			}
 			return;
 		}
 
