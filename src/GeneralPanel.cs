@@ -77,9 +77,9 @@ public class GeneralPanel : MonoBehaviour
 	
 	private bool GetRes4_3(int height, int width)
 	{
-		// Integer division truncates here. 1024x768 gives 3072/768 = 4, which is true. 1280x800
-		// gives 4 as well, so it is also true. 1136x640 gives 5, which is false.
-		if(width*3/height ==4)
+		// Compared without division: 1024x768 (3072 = 3072) is true, while 1280x800 and 1136x640
+		// are false.
+		if(width*3 == height*4)
 			return true;
 		else
 			return false;

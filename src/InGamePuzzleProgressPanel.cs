@@ -495,7 +495,7 @@ public class InGamePuzzleProgressPanel : MonoBehaviour {
 			int nNextThemeLevel = nCurrentThemeLevel + 1;
 			
 			// Themes 5 and up map back to 1 to 4 before picking the next theme's icon.
-			if(nNextThemeLevel >= 5)
+			while(nNextThemeLevel >= 5)
 			{
 				nNextThemeLevel -= 4;
 			}
