@@ -391,9 +391,8 @@ public class GameClear : MonoBehaviour
 		// The loading target and the theme and level are set before the load, so the cut scene can
 		// continue into that stage.
 		LoadingSceneAni.nextLoadScene = LoadingSceneAni.LoadScene.INGAME;
-		GameContext gameContext = GameContext.GetInstance;
-		gameContext.ThemeLevel = nTheme;
-		gameContext.stageLevel = nLevel;
+		gc.ThemeLevel = nTheme;
+		gc.stageLevel = nLevel;
         Application.LoadLevel("StoryCutScene"); 
 	}
 	
@@ -497,8 +496,7 @@ public class GameClear : MonoBehaviour
 			yield return new WaitForSeconds(0.5f);
 			
 			// UI 滚滚 券备
-			GameContext gc = GameContext.GetInstance;
-			gc.UIButtonController.enabled = true;
+			gameContext.UIButtonController.enabled = true;
 		}
 	}	
 	
