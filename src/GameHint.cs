@@ -69,10 +69,10 @@ public class GameHint {
     /// <summary>
     /// dir is 1 to 4; any other value takes the last branch and casts like 4.
     /// </summary>
-    void CheckGlow(GameObject obj, int dir) {
+    void CheckGlow(GameObject targetBG, int dir) {
         Ray ray;
 
-        Vector3 pos = obj.transform.position;
+        Vector3 pos = targetBG.transform.position;
         // Starts the ray 8 units in front of the room, at the z the backgrounds were created at,
         // so the 10-unit cast along +z passes through the room plane.
         pos.z -= 8f;
@@ -365,9 +365,9 @@ public class GameHint {
     /// "l".
     /// </summary>
     bool CheckFill(Vector3 pos, string dir) {
-        Vector3 pos2 = pos;
-        pos2.z -= 8f;
-        Ray ray = new Ray(pos2, Vector3.forward);
+        Vector3 rayStart = pos;
+        rayStart.z -= 8f;
+        Ray ray = new Ray(rayStart, Vector3.forward);
 
         RaycastHit[] raycast = Physics.RaycastAll(ray, 10);
 
