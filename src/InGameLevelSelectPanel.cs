@@ -1159,17 +1159,17 @@ public class InGameLevelSelectPanel : MonoBehaviour {
         UpdateDoorStateIsRender(transDoor, "Highlight", bIsHighLight);
     }
 
-    private void UpdateDoorStateIsRender(Transform objDoor, string strRendererName, bool bIsRender) {
-        Transform trans = objDoor.Find(strRendererName);
+    private void UpdateDoorStateIsRender(Transform transDoor, string strRendererName, bool bIsRender) {
+        Transform trans = transDoor.Find(strRendererName);
         if (trans != null) {
             trans.renderer.enabled = bIsRender;
         }
     }
 
-    private void UpdateDoorState_Puzzle(Transform objDoor, int nTheme, int nPuzzleCount, bool bIsSecret) {
-        Transform transPuzzle = objDoor.Find("Theme" + nTheme.ToString("00") + "_door_puzzle");
+    private void UpdateDoorState_Puzzle(Transform transDoor, int nTheme, int nPuzzleCount, bool bIsSecret) {
+        Transform transPuzzle = transDoor.Find("Theme" + nTheme.ToString("00") + "_door_puzzle");
         if (bIsSecret) {
-            transPuzzle = objDoor.Find("Theme" + nTheme.ToString("00") + "_secret_puzzle");
+            transPuzzle = transDoor.Find("Theme" + nTheme.ToString("00") + "_secret_puzzle");
         }
 
         if (transPuzzle != null) {
@@ -1180,8 +1180,8 @@ public class InGameLevelSelectPanel : MonoBehaviour {
                 transPuzzle.Find("Puzzle" + i).renderer.enabled = i <= nPuzzleCount;
                 Shader shader = Shader.Find("Kuno/AlphaPuzzle");
                 transPuzzle.Find("Puzzle" + i).renderer.material.shader = shader;
-                Vector3 t = transPuzzle.Find("Puzzle" + i).localPosition;
-                transPuzzle.Find("Puzzle" + i).localPosition = new Vector3(t.x, t.y, t.z);
+                Vector3 vPos = transPuzzle.Find("Puzzle" + i).localPosition;
+                transPuzzle.Find("Puzzle" + i).localPosition = new Vector3(vPos.x, vPos.y, vPos.z);
             }
         }
     }
@@ -1191,8 +1191,8 @@ public class InGameLevelSelectPanel : MonoBehaviour {
         objDoor.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
     }
 
-    private void UpdateDoorState_Number(Transform objDoor, string strName, int nNumber) {
-        Transform trans = objDoor.Find(strName);
+    private void UpdateDoorState_Number(Transform transDoor, string strName, int nNumber) {
+        Transform trans = transDoor.Find(strName);
         if (trans != null) {
             // Two-digit numbers use separate tens and ones sprites. The tens sprite sits at x
             // offset 0.4 for 20 and 0.2 otherwise, which covers 10..19.
@@ -1246,8 +1246,8 @@ public class InGameLevelSelectPanel : MonoBehaviour {
         }
     }
 
-    private void UpdateDoorState_SecretNumber(Transform objDoor, string strName, int nNumber) {
-        Transform trans = objDoor.Find(strName);
+    private void UpdateDoorState_SecretNumber(Transform transDoor, string strName, int nNumber) {
+        Transform trans = transDoor.Find(strName);
         if (trans != null) {
             // Story doors show a fixed word sprite per door instead of digits. Any other level
             // leaves every number sprite unchanged.
