@@ -40,9 +40,6 @@ public class InGameLampViewMap : MonoBehaviour {
 
 	void Update()
 	{
-		// Lamp Effect Test For XBox
-		bool bIsBooleanTrue = true;
-		
 		// The map and the pad guide are forced off whenever play is not active, so a map held open
 		// is closed on pause, clear, exit or death.
 		if (!gc.isGameStart || gc.IsPause || gc.stage.mainCharacter.State == CharacterState.Exit || gc.stage.mainCharacter.State == CharacterState.Clear || gc.stage.mainCharacter.State == CharacterState.Dead || gc.stage.mainCharacter.State == CharacterState.Die)
@@ -95,7 +92,7 @@ public class InGameLampViewMap : MonoBehaviour {
 			}
 		}
 		
-		_ShowLampXBoxGuide(GameContext.GetInstance.IsGamePadConnected == bIsBooleanTrue);
+		_ShowLampXBoxGuide(GameContext.GetInstance.IsGamePadConnected == true);
 	
 	}
 	
