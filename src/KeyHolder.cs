@@ -54,24 +54,24 @@ public class KeyHolder : MonoBehaviour
 		// again except by ResetKeyHolder.
 		if(!keyGold.activeSelf || !keySilver.activeSelf || !keyBronze.activeSelf)
 		{
-			Character b = _gc.stage.mainCharacter;
-			if(b == null)
+			Character character = _gc.stage.mainCharacter;
+			if(character == null)
 				return;
 			
-			if(keyGold.activeSelf == false && b.IsGetKey(Character._getKey.GOLD))
+			if(keyGold.activeSelf == false && character.IsGetKey(Character._getKey.GOLD))
 			{
 				keyGold.SetActive(true);
-				fxFactory.CreateKeyEffect(keyGold.transform.position,0, 2);
+				fxFactory.CreateKeyEffect(keyGold.transform.position,Character._getKey.GOLD, 2);
 			}	
-			if(keySilver.activeSelf == false && b.IsGetKey(Character._getKey.SILVER))
+			if(keySilver.activeSelf == false && character.IsGetKey(Character._getKey.SILVER))
 			{
 				keySilver.SetActive(true);
-				fxFactory.CreateKeyEffect(keySilver.transform.position,1, 2);
+				fxFactory.CreateKeyEffect(keySilver.transform.position,Character._getKey.SILVER, 2);
 			}
-			if(keyBronze.activeSelf == false && b.IsGetKey(Character._getKey.BRONZE))
+			if(keyBronze.activeSelf == false && character.IsGetKey(Character._getKey.BRONZE))
 			{
 				keyBronze.SetActive(true);
-				fxFactory.CreateKeyEffect(keyBronze.transform.position,2, 2);
+				fxFactory.CreateKeyEffect(keyBronze.transform.position,Character._getKey.BRONZE, 2);
 			}
 		}
 		
