@@ -94,8 +94,7 @@ public class GoldenPuzzle : MonoBehaviour {
 
         // After the decrement the count equals the index of the gear being removed, e.g. 3 -> 2
         // hides gears[2].
-        int nShowPuzzleCount = m_nCurrentPuzzleCount;
-        ShowPuzzle(nShowPuzzleCount, false);
+        ShowPuzzle(m_nCurrentPuzzleCount, false);
     }
 
     public void OnAddPuzzle()
@@ -112,8 +111,7 @@ public class GoldenPuzzle : MonoBehaviour {
 
         // The new count minus one is the index of the gear coming back, e.g. 2 -> 3 shows
         // gears[2].
-        int nShowPuzzleCount = m_nCurrentPuzzleCount-1;
-        ShowPuzzle(nShowPuzzleCount, true);
+        ShowPuzzle(m_nCurrentPuzzleCount-1, true);
     }
 
     // 퍼즐 보여주기
@@ -124,15 +122,15 @@ public class GoldenPuzzle : MonoBehaviour {
             return;
         }
 
-        GameObject item = gears[nPuzzleIndex];
+        GameObject gear = gears[nPuzzleIndex];
         
-        if (null != item)
+        if (null != gear)
         {
-            item.gameObject.SetActive( bIsShow );
+            gear.SetActive( bIsShow );
 
             if (false == bIsShow)
             {
-                ShowPuzzleEffect(item.transform.position);
+                ShowPuzzleEffect(gear.transform.position);
 
                 GameContext context = GameContext.GetInstance;
                 context.Audio.PlaySound("snd_Lamp_use");
