@@ -100,30 +100,30 @@ public class PuzzleProgressPanel : MonoBehaviour
 		if(bIsEnableCostume == false && nNextPuzzleCount >= nPuzzleCount_EnableCostume)
 		{
 			Vector3 vecFXPositon = new Vector3(-165.0f, -40.0f, 40.0f);
-			GameObject objEffect_CFG = Instantiate(fxFactory.MainMenuUIEffects[2], vecFXPositon, Quaternion.identity) as GameObject;
-			if(objEffect_CFG != null)
+			GameObject objEffect = Instantiate(fxFactory.MainMenuUIEffects[2], vecFXPositon, Quaternion.identity) as GameObject;
+			if(objEffect != null)
 			{
-				objEffect_CFG.transform.localScale *= 8.0f;
+				objEffect.transform.localScale *= 8.0f;
 			}
 		}
 		// 다음 테마 오픈 연출
 		else if(bIsUnLockNextTheme == false && nNextPuzzleCount >= nPuzzleCount_UnLockNextTheme)
 		{
 			Vector3 vecFXPositon = new Vector3(-140.0f, -40.0f, 40.0f);
-			GameObject objEffect_Blessing = Instantiate(fxFactory.MainMenuUIEffects[2], vecFXPositon, Quaternion.identity) as GameObject;
-			if(objEffect_Blessing != null)
+			GameObject objEffect = Instantiate(fxFactory.MainMenuUIEffects[2], vecFXPositon, Quaternion.identity) as GameObject;
+			if(objEffect != null)
 			{
-				objEffect_Blessing.transform.localScale *= 8.0f;
+				objEffect.transform.localScale *= 8.0f;
 			}
 		}
 		// Perfect 획득 연출
 		else if(bIsClearPerfect == false && nNextPuzzleCount >= nPuzzleCount_Total)
 		{
 			Vector3 vecFXPositon = new Vector3(-110.0f, -40.0f, 40.0f);
-			GameObject objEffect_Costume = Instantiate(fxFactory.MainMenuUIEffects[2], vecFXPositon, Quaternion.identity) as GameObject;
-			if(objEffect_Costume != null)
+			GameObject objEffect = Instantiate(fxFactory.MainMenuUIEffects[2], vecFXPositon, Quaternion.identity) as GameObject;
+			if(objEffect != null)
 			{
-				objEffect_Costume.transform.localScale *= 8.0f;
+				objEffect.transform.localScale *= 8.0f;
 			}
 		}
 	}
