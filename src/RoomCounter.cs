@@ -194,11 +194,11 @@ public class RoomCounter : MonoBehaviour
 	{
         print("Show warning message");
 		
-		Room2Action m_r2Action = new Room2Action();
-        string t = GameContext.GetInstance.UIText.GetText(UITextData.LIST.INGAME,(int) UITextData.INGAME.RESET_HINT);
+		Room2Action hintAction = new Room2Action();
+        string msg = GameContext.GetInstance.UIText.GetText(UITextData.LIST.INGAME,(int) UITextData.INGAME.RESET_HINT);
 		
         // shown for 3 seconds
-        m_r2Action.ShowDialogAnn(t, 3.0f);
+        hintAction.ShowDialogAnn(msg, 3.0f);
 	}	
 	
 	/// <summary>
