@@ -158,10 +158,10 @@ public class EffectGetPuzzle : MonoBehaviour
     {
         Vector3 vTargetScale = new Vector3(0.001f, 0.001f, 0.001f);
         var gc               = GameContext.GetInstance;
-        var ILSP             = FindObjectOfType<InGameLevelSelectPanel>();
+        var levelSelectPanel = FindObjectOfType<InGameLevelSelectPanel>();
 	      // The door is read before the delay, so a level change during the 0.5 s still sends the
 	      // piece to the earlier door.
-	      m_vScaleTargetPos    = ILSP.GetDoor(gc.ThemeLevel, gc.stageLevel).transform.position;
+	      m_vScaleTargetPos    = levelSelectPanel.GetDoor(gc.ThemeLevel, gc.stageLevel).transform.position;
 
         yield return new WaitForSeconds(0.5f);
 
