@@ -134,10 +134,10 @@ public class InGameUIPanelManager : UIPanelManager
 
 		// GameObject.Find only returns active objects, so this lookup must come after
 		// ActivateUiPanel.
-		GameObject obj = GameObject.Find("ClearPanel");
-		if(obj != null)
+		GameObject clearPanel = GameObject.Find("ClearPanel");
+		if(clearPanel != null)
 		{
-			ClearMenuUI = obj.GetComponent<GameClear>();
+			ClearMenuUI = clearPanel.GetComponent<GameClear>();
 			ClearMenuUI.ClearStage(isClear);
 		}
 	}
