@@ -822,8 +822,8 @@ public class GameContext
     #region GamePad
     void	_CheckGamePadConnection ()
     {
-        string[] array = Input.GetJoystickNames ();
-        if (array.Length > 0)
+        string[] joystickNames = Input.GetJoystickNames ();
+        if (joystickNames.Length > 0)
         {
             m_bIsConnectGamePad = true;
         }
