@@ -9,9 +9,9 @@ public class LocalizeStringData : MonoBehaviour
 	/// Loads the normal and special label fonts for a language; languages without their own font,
 	/// and any unlisted value, use the English font for both.
 	/// </summary>
-	public void SetFont(LanguageState lst)
+	public void SetFont(LanguageState language)
 	{
-		switch(lst)
+		switch(language)
 		{
 			case LanguageState.English: case LanguageState.Russian:
 			case LanguageState.French:	case LanguageState.German:
@@ -46,7 +46,6 @@ public class LocalizeStringData : MonoBehaviour
         
 	void LoadLocalizeFont()
 	{
-		GameContext _gc = GameContext.GetInstance;
-		SetFont(_gc.currentLanguage);
+		SetFont(GameContext.GetInstance.currentLanguage);
 	}
 }
