@@ -7,7 +7,7 @@ public class HUDFPS : MonoBehaviour
 	private float accum = 0;	// FPS accumulated over the interval
 	private int frames = 0; 	// Frames drawn over the interval
 	private float timeleft; 	// Left time for current interval
-	private string s = " ";
+	private string fpsText = " ";
 
 	void Start()
 	{
@@ -26,8 +26,7 @@ public class HUDFPS : MonoBehaviour
 		if (timeleft <= 0.0)
 		{
 			float fps = accum / frames;
-			string format = fps.ToString() + " FPS";
-			s = format;
+			fpsText = fps.ToString() + " FPS";
 
 			timeleft = updateInterval;
 			accum = 0.0F;
@@ -37,6 +36,6 @@ public class HUDFPS : MonoBehaviour
 
 	void OnGUI()
 	{
-		GUI.TextField( new Rect( 0.0f, Screen.height - 20, 100.0f, 20.0f ), s );
+		GUI.TextField( new Rect( 0.0f, Screen.height - 20, 100.0f, 20.0f ), fpsText );
 	}
 }
