@@ -219,9 +219,7 @@ public class TrophyData
 			interString = contents.Split('*');
 			foreach(string str in interString)
 			{
-				string[] temp = str.Split('#');
-				
-				trophyTexts.Add(temp);	
+				trophyTexts.Add(str.Split('#'));
 			}
 
 			// Reloading texts also runs the unlock check, which can set new trophy states in the
@@ -245,9 +243,7 @@ public class TrophyData
 			
 			foreach(string str in interString)
 			{
-				string[] temp = str.Split('#');
-				
-				trophyTexts.Add(temp);	
+				trophyTexts.Add(str.Split('#'));
 			}
 			
 			RefreshTrophyGetState();
