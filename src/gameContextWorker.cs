@@ -33,21 +33,21 @@ public class GameContextWorker : MonoBehaviour
 
 			// png 스크린샷 파일이름의 마지막 숫자 세기. GetFiles로 file 목록을 가져와 유니크한 이름을 제작함.
 			string[] files = Directory.GetFiles( path, "*.png" );
-			string[] tempStr;
+			string[] nameParts;
 			string[] stringSeparators = new string[] {"."};
 
 			int lastScreenShotNumber = 0;
             for (int i = 0; i < files.Length; i++)
             {
-				tempStr = files[i].Split(stringSeparators,System.StringSplitOptions.None);
+				nameParts = files[i].Split(stringSeparators,System.StringSplitOptions.None);
 				
 				// Only files whose name part before the first dot is longer than 34 characters are
 				// considered; the first 34 characters are stripped and the rest must parse as an
 				// integer to count.
-				if( tempStr[0].Length > 34 )
+				if( nameParts[0].Length > 34 )
 				{
 					System.Text.StringBuilder number = new System.Text.StringBuilder();
-					number.Append( tempStr[0] );
+					number.Append( nameParts[0] );
 					number.Remove(0,34);
 
 					int fileNumber = 0;
