@@ -49,25 +49,25 @@ public class StageEventData
 		System.IO.Stream stream2 = cFileManager.LoadFile(eventFile2);
 		System.IO.Stream stream3 = cFileManager.LoadFile(eventFile3);
 		System.IO.Stream stream4 = cFileManager.LoadFile(eventFile4);
-		System.IO.Stream stream5 =  cFileManager.LoadFile(dialogFile);
+		System.IO.Stream dialogStream =  cFileManager.LoadFile(dialogFile);
 		
 		System.IO.StreamReader sr = new System.IO.StreamReader(stream, System.Text.Encoding.Default, true);
 		System.IO.StreamReader sr2 = new System.IO.StreamReader(stream2, System.Text.Encoding.Default, true);
 		System.IO.StreamReader sr3 = new System.IO.StreamReader(stream3, System.Text.Encoding.Default, true);
 		System.IO.StreamReader sr4 = new System.IO.StreamReader(stream4, System.Text.Encoding.Default, true);
-		System.IO.StreamReader sr5 = new System.IO.StreamReader(stream5 ?? System.IO.Stream.Null, System.Text.Encoding.Default, true);
+		System.IO.StreamReader dialogReader = new System.IO.StreamReader(dialogStream ?? System.IO.Stream.Null, System.Text.Encoding.Default, true);
 		
 		contents[0] = sr.ReadToEnd().Trim();
 		contents[1] = sr2.ReadToEnd().Trim();
 		contents[2] = sr3.ReadToEnd().Trim();
 		contents[3] = sr4.ReadToEnd().Trim();
-		scripts = sr5.ReadToEnd().Trim();
+		scripts = dialogReader.ReadToEnd().Trim();
 		
 		sr.Close();
 		sr2.Close();
 		sr3.Close();
 		sr4.Close();
-		sr5.Close();
+		dialogReader.Close();
 		
 		return true;
 	}
@@ -83,11 +83,11 @@ public class StageEventData
 		scripts = string.Empty;
 
 		CFileManager cFileManager = CFileManager.GetInstance;
-		System.IO.Stream stream5 =  cFileManager.LoadFile(dialogFile);
-		if (stream5 == null) return false;
-		System.IO.StreamReader sr5 = new System.IO.StreamReader(stream5, System.Text.Encoding.Default, true);
-		scripts = sr5.ReadToEnd().Trim();
-		sr5.Close();
+		System.IO.Stream dialogStream =  cFileManager.LoadFile(dialogFile);
+		if (dialogStream == null) return false;
+		System.IO.StreamReader dialogReader = new System.IO.StreamReader(dialogStream, System.Text.Encoding.Default, true);
+		scripts = dialogReader.ReadToEnd().Trim();
+		dialogReader.Close();
 		
 		return true;
 	}
