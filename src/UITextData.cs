@@ -54,13 +54,13 @@ public class UITextData
     /// The object must carry a SelectFont component, otherwise the call on the null result throws.
     /// The section and index are passed to it as well.
     /// </summary>
-    public string GetText(GameObject mine, UITextData.LIST uiExistSpace, int index)
+    public string GetText(GameObject label, UITextData.LIST uiExistSpace, int index)
     {
         string result = null;
         result = GetText(uiExistSpace, index);
-        if(mine != null)
+        if(label != null)
         {
-            mine.GetComponent<SelectFont>().SetTextNumber(uiExistSpace, index);
+            label.GetComponent<SelectFont>().SetTextNumber(uiExistSpace, index);
         }
         return result;
     }
@@ -96,13 +96,13 @@ public class UITextData
 
     public string GetTipText()
     {
-	    string tempString = string.Empty;
+	    string tipText = string.Empty;
         // Range's upper bound is exclusive, so this picks 1..Count, which assumes tip IDs run from
         // 1 with no gaps. With no tips it tries "1", and the result is null.
         int rand = UnityEngine.Random.Range(1, tipTextList.Count + 1);
-        tipTextList.TryGetValue(rand.ToString(), out tempString);
+        tipTextList.TryGetValue(rand.ToString(), out tipText);
 
-        return tempString;
+        return tipText;
     }
 
     /// <summary>
