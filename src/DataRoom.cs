@@ -50,10 +50,10 @@ using UnityEngine;
  //壁ひとつ分データ設定する 
  public void SetArrondWalls(int upWall, int rightWall, int downWall, int leftWall)  
  { 
- 	wall[0] = upWall; 
- 	wall[1] = rightWall; 
- 	wall[2] = downWall; 
- 	wall[3] = leftWall; 
+ 	wall[RoomConstants.UP] = upWall; 
+ 	wall[RoomConstants.RIGHT] = rightWall; 
+ 	wall[RoomConstants.DOWN] = downWall; 
+ 	wall[RoomConstants.LEFT] = leftWall; 
  } 
 
  //壁ひとつずつ設定する 
