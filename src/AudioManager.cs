@@ -84,7 +84,7 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fades step below 0 and above 1, so the value is clamped.
+	/// Values below 0 or above 1 are clamped.
 	/// </summary>
 	public void SetBGMVolume(float fVolume)
 	{
