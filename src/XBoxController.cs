@@ -393,7 +393,7 @@ public class XBoxController
 		m_fPrevDPadValueHori = m_fCurrDPadValueHori;
 		m_fCurrDPadValueHori = Input.GetAxis(m_strKeyNameDPadHori);
 
-		// Dpad 상하 입력 축. Up = -1, Down = 1
+		// Dpad 상하 입력 축. Up = 1, Down = -1
 		m_fPrevDPadValueVert = m_fCurrDPadValueVert;
 		m_fCurrDPadValueVert = Input.GetAxis(m_strKeyNameDPadVert);
 	}
