@@ -62,28 +62,28 @@ public class EventManager : MonoBehaviour
 		{
 			return;
 		}
-		GameContext instance = GameContext.GetInstance;
-		int themeLevel = instance.ThemeLevel;
-		int num = (int)instance.stageLevel;
+		GameContext gc = GameContext.GetInstance;
+		int themeLevel = gc.ThemeLevel;
+		int levelIndex = gc.stageLevel;
 		// Builds the same level index that SetEvent matched, theme times 100 plus stage level;
 		// theme 2, stage 7 gives 207. Themes outside 1 to 4 add nothing here, while CreatEvent and
 		// SetEvent always add ThemeLevel * 100.
 		switch (themeLevel)
 		{
 		case 1:
-			num += 100;
+			levelIndex += 100;
 			break;
 		case 2:
-			num += 200;
+			levelIndex += 200;
 			break;
 		case 3:
-			num += 300;
+			levelIndex += 300;
 			break;
 		case 4:
-			num += 400;
+			levelIndex += 400;
 			break;
 		}
-		if (this.levelEvent.levelIndex == num)
+		if (this.levelEvent.levelIndex == levelIndex)
 		{
 			// The loop stops one short of the array length: the last slot is the spare that
 			// "EventEnd" parsing appends, so only filled events are reset.
@@ -121,29 +121,29 @@ public class EventManager : MonoBehaviour
 	/// </summary>
 	private void CreatEvent()
 	{
-		GameContext instance = GameContext.GetInstance;
-		if (instance.isGameStart)
+		GameContext gc = GameContext.GetInstance;
+		if (gc.isGameStart)
 		{
-			RoomManager instance2 = RoomManager.GetInstance;
+			RoomManager roomManager = RoomManager.GetInstance;
 			Character character = null;
-			if (instance.stage != null)
+			if (gc.stage != null)
 			{
-				character = instance.stage.mainCharacter;
+				character = gc.stage.mainCharacter;
 			}
 			// Nothing fires while the heroine is dead or dying.
 			if (character.State == CharacterState.Dead || character.State == CharacterState.Die)
 			{
 				return;
 			}
-			Room focusRoom = instance2.GetFocusRoom();
-			int num = (int)instance.stageLevel;
+			Room focusRoom = roomManager.GetFocusRoom();
+			int levelIndex = gc.stageLevel;
 			// While the in-game UI reports it is hidden, no trigger is checked.
 			if (this.uiControl != null && this.uiControl.GetHideState())
 			{
 				return;
 			}
-			num += instance.ThemeLevel * 100;
-			if (this.levelEvent != null && num == this.levelEvent.levelIndex)
+			levelIndex += gc.ThemeLevel * 100;
+			if (this.levelEvent != null && levelIndex == this.levelEvent.levelIndex)
 			{
 				for (int i = 0; i < this.levelEvent.events.Length - 1; i++)
 				{
@@ -167,8 +167,7 @@ public class EventManager : MonoBehaviour
 								break;
 							}
 						}
-						string eventName = this.levelEvent.events[i].eventName;
-						switch (eventName)
+						switch (this.levelEvent.events[i].eventName)
 						{
 						case "onAnneMoved":
 							if (!this.levelEvent.events[i].isEvent && focusRoom != null)
@@ -178,7 +177,7 @@ public class EventManager : MonoBehaviour
 							break;
 						case "onObjectUse":
 						{
-							string text = null;
+							string objectName = null;
 							if (character != null)
 							{
 								// Maps the heroine's current interaction state to the object name
@@ -198,47 +197,47 @@ public class EventManager : MonoBehaviour
 												{
 													if (state == CharacterState.CompassJump)
 													{
-														text = "Compass";
+														objectName = "Compass";
 													}
 												}
 												else
 												{
-													text = "Ventilator_Switch";
+													objectName = "Ventilator_Switch";
 												}
 											}
 											else
 											{
-												text = "Magnetic";
+												objectName = "Magnetic";
 											}
 										}
 										else
 										{
-											text = "Ladder";
+											objectName = "Ladder";
 										}
 									}
 									else
 									{
-										text = "Phone";
+										objectName = "Phone";
 									}
 								}
 								else
 								{
-									text = "Closet";
+									objectName = "Closet";
 								}
-								if (instance.AnnBombUse)
+								if (gc.AnnBombUse)
 								{
-									text = "Bomb";
+									objectName = "Bomb";
 								}
-								if (character.IsGetKey(0) || character.IsGetKey(1) || character.IsGetKey(2))
+								if (character.IsGetKey(Character._getKey.GOLD) || character.IsGetKey(Character._getKey.SILVER) || character.IsGetKey(Character._getKey.BRONZE))
 								{
-									text = "Key";
+									objectName = "Key";
 								}
 								if (!this.levelEvent.events[i].isEvent && focusRoom != null)
 								{
-									this.levelEvent.events[i].OnObjectUse(text);
+									this.levelEvent.events[i].OnObjectUse(objectName);
 									// Only reached when the event is not yet active and a room has
 									// focus; otherwise OnObjectUse is not called this frame.
-									text = null;
+									objectName = null;
 								}
 							}
 							break;
@@ -268,10 +267,10 @@ public class EventManager : MonoBehaviour
 							// ray length is the distance between the near and far clip planes.
 							if (Input.GetMouseButtonUp(0))
 							{
-								Camera componentInChildren = GameObject.Find("UI").GetComponentInChildren<Camera>();
-								Ray ray = componentInChildren.ScreenPointToRay(Input.mousePosition);
+								Camera uiCamera = GameObject.Find("UI").GetComponentInChildren<Camera>();
+								Ray ray = uiCamera.ScreenPointToRay(Input.mousePosition);
 								RaycastHit raycastHit;
-								if (Physics.Raycast(ray, out raycastHit, componentInChildren.far - componentInChildren.near, 1 << LayerMask.NameToLayer("UI3")))
+								if (Physics.Raycast(ray, out raycastHit, uiCamera.far - uiCamera.near, 1 << LayerMask.NameToLayer("UI3")))
 								{
 									if (raycastHit.transform.gameObject != null)
 									{
@@ -299,27 +298,27 @@ public class EventManager : MonoBehaviour
 							{
 								// Part count comes from the spawned doll body when one exists;
 								// with no doll body the count is taken as 6.
-								int num2 = 0;
-								if (instance.stage.dollBody != null)
+								int partCount = 0;
+								if (gc.stage.dollBody != null)
 								{
-									WodenDollBody componentInChildren2 = GameObject.Find("wodenDollBody(Clone)").GetComponentInChildren<WodenDollBody>();
-									num2 = componentInChildren2.GetPartCount();
+									WodenDollBody dollBody = GameObject.Find("wodenDollBody(Clone)").GetComponentInChildren<WodenDollBody>();
+									partCount = dollBody.GetPartCount();
 								}
 								else
 								{
-									num2 = 6;
+									partCount = 6;
 								}
 								if (focusRoom != null)
 								{
-									if (!instance.stage.IsWoodenDollStartInitialAnimation(focusRoom.positionX, focusRoom.positionY))
+									if (!gc.stage.IsWoodenDollStartInitialAnimation(focusRoom.positionX, focusRoom.positionY))
 									{
 										// Both conditions can hold at once, in which case two
 										// OnDollCombine coroutines start in the same frame.
-										base.StartCoroutine(this.levelEvent.events[i].OnDollCombine(num2));
+										base.StartCoroutine(this.levelEvent.events[i].OnDollCombine(partCount));
 									}
-									if (instance.stage.dollBody != null)
+									if (gc.stage.dollBody != null)
 									{
-										base.StartCoroutine(this.levelEvent.events[i].OnDollCombine(num2));
+										base.StartCoroutine(this.levelEvent.events[i].OnDollCombine(partCount));
 									}
 								}
 							}
@@ -358,9 +357,9 @@ public class EventManager : MonoBehaviour
 							{
 								// Item events fire only while the game context flags an in-app
 								// item use, passing the used item with a count of 1.
-								if (instance.iapEventStart)
+								if (gc.iapEventStart)
 								{
-									this.levelEvent.events[i].onItemUse(instance.usedIapItem, 1);
+									this.levelEvent.events[i].onItemUse(gc.usedIapItem, 1);
 								}
 							}
 							break;
