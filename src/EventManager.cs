@@ -378,323 +378,320 @@ public class EventManager : MonoBehaviour
 	/// </summary>
 	private void SetEvent(int subMap)
 	{
-		GameContext instance = GameContext.GetInstance;
-		this.contents = instance.eventData.GetEventData(subMap - 1);
-		this.scripts = instance.eventData.GetsSripts();
+		GameContext gc = GameContext.GetInstance;
+		this.contents = gc.eventData.GetEventData(subMap - 1);
+		this.scripts = gc.eventData.GetsSripts();
 		// Script texts are separated by '*'; ScriptIndex selects one of them by position, so
 		// indexes are zero-based into this split.
-		string[] array = this.scripts.Split(new char[]
+		string[] scriptTexts = this.scripts.Split(new char[]
 		{
 			"*"[0]
 		});
-		bool flag = false;
-		int num = 0;
-		int num2 = 0;
+		bool inLevel = false;
+		int eventIndex = 0;
+		int actionIndex = 0;
 		// Stays null when no LevelIndex in the data matches, which CreatEvent and ResetEvent treat
 		// as "no events".
 		this.levelEvent = null;
-		string[] array2 = this.contents.Split(new char[]
+		string[] lines = this.contents.Split(new char[]
 		{
 			"\n"[0]
 		});
-		foreach (string text in array2)
+		foreach (string line in lines)
 		{
-			if (text.StartsWith("LevelIndex"))
+			if (line.StartsWith("LevelIndex"))
 			{
-				string[] array3 = text.Split(new char[]
+				string[] keyValue = line.Split(new char[]
 				{
 					"="[0]
 				});
 				// Only a matching LevelIndex turns parsing on; lines before it are ignored.
-				if (instance.ThemeLevel * 100 + (int)instance.stageLevel == int.Parse(array3[1]))
+				if (gc.ThemeLevel * 100 + gc.stageLevel == int.Parse(keyValue[1]))
 				{
-					flag = true;
+					inLevel = true;
 				}
 			}
-			if (flag)
+			if (inLevel)
 			{
-				string[] array4 = text.Split(new char[]
+				string[] fields = line.Split(new char[]
 				{
 					","[0]
 				});
-				foreach (string text2 in array4)
+				foreach (string field in fields)
 				{
-					if (text2.StartsWith("LevelIndex"))
+					if (field.StartsWith("LevelIndex"))
 					{
 						if (this.levelEvent == null)
 						{
 							this.levelEvent = new Room2LevelEvent();
 						}
-						string[] array5 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						this.levelEvent.levelIndex = int.Parse(array5[1]);
+						this.levelEvent.levelIndex = int.Parse(keyValue[1]);
 					}
-					else if (text2.StartsWith("*EventIndex"))
+					else if (field.StartsWith("*EventIndex"))
 					{
-						if (this.levelEvent.events[num] == null)
+						if (this.levelEvent.events[eventIndex] == null)
 						{
-							this.levelEvent.events[num] = new RoomsEvent();
+							this.levelEvent.events[eventIndex] = new RoomsEvent();
 						}
-						string[] array6 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						this.levelEvent.events[num].eventIndex = int.Parse(array6[1]);
+						this.levelEvent.events[eventIndex].eventIndex = int.Parse(keyValue[1]);
 					}
-					else if (text2.StartsWith("EventName"))
+					else if (field.StartsWith("EventName"))
 					{
-						string[] array7 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array7[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							this.levelEvent.events[num].eventName = array7[1];
-							if (array7[1].StartsWith("onDialogFinished"))
+							this.levelEvent.events[eventIndex].eventName = keyValue[1];
+							if (keyValue[1].StartsWith("onDialogFinished"))
 							{
-								this.levelEvent.events[num].isAfterDialog = true;
+								this.levelEvent.events[eventIndex].isAfterDialog = true;
 							}
 							else
 							{
-								this.levelEvent.events[num].isAfterDialog = false;
+								this.levelEvent.events[eventIndex].isAfterDialog = false;
 							}
 						}
 					}
-					else if (text2.StartsWith("PrevEventNum"))
+					else if (field.StartsWith("PrevEventNum"))
 					{
-						string[] array8 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array8[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							this.levelEvent.events[num].prevEventNum = int.Parse(array8[1]);
+							this.levelEvent.events[eventIndex].prevEventNum = int.Parse(keyValue[1]);
 						}
 					}
-					else if (text2.StartsWith("PrevActionNum"))
+					else if (field.StartsWith("PrevActionNum"))
 					{
-						string[] array9 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array9[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							this.levelEvent.events[num].prevActionNum = int.Parse(array9[1]);
+							this.levelEvent.events[eventIndex].prevActionNum = int.Parse(keyValue[1]);
 						}
 					}
-					else if (text2.StartsWith("TargetRoom"))
+					else if (field.StartsWith("TargetRoom"))
 					{
-						string[] array10 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array10[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							string s = array10[1];
-							this.levelEvent.events[num].targetRoomID = int.Parse(s);
+							this.levelEvent.events[eventIndex].targetRoomID = int.Parse(keyValue[1]);
 						}
 					}
-					else if (text2.StartsWith("EventPos"))
+					else if (field.StartsWith("EventPos"))
 					{
-						string[] array11 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array11[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							string[] array12 = array11[1].Split(new char[]
+							string[] coords = keyValue[1].Split(new char[]
 							{
 								" "[0]
 							});
-							this.levelEvent.events[num].goalPos.x = (float)int.Parse(array12[0]);
-							this.levelEvent.events[num].goalPos.y = (float)int.Parse(array12[1]);
+							this.levelEvent.events[eventIndex].goalPos.x = (float)int.Parse(coords[0]);
+							this.levelEvent.events[eventIndex].goalPos.y = (float)int.Parse(coords[1]);
 						}
 					}
-					else if (text2.StartsWith("ObjectType"))
+					else if (field.StartsWith("ObjectType"))
 					{
-						string[] array13 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array13[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							this.levelEvent.events[num].objType = array13[1];
+							this.levelEvent.events[eventIndex].objType = keyValue[1];
 						}
 					}
-					else if (text2.StartsWith("IAPItem"))
+					else if (field.StartsWith("IAPItem"))
 					{
-						string[] array14 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array14[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							string text3 = array14[1];
-							switch (text3)
+							switch (keyValue[1])
 							{
 							case "RemoteGear":
-								this.levelEvent.events[num].iapItemType = IAPItem.RemoteGear;
+								this.levelEvent.events[eventIndex].iapItemType = IAPItem.RemoteGear;
 								break;
 							case "Phone":
-								this.levelEvent.events[num].iapItemType = IAPItem.Phone;
+								this.levelEvent.events[eventIndex].iapItemType = IAPItem.Phone;
 								break;
 							case "MasterKey":
-								this.levelEvent.events[num].iapItemType = IAPItem.Masterkey;
+								this.levelEvent.events[eventIndex].iapItemType = IAPItem.Masterkey;
 								break;
 							case "Bomb":
-								this.levelEvent.events[num].iapItemType = IAPItem.Bomb;
+								this.levelEvent.events[eventIndex].iapItemType = IAPItem.Bomb;
 								break;
 							case "Bless":
-								this.levelEvent.events[num].iapItemType = IAPItem.Bless;
+								this.levelEvent.events[eventIndex].iapItemType = IAPItem.Bless;
 								break;
 							case "Magnet":
-								this.levelEvent.events[num].iapItemType = IAPItem.Magnetic;
+								this.levelEvent.events[eventIndex].iapItemType = IAPItem.Magnetic;
 								break;
 							case "Compass":
-								this.levelEvent.events[num].iapItemType = IAPItem.Compass;
+								this.levelEvent.events[eventIndex].iapItemType = IAPItem.Compass;
 								break;
 							default:
-								this.levelEvent.events[num].iapItemType = IAPItem.NoItem;
+								this.levelEvent.events[eventIndex].iapItemType = IAPItem.NoItem;
 								break;
 							}
 						}
 					}
-					else if (text2.StartsWith("PhoneOrder"))
+					else if (field.StartsWith("PhoneOrder"))
 					{
-						string[] array15 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array15[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							this.levelEvent.events[num].iapItemUseOrder = int.Parse(array15[1]);
+							this.levelEvent.events[eventIndex].iapItemUseOrder = int.Parse(keyValue[1]);
 						}
 					}
-					else if (text2.StartsWith("Actions"))
+					else if (field.StartsWith("Actions"))
 					{
 						if (this.levelEvent != null)
 						{
-							if (this.levelEvent.events[num] != null)
+							if (this.levelEvent.events[eventIndex] != null)
 							{
-								if (this.levelEvent.events[num].actions[num2] == null)
+								if (this.levelEvent.events[eventIndex].actions[actionIndex] == null)
 								{
-									this.levelEvent.events[num].actions[num2] = new Room2Action();
+									this.levelEvent.events[eventIndex].actions[actionIndex] = new Room2Action();
 								}
-								string[] array16 = text2.Split(new char[]
+								string[] keyValue = field.Split(new char[]
 								{
 									"="[0]
 								});
-								if (array16[1] != "null")
+								if (keyValue[1] != "null")
 								{
-									this.levelEvent.events[num].actions[num2].name = array16[1];
+									this.levelEvent.events[eventIndex].actions[actionIndex].name = keyValue[1];
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("Target"))
+					else if (field.StartsWith("Target"))
 					{
-						string[] array17 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array17[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].actions[num2].actor = array17[1];
+									this.levelEvent.events[eventIndex].actions[actionIndex].actor = keyValue[1];
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("GuideType"))
+					else if (field.StartsWith("GuideType"))
 					{
-						string[] array18 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array18[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].actions[num2].guideType = array18[1];
+									this.levelEvent.events[eventIndex].actions[actionIndex].guideType = keyValue[1];
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("GuidePos"))
+					else if (field.StartsWith("GuidePos"))
 					{
-						string[] array19 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array19[1] != "null")
+						if (keyValue[1] != "null")
 						{
-							string[] array20 = array19[1].Split(new char[]
+							string[] coords = keyValue[1].Split(new char[]
 							{
 								" "[0]
 							});
-							this.levelEvent.events[num].actions[num2].guideTarget.x = float.Parse(array20[0], System.Globalization.CultureInfo.InvariantCulture);
-							this.levelEvent.events[num].actions[num2].guideTarget.y = float.Parse(array20[1], System.Globalization.CultureInfo.InvariantCulture);
+							this.levelEvent.events[eventIndex].actions[actionIndex].guideTarget.x = float.Parse(coords[0], System.Globalization.CultureInfo.InvariantCulture);
+							this.levelEvent.events[eventIndex].actions[actionIndex].guideTarget.y = float.Parse(coords[1], System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
-					else if (text2.StartsWith("ActionObjectType"))
+					else if (field.StartsWith("ActionObjectType"))
 					{
-						string[] array21 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array21[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].actions[num2].objType = array21[1];
+									this.levelEvent.events[eventIndex].actions[actionIndex].objType = keyValue[1];
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("ActionIAPItem"))
+					else if (field.StartsWith("ActionIAPItem"))
 					{
-						string[] array22 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array22[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									string text4 = array22[1];
-									switch (text4)
+									switch (keyValue[1])
 									{
 									case "RemoteGear":
-										this.levelEvent.events[num].actions[num2].iapItem = IAPItem.RemoteGear;
+										this.levelEvent.events[eventIndex].actions[actionIndex].iapItem = IAPItem.RemoteGear;
 										break;
 									case "Phone":
-										this.levelEvent.events[num].actions[num2].iapItem = IAPItem.Phone;
+										this.levelEvent.events[eventIndex].actions[actionIndex].iapItem = IAPItem.Phone;
 										break;
 									case "Bomb":
-										this.levelEvent.events[num].actions[num2].iapItem = IAPItem.Bomb;
+										this.levelEvent.events[eventIndex].actions[actionIndex].iapItem = IAPItem.Bomb;
 										break;
 									case "Bless":
-										this.levelEvent.events[num].actions[num2].iapItem = IAPItem.Bless;
+										this.levelEvent.events[eventIndex].actions[actionIndex].iapItem = IAPItem.Bless;
 										break;
 									case "Magnet":
-										this.levelEvent.events[num].actions[num2].iapItem = IAPItem.Magnetic;
+										this.levelEvent.events[eventIndex].actions[actionIndex].iapItem = IAPItem.Magnetic;
 										break;
 									case "Key":
-										this.levelEvent.events[num].actions[num2].iapItem = IAPItem.Masterkey;
+										this.levelEvent.events[eventIndex].actions[actionIndex].iapItem = IAPItem.Masterkey;
 										break;
 									case "Compass":
-										this.levelEvent.events[num].actions[num2].iapItem = IAPItem.Compass;
+										this.levelEvent.events[eventIndex].actions[actionIndex].iapItem = IAPItem.Compass;
 										// An unrecognised item name leaves the action's item
 										// unchanged; unlike IAPItem above, there is no NoItem
 										// default.
@@ -704,146 +701,146 @@ public class EventManager : MonoBehaviour
 							}
 						}
 					}
-					else if (text2.StartsWith("ActionRoom"))
+					else if (field.StartsWith("ActionRoom"))
 					{
-						string[] array23 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array23[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].actions[num2].targetRoomID = int.Parse(array23[1]);
+									this.levelEvent.events[eventIndex].actions[actionIndex].targetRoomID = int.Parse(keyValue[1]);
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("ScriptIndex"))
+					else if (field.StartsWith("ScriptIndex"))
 					{
-						string[] array24 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array24[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].actions[num2].scriptIndex = int.Parse(array24[1]);
-									this.levelEvent.events[num].actions[num2].scriptContent = array[this.levelEvent.events[num].actions[num2].scriptIndex];
+									this.levelEvent.events[eventIndex].actions[actionIndex].scriptIndex = int.Parse(keyValue[1]);
+									this.levelEvent.events[eventIndex].actions[actionIndex].scriptContent = scriptTexts[this.levelEvent.events[eventIndex].actions[actionIndex].scriptIndex];
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("Loop"))
+					else if (field.StartsWith("Loop"))
 					{
-						string[] array25 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array25[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].actions[num2].loopState = int.Parse(array25[1]);
+									this.levelEvent.events[eventIndex].actions[actionIndex].loopState = int.Parse(keyValue[1]);
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("Time"))
+					else if (field.StartsWith("Time"))
 					{
-						string[] array26 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array26[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].actions[num2].time = float.Parse(array26[1], System.Globalization.CultureInfo.InvariantCulture);
+									this.levelEvent.events[eventIndex].actions[actionIndex].time = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture);
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("AniType"))
+					else if (field.StartsWith("AniType"))
 					{
-						string[] array27 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array27[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].actions[num2].aniType = array27[1];
+									this.levelEvent.events[eventIndex].actions[actionIndex].aniType = keyValue[1];
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("WodenDollPart"))
+					else if (field.StartsWith("WodenDollPart"))
 					{
-						string[] array28 = text2.Split(new char[]
+						string[] keyValue = field.Split(new char[]
 						{
 							"="[0]
 						});
-						if (array28[1] != "null")
+						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
 							{
-								if (this.levelEvent.events[num] != null)
+								if (this.levelEvent.events[eventIndex] != null)
 								{
-									this.levelEvent.events[num].eventPartsNum = int.Parse(array28[1]);
+									this.levelEvent.events[eventIndex].eventPartsNum = int.Parse(keyValue[1]);
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("ActionEnd"))
+					else if (field.StartsWith("ActionEnd"))
 					{
-						// Advances to the next action and grows the array so a slot always exists
+						// Advances to the next action and grows the scriptTexts so a slot always exists
 						// for it; this is why actions end with one unused slot.
-						num2++;
+						actionIndex++;
 						if (this.levelEvent != null)
 						{
-							if (this.levelEvent.events[num] != null)
+							if (this.levelEvent.events[eventIndex] != null)
 							{
-								if (num2 >= this.levelEvent.events[num].actions.Length)
+								if (actionIndex >= this.levelEvent.events[eventIndex].actions.Length)
 								{
-									Array.Resize<Room2Action>(ref this.levelEvent.events[num].actions, num2 + 1);
+									Array.Resize<Room2Action>(ref this.levelEvent.events[eventIndex].actions, actionIndex + 1);
 								}
 							}
 						}
 					}
-					else if (text2.StartsWith("EventEnd"))
+					else if (field.StartsWith("EventEnd"))
 					{
 						// Moves to the next event, restarting action numbering at 0, and grows the
-						// events array to keep one spare slot.
-						num++;
-						num2 = 0;
+						// events scriptTexts to keep one spare slot.
+						eventIndex++;
+						actionIndex = 0;
 						if (this.levelEvent != null)
 						{
-							if (num >= this.levelEvent.events.Length)
+							if (eventIndex >= this.levelEvent.events.Length)
 							{
-								Array.Resize<RoomsEvent>(ref this.levelEvent.events, num + 1);
+								Array.Resize<RoomsEvent>(ref this.levelEvent.events, eventIndex + 1);
 							}
 						}
 					}
-					else if (text2.StartsWith("LevelEnd"))
+					else if (field.StartsWith("LevelEnd"))
 					{
 						// Stops at the end of the matched level so later levels in the data cannot
 						// overwrite it.
-						num = 0;
-						num2 = 0;
-						flag = false;
+						eventIndex = 0;
+						actionIndex = 0;
+						inLevel = false;
 						return;
 					}
 				}
