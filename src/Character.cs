@@ -174,23 +174,23 @@ public partial class Character : MonoBehaviour
 
     public bool IsGetKey(int keyType)
     {
-        if (keyType == 0)
+        if (keyType == _getKey.GOLD)
         {
-            if (keyGold == 0)
+            if (keyGold == _getKey.GOLD)
             {
                 return true;
             }
         }
-        else if (keyType == 1)
+        else if (keyType == _getKey.SILVER)
         {
-            if (keySilver == 1)
+            if (keySilver == _getKey.SILVER)
             {
                 return true;
             }
         }
-        else if (keyType == 2)
+        else if (keyType == _getKey.BRONZE)
         {
-            if (keyBronze == 2)
+            if (keyBronze == _getKey.BRONZE)
             {
                 return true;
             }
@@ -381,18 +381,16 @@ public partial class Character : MonoBehaviour
         OnChangeState(CharacterState.Move);
 
 
-        GameContext gc1 = GameContext.GetInstance;
-
-        if (gc1.stage != null)
+        if (gc.stage != null)
         {
 
-            if (gc1.stage.GetMapCostume() == HeroCostume.ENGINEER)
+            if (gc.stage.GetMapCostume() == HeroCostume.ENGINEER)
             {
-                gc1.stage.ShowEngineerArrow(false);
+                gc.stage.ShowEngineerArrow(false);
             }
-            if (gc1.stage.GetMapCostume() == HeroCostume.SCIENTIST)
+            if (gc.stage.GetMapCostume() == HeroCostume.SCIENTIST)
             {
-                gc1.stage.ShowScientistArrow(false);
+                gc.stage.ShowScientistArrow(false);
             }
             if(focusRoom != null)
             {
@@ -923,7 +921,7 @@ public partial class Character : MonoBehaviour
 			nextDoor = null;
 			// A ray 2 units long along the walk direction finds a second door directly behind this
 			// one. Exactly two hits means a door pair that must be unlocked together.
-			RaycastHit[] rayHits = Physics.RaycastAll(door.transform.position, Vector3.right * (float)moveDirection, 2);
+			RaycastHit[] rayHits = Physics.RaycastAll(door.transform.position, Vector3.right * moveDirection, 2);
 			if (rayHits.Length == 2)
 			{
 				nextDoor = rayHits[1].transform.GetComponentInChildren<Door>();
@@ -2432,19 +2430,19 @@ public partial class Character : MonoBehaviour
     {
         if (key != null)
         {
-            if (key.KeyType == 0)
+            if (key.KeyType == _getKey.GOLD)
             {
                 // Each key slot holds -1 until picked up, then holds its own type number (0, 1 or
                 // 2). IsGetKey checks for exactly that value.
-                keyGold = 0;
+                keyGold = _getKey.GOLD;
             }
-            else if (key.KeyType == 1)
+            else if (key.KeyType == _getKey.SILVER)
             {
-                keySilver = 1;
+                keySilver = _getKey.SILVER;
             }
-            else if (key.KeyType == 2)
+            else if (key.KeyType == _getKey.BRONZE)
             {
-                keyBronze = 2;
+                keyBronze = _getKey.BRONZE;
             }
             key.PickUp();
         }
@@ -2577,17 +2575,17 @@ public partial class Character : MonoBehaviour
         RemoveAllItweens();
         iTween.RotateTo(gameObject, iTween.Hash("rotation", Vector3.up * 0, "time", turnTime, "delay", turnDelay));
 
-        GameContext gc1 = GameContext.GetInstance;
-        if (gc1.stage != null)
+        GameContext gc = GameContext.GetInstance;
+        if (gc.stage != null)
         {
 
-            if(gc1.stage.GetMapCostume() == HeroCostume.ENGINEER)
+            if(gc.stage.GetMapCostume() == HeroCostume.ENGINEER)
             {
-                gc1.stage.ShowEngineerArrow(true);
+                gc.stage.ShowEngineerArrow(true);
             } 
-            if (gc1.stage.GetMapCostume() == HeroCostume.SCIENTIST)
+            if (gc.stage.GetMapCostume() == HeroCostume.SCIENTIST)
             {
-                gc1.stage.ShowScientistArrow(true);
+                gc.stage.ShowScientistArrow(true);
             }
         }
     }
