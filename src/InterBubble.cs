@@ -129,8 +129,8 @@ public class InterBubble : MonoBehaviour {
 		UILabel label = talkBubble.GetComponentInChildren<UILabel>();
 		// Splits on the backslash character only; the index takes the first character of the
 		// two-character string "\\n".
-		string[] line = label.text.Split("\\n"[0]);
-		label.maxLineCount = line.Length;
+		string[] lines = label.text.Split("\\n"[0]);
+		label.maxLineCount = lines.Length;
 		
 		// The line count is capped at 4, which matches the heights in the switch below; a count
 		// outside 1..4 would leave scale_z at 0.

@@ -36,9 +36,9 @@ public class SpeechBubble2 : MonoBehaviour {
 
 
 		speechText.text = setText;
-		string[] temp = speechText.text.Split('\n');
+		string[] lines = speechText.text.Split('\n');
 		// Capped at four lines; the same count drives the bubble height and the text offset below.
-		speechText.maxLineCount = (temp.Length > 4) ? 4 : temp.Length;
+		speechText.maxLineCount = (lines.Length > 4) ? 4 : lines.Length;
 
 		float xScale = 0.1f;
 		float yScale = 0f;
@@ -71,37 +71,37 @@ public class SpeechBubble2 : MonoBehaviour {
 
 
 		var bubbleParts = bubbleFrame.GetComponentsInChildren<Transform> ();
-		foreach (var parts in bubbleParts) {
+		foreach (var part in bubbleParts) {
 			// Children are matched by name; a renamed piece silently stops resizing. The
 			// left-bottom piece is the fixed anchor.
-			switch (parts.name) {
+			switch (part.name) {
 			case "down_l":
 				break;
 			case "down_mid":
-				parts.transform.localScale = new Vector3(setScaleX, 1, 1);
+				part.transform.localScale = new Vector3(setScaleX, 1, 1);
 				break;
 			case "down_r":
-				parts.transform.localPosition = new Vector3(rightValue, parts.transform.localPosition.y, parts.transform.localPosition.z);
+				part.transform.localPosition = new Vector3(rightValue, part.transform.localPosition.y, part.transform.localPosition.z);
 				break;
 			case "mid_l":
-				parts.transform.localScale = new Vector3(1, 1, setScaleY);
+				part.transform.localScale = new Vector3(1, 1, setScaleY);
 				break;
 			case "mid_mid":
-				parts.transform.localScale = new Vector3(setScaleX, 1, setScaleY);
+				part.transform.localScale = new Vector3(setScaleX, 1, setScaleY);
 				break;
 			case "mid_r":
-				parts.transform.localScale = new Vector3(1, 1, setScaleY);	
-				parts.transform.localPosition = new Vector3(rightValue, parts.transform.localPosition.y, parts.transform.localPosition.z);
+				part.transform.localScale = new Vector3(1, 1, setScaleY);	
+				part.transform.localPosition = new Vector3(rightValue, part.transform.localPosition.y, part.transform.localPosition.z);
 				break;
 			case "up_l":
-				parts.transform.localPosition = new Vector3(parts.transform.localPosition.x, upValue, parts.transform.localPosition.z);
+				part.transform.localPosition = new Vector3(part.transform.localPosition.x, upValue, part.transform.localPosition.z);
 				break;
 			case "up_mid":
-				parts.transform.localScale = new Vector3(setScaleX, 1, 1);
-				parts.transform.localPosition = new Vector3(parts.transform.localPosition.x, upValue, parts.transform.localPosition.z);
+				part.transform.localScale = new Vector3(setScaleX, 1, 1);
+				part.transform.localPosition = new Vector3(part.transform.localPosition.x, upValue, part.transform.localPosition.z);
 				break;
 			case "up_r":
-				parts.transform.localPosition = new Vector3(rightValue, upValue, parts.transform.localPosition.z);
+				part.transform.localPosition = new Vector3(rightValue, upValue, part.transform.localPosition.z);
 				break;
 			default:
 				break;
