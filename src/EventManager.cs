@@ -383,28 +383,19 @@ public class EventManager : MonoBehaviour
 		this.scripts = gc.eventData.GetsSripts();
 		// Script texts are separated by '*'; ScriptIndex selects one of them by position, so
 		// indexes are zero-based into this split.
-		string[] scriptTexts = this.scripts.Split(new char[]
-		{
-			"*"[0]
-		});
+		string[] scriptTexts = this.scripts.Split('*');
 		bool inLevel = false;
 		int eventIndex = 0;
 		int actionIndex = 0;
 		// Stays null when no LevelIndex in the data matches, which CreatEvent and ResetEvent treat
 		// as "no events".
 		this.levelEvent = null;
-		string[] lines = this.contents.Split(new char[]
-		{
-			"\n"[0]
-		});
+		string[] lines = this.contents.Split('\n');
 		foreach (string line in lines)
 		{
 			if (line.StartsWith("LevelIndex"))
 			{
-				string[] keyValue = line.Split(new char[]
-				{
-					"="[0]
-				});
+				string[] keyValue = line.Split('=');
 				// Only a matching LevelIndex turns parsing on; lines before it are ignored.
 				if (gc.ThemeLevel * 100 + gc.stageLevel == int.Parse(keyValue[1]))
 				{
@@ -413,10 +404,7 @@ public class EventManager : MonoBehaviour
 			}
 			if (inLevel)
 			{
-				string[] fields = line.Split(new char[]
-				{
-					","[0]
-				});
+				string[] fields = line.Split(',');
 				foreach (string field in fields)
 				{
 					if (field.StartsWith("LevelIndex"))
@@ -425,10 +413,7 @@ public class EventManager : MonoBehaviour
 						{
 							this.levelEvent = new Room2LevelEvent();
 						}
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						this.levelEvent.levelIndex = int.Parse(keyValue[1]);
 					}
 					else if (field.StartsWith("*EventIndex"))
@@ -437,18 +422,12 @@ public class EventManager : MonoBehaviour
 						{
 							this.levelEvent.events[eventIndex] = new RoomsEvent();
 						}
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						this.levelEvent.events[eventIndex].eventIndex = int.Parse(keyValue[1]);
 					}
 					else if (field.StartsWith("EventName"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							this.levelEvent.events[eventIndex].eventName = keyValue[1];
@@ -464,10 +443,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("PrevEventNum"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							this.levelEvent.events[eventIndex].prevEventNum = int.Parse(keyValue[1]);
@@ -475,10 +451,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("PrevActionNum"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							this.levelEvent.events[eventIndex].prevActionNum = int.Parse(keyValue[1]);
@@ -486,10 +459,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("TargetRoom"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							this.levelEvent.events[eventIndex].targetRoomID = int.Parse(keyValue[1]);
@@ -497,26 +467,17 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("EventPos"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
-							string[] coords = keyValue[1].Split(new char[]
-							{
-								" "[0]
-							});
+							string[] coords = keyValue[1].Split(' ');
 							this.levelEvent.events[eventIndex].goalPos.x = (float)int.Parse(coords[0]);
 							this.levelEvent.events[eventIndex].goalPos.y = (float)int.Parse(coords[1]);
 						}
 					}
 					else if (field.StartsWith("ObjectType"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							this.levelEvent.events[eventIndex].objType = keyValue[1];
@@ -524,10 +485,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("IAPItem"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							switch (keyValue[1])
@@ -561,10 +519,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("PhoneOrder"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							this.levelEvent.events[eventIndex].iapItemUseOrder = int.Parse(keyValue[1]);
@@ -580,10 +535,7 @@ public class EventManager : MonoBehaviour
 								{
 									this.levelEvent.events[eventIndex].actions[actionIndex] = new Room2Action();
 								}
-								string[] keyValue = field.Split(new char[]
-								{
-									"="[0]
-								});
+								string[] keyValue = field.Split('=');
 								if (keyValue[1] != "null")
 								{
 									this.levelEvent.events[eventIndex].actions[actionIndex].name = keyValue[1];
@@ -593,10 +545,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("Target"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -610,10 +559,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("GuideType"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -627,26 +573,17 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("GuidePos"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
-							string[] coords = keyValue[1].Split(new char[]
-							{
-								" "[0]
-							});
+							string[] coords = keyValue[1].Split(' ');
 							this.levelEvent.events[eventIndex].actions[actionIndex].guideTarget.x = float.Parse(coords[0], System.Globalization.CultureInfo.InvariantCulture);
 							this.levelEvent.events[eventIndex].actions[actionIndex].guideTarget.y = float.Parse(coords[1], System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 					else if (field.StartsWith("ActionObjectType"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -660,10 +597,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("ActionIAPItem"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -703,10 +637,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("ActionRoom"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -720,10 +651,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("ScriptIndex"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -738,10 +666,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("Loop"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -755,10 +680,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("Time"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -772,10 +694,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("AniType"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
@@ -789,10 +708,7 @@ public class EventManager : MonoBehaviour
 					}
 					else if (field.StartsWith("WodenDollPart"))
 					{
-						string[] keyValue = field.Split(new char[]
-						{
-							"="[0]
-						});
+						string[] keyValue = field.Split('=');
 						if (keyValue[1] != "null")
 						{
 							if (this.levelEvent != null)
