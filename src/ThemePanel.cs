@@ -112,10 +112,10 @@ public class ThemePanel : MonoBehaviour
 	
 	private void UpdatePuzzleProgressPanel()
 	{
-		GameObject csDevPanel = GameObject.Find("PuzzleProgressPanel");
-		if(csDevPanel != null)
+		GameObject csProgressPanel = GameObject.Find("PuzzleProgressPanel");
+		if(csProgressPanel != null)
 		{
-			var panel = csDevPanel.GetComponent<PuzzleProgressPanel>();
+			var panel = csProgressPanel.GetComponent<PuzzleProgressPanel>();
 			if(panel != null)
 			{
 				GameContext gc = GameContext.GetInstance;
@@ -253,7 +253,7 @@ public class ThemePanel : MonoBehaviour
 			return;
 		}
 		
-		UISprite csBnt = spr_BtnUnder;
+		UISprite csSpr = spr_BtnUnder;
 		UIImageButton imgBtn = imgBtn_BtnUnder;
 		
 		string strNorId = "none";
@@ -261,7 +261,7 @@ public class ThemePanel : MonoBehaviour
 		
 		// If the sprite or image button lookup failed, neither button is shown, even when not
 		// underground.
-		if(csBnt == null || imgBtn == null)
+		if(csSpr == null || imgBtn == null)
 		{
 			return;
 		}
@@ -278,7 +278,7 @@ public class ThemePanel : MonoBehaviour
 		// which would block taps.
 		ani_BtnUnder.gameObject.collider.enabled = true;
 		
-		csBnt.spriteName = strNorId;
+		csSpr.spriteName = strNorId;
 		
 		imgBtn.normalSprite = strNorId;
 		imgBtn.hoverSprite = strOnId;
@@ -430,25 +430,25 @@ public class ThemePanel : MonoBehaviour
 		
 		// GameObject.Find returns only active objects, so these lookups need the theme buttons
 		// active in the scene when this runs.
-		ani_Theme1 = GameObject.Find("Theme1Button").GetComponent<UIAnimation>() as UIAnimation;
-		imgBtn_Theme1 = ani_Theme1.transform.GetComponent<UIImageButton>() as UIImageButton;
-		spr_Theme1 = ani_Theme1.transform.GetComponentInChildren<UISprite>() as UISprite;
+		ani_Theme1 = GameObject.Find("Theme1Button").GetComponent<UIAnimation>();
+		imgBtn_Theme1 = ani_Theme1.transform.GetComponent<UIImageButton>();
+		spr_Theme1 = ani_Theme1.transform.GetComponentInChildren<UISprite>();
 		
-		ani_Theme2 = GameObject.Find("Theme2Button").GetComponent<UIAnimation>() as UIAnimation;
-		imgBtn_Theme2 = ani_Theme2.transform.GetComponent<UIImageButton>() as UIImageButton;
-		spr_Theme2 = ani_Theme2.transform.GetComponentInChildren<UISprite>() as UISprite;
+		ani_Theme2 = GameObject.Find("Theme2Button").GetComponent<UIAnimation>();
+		imgBtn_Theme2 = ani_Theme2.transform.GetComponent<UIImageButton>();
+		spr_Theme2 = ani_Theme2.transform.GetComponentInChildren<UISprite>();
 		
-		ani_Theme3 = GameObject.Find("Theme3Button").GetComponent<UIAnimation>() as UIAnimation;
-		imgBtn_Theme3 = ani_Theme3.transform.GetComponent<UIImageButton>() as UIImageButton;
-		spr_Theme3 = ani_Theme3.transform.GetComponentInChildren<UISprite>() as UISprite;
+		ani_Theme3 = GameObject.Find("Theme3Button").GetComponent<UIAnimation>();
+		imgBtn_Theme3 = ani_Theme3.transform.GetComponent<UIImageButton>();
+		spr_Theme3 = ani_Theme3.transform.GetComponentInChildren<UISprite>();
 		
-		ani_Theme4 = GameObject.Find("Theme4Button").GetComponent<UIAnimation>() as UIAnimation;
-		imgBtn_Theme4 = ani_Theme4.transform.GetComponent<UIImageButton>() as UIImageButton;
-		spr_Theme4 = ani_Theme4.transform.GetComponentInChildren<UISprite>() as UISprite;
+		ani_Theme4 = GameObject.Find("Theme4Button").GetComponent<UIAnimation>();
+		imgBtn_Theme4 = ani_Theme4.transform.GetComponent<UIImageButton>();
+		spr_Theme4 = ani_Theme4.transform.GetComponentInChildren<UISprite>();
 		
-		ani_BtnUnder = GameObject.Find("GoUnderWorldButton").GetComponent<UIAnimation>() as UIAnimation;
-		imgBtn_BtnUnder = ani_BtnUnder.transform.GetComponent<UIImageButton>() as UIImageButton;
-		spr_BtnUnder = ani_BtnUnder.transform.GetComponentInChildren<UISprite>() as UISprite;
+		ani_BtnUnder = GameObject.Find("GoUnderWorldButton").GetComponent<UIAnimation>();
+		imgBtn_BtnUnder = ani_BtnUnder.transform.GetComponent<UIImageButton>();
+		spr_BtnUnder = ani_BtnUnder.transform.GetComponentInChildren<UISprite>();
 	}
 	
 	public void RefreshLanguage()
