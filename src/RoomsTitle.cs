@@ -88,21 +88,21 @@ public class RoomsTitle : MonoBehaviour
             }
         }
 
-        List<int> newTrophyCount = gameContext.trophyData.RefreshTrophyGetState();
-        Debug.Log("newTrophyCount : " + newTrophyCount.Count);
+        List<int> newTrophies = gameContext.trophyData.RefreshTrophyGetState();
+        Debug.Log("newTrophyCount : " + newTrophies.Count);
 
-        foreach (int i in newTrophyCount)
+        foreach (int i in newTrophies)
             Debug.Log("i : " + i);
 
         TrophyAlarm trophyAlarm =
-            (TrophyAlarm)FindObjectOfType<TrophyAlarm>();
+            FindObjectOfType<TrophyAlarm>();
         // The alarm gets the list even when it is empty. FindObjectOfType returns null when no
         // TrophyAlarm exists, so the call needs one in the scene.
-        trophyAlarm.InvokeTrophyAlarm(newTrophyCount);
+        trophyAlarm.InvokeTrophyAlarm(newTrophies);
 
         // With new trophies, the title is not shown here, and the first-run flag is cleared so the
         // next enable calls OnShowNow directly.
-        if (newTrophyCount.Count != 0)
+        if (newTrophies.Count != 0)
             m_bIsFirstRun = false;
         else
             OnShowNow();
@@ -122,8 +122,7 @@ public class RoomsTitle : MonoBehaviour
         MoveIn();
 
         // Title button fade in
-        LanguageState state = LanguageState.English;
-        SetTitleImage(state);
+        SetTitleImage(LanguageState.English);
 
         ShowTitleButtonNow();
         ShowStartButton(true);
@@ -133,9 +132,7 @@ public class RoomsTitle : MonoBehaviour
 
     private void ShowTitleButtonNow()
     {
-        Transform transButtonBase = m_transBtnTitle;
-
-        UIAnimation buttonAni = transButtonBase.GetComponent<UIAnimation>();
+        UIAnimation buttonAni = m_transBtnTitle.GetComponent<UIAnimation>();
         UISprite spriteTitleBtn = buttonAni.transform.GetComponentInChildren<UISprite>();
         // Forces the logo to full opacity instead of fading, for the immediate path.
         spriteTitleBtn.color = new Color(1, 1, 1);
@@ -161,8 +158,7 @@ public class RoomsTitle : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
 
         // Title button fade in
-        LanguageState state = LanguageState.English;
-        SetTitleImage(state);
+        SetTitleImage(LanguageState.English);
         StartCoroutine(TitleFadeIn());
 
         yield return new WaitForSeconds(0.1f);
@@ -174,8 +170,7 @@ public class RoomsTitle : MonoBehaviour
     // step 2. 타이틀 페이드 인
     private IEnumerator TitleFadeIn()
     {
-        Transform transButtonBase = m_transBtnTitle;
-        UIAnimation buttonAni = transButtonBase.GetComponent<UIAnimation>();
+        UIAnimation buttonAni = m_transBtnTitle.GetComponent<UIAnimation>();
         buttonAni.FadeUI(UIAnimation.Fade.IN);
 
         // Polls once per frame until the fade-in is reported finished.
@@ -256,8 +251,7 @@ public class RoomsTitle : MonoBehaviour
     // step 2. 타이틀 페이드 아웃.
     private IEnumerator TitleFadeOut()
     {
-        Transform transButtonBase = m_transBtnTitle;
-        UIAnimation buttonAni = transButtonBase.GetComponent<UIAnimation>();
+        UIAnimation buttonAni = m_transBtnTitle.GetComponent<UIAnimation>();
         buttonAni.FadeUI(UIAnimation.Fade.OUT);
 
         while (!buttonAni.IsFinishFade(UIAnimation.Fade.OUT))
