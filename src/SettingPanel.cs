@@ -165,7 +165,7 @@ public class SettingPanel : MonoBehaviour
 		if(GameContext.m_nCurrBGMVolumeStep == 0)
 		{
 			// Wrapping back to 0 stops playback as well as muting. The next click restarts it at
-			// line 140.
+			// the top of this method.
 			GameContext.GetInstance.Audio.audio.Stop();
 		}
 	}
@@ -447,7 +447,7 @@ public class SettingPanel : MonoBehaviour
 		m_eCurrFocusButton = eButtonType;
 
 		// FanPage and XBoxGuide have no case here, so m_btnCurrentFocused keeps the previous
-		// button and line 432 re-highlights it. m_eCurrFocusButton still records the new value,
+		// button and the last line re-highlights it. m_eCurrFocusButton still records the new value,
 		// and _ClickFocusButton has no case for it.
 		switch(m_eCurrFocusButton)
 		{
@@ -515,11 +515,11 @@ public class SettingPanel : MonoBehaviour
 
 	void Update()
 	{
-		GameObject obj = GameObject.Find("ControlUIPanels");
-		if(obj == null)
+		GameObject objUIPanels = GameObject.Find("ControlUIPanels");
+		if(objUIPanels == null)
 			return;
 		
-		ControlUIPanel panel = obj.GetComponent<ControlUIPanel>();
+		ControlUIPanel panel = objUIPanels.GetComponent<ControlUIPanel>();
 		// This returns early in other scenes, so gamepad input below only drives this panel while
 		// it is open.
 		if(panel == null || panel.CurrSceneState != ControlUIPanel.SceneState.SETTING) return;
