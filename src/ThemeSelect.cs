@@ -184,7 +184,7 @@ public class ThemeSelect : MonoBehaviour {
 		}
 
 		int nNextTheme = currentTheme + 1;
-		if(nNextTheme <= 0 || nNextTheme > 4) {
+		if(nNextTheme <= 0 || nNextTheme > lastThemeLevel) {
 			return;
 		}
 
@@ -211,13 +211,13 @@ public class ThemeSelect : MonoBehaviour {
 		}
 
 		int nPrevTheme = currentTheme - 1;
-		if(nPrevTheme <= 0 || nPrevTheme > 4) {
+		if(nPrevTheme <= 0 || nPrevTheme > lastThemeLevel) {
 			return;
 		}
 		
 		SaveDataManager objSaveManager = SaveDataManager.GetInstance;
-		bool bIsUnLockNextTheme = objSaveManager.IsUnLockTheme(nPrevTheme);
-		if(bIsUnLockNextTheme == false) {
+		bool bIsUnLockPrevTheme = objSaveManager.IsUnLockTheme(nPrevTheme);
+		if(bIsUnLockPrevTheme == false) {
 			return;
 		}
 
@@ -358,9 +358,9 @@ public class ThemeSelect : MonoBehaviour {
 		}
 
 		if(m_scriptUnderWorldPanel == null) {
-			GameObject objOverWorldPanel = GameObject.Find("LevelSelectUnderWorldPanel");
-			if(objOverWorldPanel != null) {
-				m_scriptUnderWorldPanel = objOverWorldPanel.GetComponent<UnderWorldPanel>();
+			GameObject objUnderWorldPanel = GameObject.Find("LevelSelectUnderWorldPanel");
+			if(objUnderWorldPanel != null) {
+				m_scriptUnderWorldPanel = objUnderWorldPanel.GetComponent<UnderWorldPanel>();
 			}
 		}
 	}
@@ -430,7 +430,7 @@ public class ThemeSelect : MonoBehaviour {
 	// 해당 테마로 이동
 	public void MoveToTheme (int themeNum, bool dontShowUI = false)
 	{
-		if(themeNum <= 0 || themeNum > 4) {
+		if(themeNum <= 0 || themeNum > lastThemeLevel) {
 			return;
 		}
 
