@@ -195,9 +195,9 @@ public class UnderWorldDoor {
 		int nReTheme = m_nTheme - 4;
 		string strName = "Theme"+nReTheme.ToString("00")+"_door_clear";
 
-		Transform transObjLocked = transParent.Find(strName);
-		if(transObjLocked != null) {
-			transObjLocked.renderer.enabled = bIsRender;
+		Transform transObjClear = transParent.Find(strName);
+		if(transObjClear != null) {
+			transObjClear.renderer.enabled = bIsRender;
 		}
 	}
 
@@ -207,18 +207,18 @@ public class UnderWorldDoor {
 		int nReTheme = m_nTheme - 4;
 		string strName = "Theme"+nReTheme.ToString("00")+"_door_light";
 
-		Transform transObjLocked = transParent.Find(strName);
-		if(transObjLocked != null) {
-			transObjLocked.renderer.enabled = bIsRender;
+		Transform transObjLight = transParent.Find(strName);
+		if(transObjLight != null) {
+			transObjLight.renderer.enabled = bIsRender;
 		}
 	}
 
 	// 하이라이트 이미지 갱신
 	public void UpdateImageRenderHighLight(bool bIsRender) {
 		Transform transParent = m_objDoor.transform.Find("Parent");
-		Transform transObjLocked = transParent.Find("Highlight");
-		if(transObjLocked != null) {
-			transObjLocked.renderer.enabled = bIsRender;
+		Transform transObjHighLight = transParent.Find("Highlight");
+		if(transObjHighLight != null) {
+			transObjHighLight.renderer.enabled = bIsRender;
 		}
 	}
 }
