@@ -33,7 +33,7 @@ public class LoadingSceneAni : MonoBehaviour
             System.GC.Collect();
             Resources.UnloadUnusedAssets();
 
-            AsyncOperation ao1;
+            AsyncOperation sceneLoad;
             switch (nextLoadScene)
             {
                 case LoadScene.MAINMENU:
@@ -41,25 +41,25 @@ public class LoadingSceneAni : MonoBehaviour
                     // not stacked again on later returns to the menu.
                     if (preLoadScene == LoadScene.INTRO)
                     {
-                        ao1 = Application.LoadLevelAdditiveAsync("Factories");
-                        while (ao1.isDone == false)
+                        sceneLoad = Application.LoadLevelAdditiveAsync("Factories");
+                        while (sceneLoad.isDone == false)
                         {
-                            yield return ao1.progress;
+                            yield return sceneLoad.progress;
                         }
 
                     }
 
-                    ao1 = Application.LoadLevelAsync("MainMenu_working");
-                    while (ao1.isDone == false)
+                    sceneLoad = Application.LoadLevelAsync("MainMenu_working");
+                    while (sceneLoad.isDone == false)
                     {
-                        yield return ao1.progress;
+                        yield return sceneLoad.progress;
                     }
                     Screen.showCursor = true;
                   
                     break;
 
                 case LoadScene.INGAME:
-                	GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera").gameObject;
+                	GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
 					// The camera and this loader survive the single-scene load of the theme so the
 					// screen keeps rendering until both loads finish, then they are destroyed.
 					DontDestroyOnLoad(mainCamera);
@@ -69,18 +69,18 @@ public class LoadingSceneAni : MonoBehaviour
 					GameContext gc = GameContext.GetInstance;
 					
                     // The theme number is padded to two digits, e.g. ThemeLevel 3 loads "theme03".
-                    ao1 = Application.LoadLevelAsync("theme" + gc.ThemeLevel.ToString("00"));
+                    sceneLoad = Application.LoadLevelAsync("theme" + gc.ThemeLevel.ToString("00"));
                     
                     // GamePlay is started before the theme load has finished, so both run at once;
                     // the coroutine waits for each in turn.
-                    AsyncOperation ao2 = Application.LoadLevelAdditiveAsync("GamePlay");
-                    while (ao1.isDone == false)
+                    AsyncOperation gamePlayLoad = Application.LoadLevelAdditiveAsync("GamePlay");
+                    while (sceneLoad.isDone == false)
                     {
-                    	yield return ao1.progress;
+                    	yield return sceneLoad.progress;
                     }
-                    while (ao2.isDone == false)
+                    while (gamePlayLoad.isDone == false)
                     {
-                    	yield return ao2.progress;
+                    	yield return gamePlayLoad.progress;
                     }
 					DestroyImmediate(mainCamera);
 					DestroyImmediate(gameObject);

@@ -243,30 +243,30 @@ public class StoryCutScene : MonoBehaviour {
 		yield return new WaitForSeconds(0.1f);
 		if (isEnding)
 		{
-			AsyncOperation ao1 = Application.LoadLevelAsync("Credit");
+			AsyncOperation sceneLoad = Application.LoadLevelAsync("Credit");
 			
-			while (!ao1.isDone)
+			while (!sceneLoad.isDone)
 			{
-				yield return ao1.progress;
+				yield return sceneLoad.progress;
 			}
 			
 			yield return new WaitForSeconds(0.1f);
 		}
 		else
 		{
-			AsyncOperation ao1 = Application.LoadLevelAsync("theme" + gc.ThemeLevel.ToString("00"));
+			AsyncOperation sceneLoad = Application.LoadLevelAsync("theme" + gc.ThemeLevel.ToString("00"));
 			// The theme scene and GamePlay load at once; GamePlay is additive so it sits on top of
 			// the theme.
-			AsyncOperation ao2 = Application.LoadLevelAdditiveAsync("GamePlay");
+			AsyncOperation gamePlayLoad = Application.LoadLevelAdditiveAsync("GamePlay");
 			
-			while (!ao1.isDone)
+			while (!sceneLoad.isDone)
 			{
-				yield return ao1.progress;
+				yield return sceneLoad.progress;
 			}
 			
-			while (!ao2.isDone)
+			while (!gamePlayLoad.isDone)
 			{
-				yield return ao2.progress;
+				yield return gamePlayLoad.progress;
 			}
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -153,8 +153,8 @@ public class UnderWorldPanel : MonoBehaviour
 	{
 		// The prefab name uses the base theme, for example theme 6 becomes "Theme02_door". The
 		// door names keep the underworld number, for example "T06S03".
-		int nLevel = nTheme - 4;
-		string strPath = "Theme"+nLevel.ToString("00")+"_door";
+		int nBaseTheme = nTheme - 4;
+		string strPath = "Theme"+nBaseTheme.ToString("00")+"_door";
 		GameObject objDoor = Resources.Load(strPath) as GameObject;
 		if (objDoor == null) {
 			return;
@@ -383,16 +383,16 @@ public class UnderWorldPanel : MonoBehaviour
 			int nLoadThemeScene = gc.ThemeLevel - 4;
 			// The theme scene replaces the current one, and the GamePlay scene is then added on
 			// top. Both must finish loading before the coroutine ends.
-			AsyncOperation asyncOperation = Application.LoadLevelAsync("theme"+nLoadThemeScene.ToString("00"));
+			AsyncOperation themeLoad = Application.LoadLevelAsync("theme"+nLoadThemeScene.ToString("00"));
 			
 			// load stage scene
-			AsyncOperation asyncOperation2 = Application.LoadLevelAdditiveAsync("GamePlay");
+			AsyncOperation gamePlayLoad = Application.LoadLevelAdditiveAsync("GamePlay");
 			// wait for scenes to load
-			while (!asyncOperation.isDone) {
-				yield return asyncOperation.progress;
+			while (!themeLoad.isDone) {
+				yield return themeLoad.progress;
 			}
-			while (!asyncOperation2.isDone) {
-				yield return asyncOperation2.progress;
+			while (!gamePlayLoad.isDone) {
+				yield return gamePlayLoad.progress;
 			}
 			yield return new WaitForSeconds(0.1f);	
 		}
