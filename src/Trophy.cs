@@ -14,7 +14,7 @@ public class Trophy : MonoBehaviour {
 
 	public Camera raycastCamera;
 
-	private float tempTime;
+	private float selectTime;
 
 	// Use this for initialization
 	void Start () {
@@ -62,9 +62,9 @@ public class Trophy : MonoBehaviour {
 
 		// If selected, click anywhere to deselect!
 		if(isSelected){
-			// The tempTime check keeps the click that selected the trophy from also deselecting it
+			// The selectTime check keeps the click that selected the trophy from also deselecting it
 			// in the same frame.
-			if((tempTime != Time.time)&&Input.GetMouseButtonDown(0)){
+			if((selectTime != Time.time)&&Input.GetMouseButtonDown(0)){
 				this.gameObject.SendMessageUpwards("DeselectTrophy", SendMessageOptions.DontRequireReceiver);
 				RayOnMouseDownCancel();
 			}
@@ -103,7 +103,7 @@ public class Trophy : MonoBehaviour {
 		iTween.MoveTo(this.gameObject, iTween.Hash("position", new Vector3(0, -50f, -100f), "time", 0.5f, "islocal", true));
 
 		isSelected = true;
-		tempTime = Time.time;
+		selectTime = Time.time;
 	}
 
 	public bool isActive
@@ -134,11 +134,11 @@ public class Trophy : MonoBehaviour {
 	public void UpdateImageRenderHighLight( bool bIsRender )
 	{
 		// Does nothing when there is no Highlight child.
-		Transform t = transform.FindChild( "Highlight" );
+		Transform transHighlight = transform.FindChild( "Highlight" );
 		
-		if ( t != null )
+		if ( transHighlight != null )
 		{
-			t.renderer.enabled = bIsRender;
+			transHighlight.renderer.enabled = bIsRender;
 		}
 	}
 }

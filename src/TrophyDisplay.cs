@@ -33,11 +33,11 @@ public class TrophyDisplay : MonoBehaviour {
 
 		// The save state holds 1 for earned and 0 for missing per trophy, and must have at least
 		// as many entries as l_trophies.
-		int[] t = sdm.GetTrophyGetState();
+		int[] trophyStates = sdm.GetTrophyGetState();
 		for(int i=0; i<l_trophies.Count; i++){
-			if(t[i] == 1){
+			if(trophyStates[i] == 1){
 				l_trophies[i].isActive = true;
-			}else if(t[i] == 0){
+			}else if(trophyStates[i] == 0){
 				l_trophies[i].isActive = false;
 			}
 		}
@@ -75,11 +75,11 @@ public class TrophyDisplay : MonoBehaviour {
 		this.transform.FindChild("Container").gameObject.SetActive(true);
 		EnableCollider ();
 
-		int[] t = sdm.GetTrophyGetState();
+		int[] trophyStates = sdm.GetTrophyGetState();
 		for(int i=0; i<l_trophies.Count; i++){
-			if(t[i] == 1){
+			if(trophyStates[i] == 1){
 				l_trophies[i].isActive = true;
-			}else if(t[i] == 0){
+			}else if(trophyStates[i] == 0){
 				l_trophies[i].isActive = false;
 			}
 		}
@@ -94,11 +94,11 @@ public class TrophyDisplay : MonoBehaviour {
 	void SelectTrophy(GameObject _trophy){
 		print("trophy selected : "+_trophy);
 
-		int[] t = sdm.GetTrophyGetState();
+		int[] trophyStates = sdm.GetTrophyGetState();
 		for(int i=0; i<l_trophies.Count; i++){
-			if(t[i] == 1){
+			if(trophyStates[i] == 1){
 				l_trophies[i].isActive = true;
-			}else if(t[i] == 0){
+			}else if(trophyStates[i] == 0){
 				l_trophies[i].isActive = false;
 			}
 		}
