@@ -53,7 +53,7 @@ public class FadeObjects : MonoBehaviour
     /// <summary>
     /// The timer starts at the wall-clock second of the minute, and frame time is added to it.
     /// </summary>
-    private IEnumerator FadeAllObject(Renderer[] obj, float time, bool inout)
+    private IEnumerator FadeAllObject(Renderer[] renderers, float time, bool inout)
     {
         float nowTime = DateTime.Now.Second;
         float endTime = DateTime.Now.Second + time;

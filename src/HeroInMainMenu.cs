@@ -8,7 +8,7 @@ public class HeroInMainMenu : MonoBehaviour
     //               T1Door1   T1Door2    T1Door3  T2Door1 T2Door2 T2Door3
     //               T3Door1   T3Door2    T3Door3  T4Door1 T4Door2 T4Door3
     // {{{
-    private Transform _kp = null; // cache it 
+    private Transform _keyPoint = null; // cache it 
     
     /// <summary>
     /// Packed key of the last stage the hero was placed at: themeLevel * 100 + stageLevel, e.g.
@@ -33,11 +33,11 @@ public class HeroInMainMenu : MonoBehaviour
     private Transform annKeyPoint
     {
 	get {
-	    if (_kp == null)
+	    if (_keyPoint == null)
 	    {
-		_kp = myTrans.Find("ann_ani/ann_key_grp/ann_key_base");
+		_keyPoint = myTrans.Find("ann_ani/ann_key_grp/ann_key_base");
 	    }
-	    return _kp;
+	    return _keyPoint;
 	}
     }
 
@@ -106,8 +106,8 @@ public class HeroInMainMenu : MonoBehaviour
 	annRenderNode = ann.Find ("ann_grp");
 	annAniKeyNode = ann.Find ("ann_key_grp");
 	
-	Transform[] t = annRenderNode.GetComponentsInChildren<Transform>();
-	foreach (Transform trans in t)
+	Transform[] renderNodes = annRenderNode.GetComponentsInChildren<Transform>();
+	foreach (Transform trans in renderNodes)
 	{
 	    trans.gameObject.layer = LayerMask.NameToLayer("character");
 	}
@@ -122,8 +122,8 @@ public class HeroInMainMenu : MonoBehaviour
     public void SetAnnColor( Color color)
     {
 	Transform annAni_grp = myTrans.Find ("ann_ani/ann_grp");
-	Renderer[] r= annAni_grp.GetComponentsInChildren<Renderer>();
-	foreach( Renderer rend in r)
+	Renderer[] renderers= annAni_grp.GetComponentsInChildren<Renderer>();
+	foreach( Renderer rend in renderers)
 	{
 	    rend.material.SetColor("_Color", color);
 	}

@@ -404,12 +404,12 @@ public class GoUnderWorldButton
 
             m_objXBox_RT = m_objButton.transform.FindChild("XBox_RT").gameObject;
 
-            string textFromMyLib = GameContext.GetInstance.UIText.GetText(UITextData.LIST.COMMON, 25);
-            Debug.Log("NewText : " + textFromMyLib);
+            string newText = GameContext.GetInstance.UIText.GetText(UITextData.LIST.COMMON, 25);
+            Debug.Log("NewText : " + newText);
 
             // The "New" label gets the localized common text 25, if such a child exists.
             if (m_objButton.transform.FindChild("New") != null)
-                m_objButton.transform.FindChild("New").GetComponent<UILabel>().text = textFromMyLib;
+                m_objButton.transform.FindChild("New").GetComponent<UILabel>().text = newText;
         }
     }
 
