@@ -81,7 +81,7 @@ public class UIPanelManager : MonoBehaviour, IQuitAction
         if (setTrans != null && setValue == checkValue)
         {
             if (setTrans.name.StartsWith("Failed")) setTrans.localScale = Vector3.one;
-            else if (setTrans.name.StartsWith("Pause")) setTrans.transform.localPosition = new Vector3(-20f, 0f, 0f);
+            else if (setTrans.name.StartsWith("Pause")) setTrans.localPosition = new Vector3(-20f, 0f, 0f);
         }
     }
 
