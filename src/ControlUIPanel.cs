@@ -241,11 +241,11 @@ public class ControlUIPanel : MonoBehaviour
      {
           print("OnBackFromInGame called");
 
-          GameContext gameDataManager = GameContext.GetInstance;
+          GameContext gameContext = GameContext.GetInstance;
 
           // Input is disabled for the transition and re-enabled at the end with the same 0.5
           // argument; every panel call between them runs in the same frame.
-          gameDataManager.UIButtonController.SetButtonEnabled(false, false, 0.5f);
+          gameContext.UIButtonController.SetButtonEnabled(false, false, 0.5f);
 
           title.OnHide();
           _state = SceneState.THEME;
@@ -263,20 +263,20 @@ public class ControlUIPanel : MonoBehaviour
           m_btnBack.OnShow();
           themePanel.UpdateGoUnderWorldButton();
 
-          gameDataManager.UIButtonController.SetButtonEnabled(true, false, 0.5f);
+          gameContext.UIButtonController.SetButtonEnabled(true, false, 0.5f);
      }
 
      public void MainToThemeSelect()
      {
-          GameContext gameDataManager = GameContext.GetInstance;
+          GameContext gameContext = GameContext.GetInstance;
           // Ignored while a notice is open or while input is locked by another transition, which
           // keeps two transitions from overlapping.
-          if (_state == SceneState.NOTICE || !gameDataManager.UIButtonController.ButtonEnabled)
+          if (_state == SceneState.NOTICE || !gameContext.UIButtonController.ButtonEnabled)
           {
                return;
           }
 
-          gameDataManager.UIButtonController.SetButtonEnabled(false, false, 0.5f);
+          gameContext.UIButtonController.SetButtonEnabled(false, false, 0.5f);
 
           generalPanel.MoveIn();
           themePanel.MoveIn();
@@ -287,18 +287,18 @@ public class ControlUIPanel : MonoBehaviour
           title.OnHide();
           m_btnBack.OnShow();
 
-          gameDataManager.UIButtonController.SetButtonEnabled(true, false, 0.5f);
+          gameContext.UIButtonController.SetButtonEnabled(true, false, 0.5f);
      }
 
      public void MainToSetting()
      {
-          GameContext gameDataManager = GameContext.GetInstance;
-          if (_state == SceneState.NOTICE || !gameDataManager.UIButtonController.ButtonEnabled)
+          GameContext gameContext = GameContext.GetInstance;
+          if (_state == SceneState.NOTICE || !gameContext.UIButtonController.ButtonEnabled)
           {
                return;
           }
 
-          gameDataManager.UIButtonController.SetButtonEnabled(false, false, 0.5f);
+          gameContext.UIButtonController.SetButtonEnabled(false, false, 0.5f);
 
           // The setting panel is deactivated in InitializeGameObjects, so it must be activated
           // before OnShow is called.
@@ -311,7 +311,7 @@ public class ControlUIPanel : MonoBehaviour
 
           _state = SceneState.SETTING;
 
-          gameDataManager.UIButtonController.SetButtonEnabled(true, false, 0.5f);
+          gameContext.UIButtonController.SetButtonEnabled(true, false, 0.5f);
      }
 
      //Theme으로 돌아가기
@@ -321,25 +321,25 @@ public class ControlUIPanel : MonoBehaviour
           {
                return;
           }
-          GameContext gameDataManager = GameContext.GetInstance;
+          GameContext gameContext = GameContext.GetInstance;
           // Resets the hero before the stage panel hides and the camera zooms back out.
           annMoveInMainMenu.ResetAnnePosition();
 
           stageSelectPanel.HidePanel();
-          selectStage.DropDownSelectStage(gameDataManager.LayerLevel);
+          selectStage.DropDownSelectStage(gameContext.LayerLevel);
           CameraZoom(false);
 
-          gameDataManager.Audio.PlaySound("snd_MainUI_exit");
+          gameContext.Audio.PlaySound("snd_MainUI_exit");
 
           // Fading the theme out also turns its light back on and shades the surrounding scenery
           // back in. It also sets firefly emission to 0, so ChangeFireFly(true) further down must
           // run after this call to turn the fireflies back on.
-          SetThemeFade(gameDataManager.ThemeLevel, false);
+          SetThemeFade(gameContext.ThemeLevel, false);
           SetSceneState(SceneState.THEME);
           themePanel.MoveIn();
           ObjectShade(false);
           ChangeFireFly(true);
-          additionalArt.CatFade(gameDataManager.ThemeLevel, false);
+          additionalArt.CatFade(gameContext.ThemeLevel, false);
           themeSelect.ThemeGlows();
      }
 
@@ -350,7 +350,7 @@ public class ControlUIPanel : MonoBehaviour
                return;
           }
 
-          GameContext gameDataManager = GameContext.GetInstance;
+          GameContext gameContext = GameContext.GetInstance;
 
           themeSelect.DarkenMansions(false);
           trophyDisplay.HideTrophyDisplay();
@@ -359,7 +359,7 @@ public class ControlUIPanel : MonoBehaviour
           themePanel.MoveIn();
           ObjectShade(false);
           ChangeFireFly(true);
-          additionalArt.CatFade(gameDataManager.ThemeLevel, false);
+          additionalArt.CatFade(gameContext.ThemeLevel, false);
           themeSelect.ThemeGlows();
      }
 
@@ -391,7 +391,7 @@ public class ControlUIPanel : MonoBehaviour
 
      void BackToMain()
      {
-          GameContext gameDataManager = GameContext.GetInstance;
+          GameContext gameContext = GameContext.GetInstance;
           if (_state == SceneState.NOTICE)
           {
                return;
@@ -435,24 +435,24 @@ public class ControlUIPanel : MonoBehaviour
 
      void ClickBack()
      {
-          GameContext gameDataManager = GameContext.GetInstance;
+          GameContext gameContext = GameContext.GetInstance;
 
           // sceneChangeProcess is set false in the zoom routines, but nothing shown here ever sets
           // it true.
-          if (sceneChangeProcess || _state == SceneState.NOTICE || !gameDataManager.UIButtonController.ButtonEnabled)
+          if (sceneChangeProcess || _state == SceneState.NOTICE || !gameContext.UIButtonController.ButtonEnabled)
           {
                return;
           }
 
           // In the underworld, Back only returns to the normal world. The state switch is skipped,
           // and input is left unlocked.
-          if (gameDataManager.IsUnderWorld)
+          if (gameContext.IsUnderWorld)
           {
                themeSelect.ChangeToNormalWorld();
                return;
           }
 
-          gameDataManager.UIButtonController.SetButtonEnabled(false, false, 0.5f);
+          gameContext.UIButtonController.SetButtonEnabled(false, false, 0.5f);
 
           // NOTICE never reaches this switch, and SHOP has no case, so Back does nothing in SHOP
           // apart from the layer refresh below.
@@ -479,7 +479,7 @@ public class ControlUIPanel : MonoBehaviour
                     break;
           }
 
-          gameDataManager.UIButtonController.SetButtonEnabled(true, false, 0.5f);
+          gameContext.UIButtonController.SetButtonEnabled(true, false, 0.5f);
 
           // Runs after every handled Back, including MAIN and SETTING, not only after stage
           // transitions.
@@ -548,18 +548,18 @@ public class ControlUIPanel : MonoBehaviour
           else
           {
                //QuitNotice 활성화
-               GameContext gameDataManager = GameContext.GetInstance;
+               GameContext gameContext = GameContext.GetInstance;
 
-               if (!gameDataManager.UIButtonController.ButtonEnabled)
+               if (!gameContext.UIButtonController.ButtonEnabled)
                {
                     return;
                }
 
-               gameDataManager.UIButtonController.SetButtonEnabled(false, false, 0.5f);
+               gameContext.UIButtonController.SetButtonEnabled(false, false, 0.5f);
                title.OnHide();
                QuitNotice.SetActive(true);
                MoveOutBackBtn();
-               gameDataManager.UIButtonController.SetButtonEnabled(true, false, 0.5f);
+               gameContext.UIButtonController.SetButtonEnabled(true, false, 0.5f);
           }
      }
 
