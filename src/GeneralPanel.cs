@@ -10,8 +10,6 @@ public class GeneralPanel : MonoBehaviour
 	private GameObject shopGlow;
 	private Vector3 pos_Back = new Vector3(42.45f, -20f, 50);
 	private Vector3 pos_Bar = new Vector3(0f, 29f, 53f);
-	static Dictionary<string,int> fu;
-	static Dictionary<string,int> fv;
 	private void Awake()
 	{
 		Initialization();
