@@ -26,7 +26,7 @@ public class Bomb : RoomObject {
 		objcectType = ObjectType.Bomb;
 		ani = GetComponentInChildren<Animation>();
 		// The spark child must exist under bombEffectTrans or Awake throws.
-		spark = bombEffectTrans.Find("fx_boom_01").gameObject as GameObject;
+		spark = bombEffectTrans.Find("fx_boom_01").gameObject;
 		spark.SetActive(false);
 	}
 	

@@ -106,8 +106,8 @@ public class Closet : RoomObject {
 	public void SetSubType(int type)
 	{
 		closetType = type;
-		SkinnedMeshRenderer  render1 = myTransform.Find("RevolvingDoor_ani/RevolvingDoor_LOD0").GetComponent<SkinnedMeshRenderer>() as SkinnedMeshRenderer; 
-		SkinnedMeshRenderer  render2 = myTransform.Find("RevolvingDoor_ani/RevolvingDoor_LOD1").GetComponent<SkinnedMeshRenderer>() as SkinnedMeshRenderer; 
+		SkinnedMeshRenderer  render1 = myTransform.Find("RevolvingDoor_ani/RevolvingDoor_LOD0").GetComponent<SkinnedMeshRenderer>(); 
+		SkinnedMeshRenderer  render2 = myTransform.Find("RevolvingDoor_ani/RevolvingDoor_LOD1").GetComponent<SkinnedMeshRenderer>(); 
 		render1.material.SetColor("_Color", objectColors[closetType]);
 		render2.material.SetColor("_Color", objectColors[closetType]);
 	}
@@ -123,7 +123,7 @@ public class Closet : RoomObject {
 		base.Awake();
 		objcectType = ObjectType.Closet;
 		ani = myTransform.Find("RevolvingDoor_ani").animation;
-		dustEffect = myTransform.Find("fx_dust").GetComponent<ParticleSystem>() as ParticleSystem;
+		dustEffect = myTransform.Find("fx_dust").GetComponent<ParticleSystem>();
 		blind = myTransform.Find("blind").GetComponent<BlindLifeTime>();
 		// Open and close both run at 1.7 times speed; Door and Exit timings do not depend on this.
 		ani["mclose_on"].speed = 1.7f;

@@ -69,8 +69,8 @@ public class Compass : RoomObject {
 	public void SetSubType(int type)
 	{
 		compassType = type;
-		SkinnedMeshRenderer render1 = myTransform.Find("compass_ani/compass_LOD0").GetComponent<SkinnedMeshRenderer>() as SkinnedMeshRenderer;
-		SkinnedMeshRenderer render2 = myTransform.Find("compass_ani/compass_LOD1").GetComponent<SkinnedMeshRenderer>() as SkinnedMeshRenderer;
+		SkinnedMeshRenderer render1 = myTransform.Find("compass_ani/compass_LOD0").GetComponent<SkinnedMeshRenderer>();
+		SkinnedMeshRenderer render2 = myTransform.Find("compass_ani/compass_LOD1").GetComponent<SkinnedMeshRenderer>();
 		render1.material.SetColor("_Color", objectColors[compassType]);
 		render2.material.SetColor("_Color", objectColors[compassType]);
 	}

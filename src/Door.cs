@@ -22,8 +22,8 @@ public class Door : MonoBehaviour {
     {
         lockType = type;
         doorlock.SetActive(true);
-        Renderer render1 = doorlock.transform.Find("lock_LOD0").GetComponent<Renderer>() as Renderer;
-        Renderer render2 = doorlock.transform.Find("lock_LOD1").GetComponent<Renderer>() as Renderer;
+        Renderer render1 = doorlock.transform.Find("lock_LOD0").GetComponent<Renderer>();
+        Renderer render2 = doorlock.transform.Find("lock_LOD1").GetComponent<Renderer>();
           
         switch(lockType)
         {
@@ -54,7 +54,7 @@ public class Door : MonoBehaviour {
 	{
 		lockType = type;
 		doorlock.SetActive(true);
-		Renderer render1 = doorlock.transform.Find("lock_LOD0").GetComponent<Renderer>() as Renderer;
+		Renderer render1 = doorlock.transform.Find("lock_LOD0").GetComponent<Renderer>();
 		  
 		switch(lockType)
 		{

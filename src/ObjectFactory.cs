@@ -176,7 +176,7 @@ public class ObjectFactory : MonoBehaviour
 		position.z -= layer3;
 		position.y += 8.5f;
 		
-		GameObject marion = CharacterCore[1] as GameObject;
+		GameObject marion = CharacterCore[1];
 		
 		return Instantiate(marion, position + marion.transform.position, marion.transform.rotation) as GameObject;
 	}

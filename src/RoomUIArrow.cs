@@ -13,7 +13,7 @@ public class RoomUIArrow : MonoBehaviour
         get
         {
             if (_cc == null) {
-                _cc = ((Camera)Camera.mainCamera).GetComponent<CameraControl>();
+                _cc = Camera.mainCamera.GetComponent<CameraControl>();
             }
             return _cc;
         }
