@@ -17,73 +17,73 @@ public class AutoPathGraph : RoomGraph {
 			node.ClearLink();
 		}
 
-		GameContext instance = GameContext.GetInstance;
+		GameContext gc = GameContext.GetInstance;
 
 		foreach (NodeRoom node in roomList) {
 			Room graphRoom = roomManager[node.roomID];
 			Room connectRoom = null;
 
-			int width = graphRoom.positionX;
-			int height = graphRoom.positionY;
+			int x = graphRoom.positionX;
+			int y = graphRoom.positionY;
 
 			// 上の部屋と連結するかどうか判定
-			if( height < instance.stage.Height - 1 ) {
-				int roomIndex = instance.stage.rooms[width , height + 1];
+			if( y < gc.stage.Height - 1 ) {
+				int roomIndex = gc.stage.rooms[x , y + 1];
 				connectRoom = roomManager[roomIndex];
 				// An upward link needs a ladder in this room, and a downward link needs a ladder
 				// in the room below, so the same ladder serves both directions of one vertical
 				// pair.
 				if( connectRoom != null &&
-				   graphRoom.GetWallType( 0 ) != RoomWallType.Gold &&
-				   graphRoom.GetWallType( 0 ) != RoomWallType.Crack &&
-				   connectRoom.GetWallType( 2 ) != RoomWallType.Gold &&
-				   connectRoom.GetWallType( 2 ) != RoomWallType.Crack &&
+				   graphRoom.GetWallType( RoomConstants.UP ) != RoomWallType.Gold &&
+				   graphRoom.GetWallType( RoomConstants.UP ) != RoomWallType.Crack &&
+				   connectRoom.GetWallType( RoomConstants.DOWN ) != RoomWallType.Gold &&
+				   connectRoom.GetWallType( RoomConstants.DOWN ) != RoomWallType.Crack &&
 				   graphRoom.GetRoomObject(RoomObject.ObjectType.Ladder) != null) {
 					// roomList is indexed by room id here, so the id read from the stage grid must
 					// match a node's roomID.
-					node.linkRoom[0] = roomList[roomIndex];
+					node.linkRoom[RoomConstants.UP] = roomList[roomIndex];
 				}
 			}
 
 			// 右の部屋と連結するかどうか判定
-			if( width < instance.stage.Width - 1 ) {
-				int roomIndex = instance.stage.rooms[width + 1 , height];
+			if( x < gc.stage.Width - 1 ) {
+				int roomIndex = gc.stage.rooms[x + 1 , y];
 				connectRoom = roomManager[roomIndex];
 				// Side links need no ladder; only a Gold or Crack wall on either facing side
 				// blocks them.
 				if( connectRoom != null &&
-				   graphRoom.GetWallType( 1 ) != RoomWallType.Gold &&
-				   graphRoom.GetWallType( 1 ) != RoomWallType.Crack &&
-				   connectRoom.GetWallType( 3 ) != RoomWallType.Gold &&
-				   connectRoom.GetWallType( 3 ) != RoomWallType.Crack) {
-					node.linkRoom[1] = roomList[roomIndex];
+				   graphRoom.GetWallType( RoomConstants.RIGHT ) != RoomWallType.Gold &&
+				   graphRoom.GetWallType( RoomConstants.RIGHT ) != RoomWallType.Crack &&
+				   connectRoom.GetWallType( RoomConstants.LEFT ) != RoomWallType.Gold &&
+				   connectRoom.GetWallType( RoomConstants.LEFT ) != RoomWallType.Crack) {
+					node.linkRoom[RoomConstants.RIGHT] = roomList[roomIndex];
 				}
 			}
 
 			// 下の部屋と連結するかどうか判定
-			if( height > 0 ) {
-				int roomIndex = instance.stage.rooms[width , height - 1];
+			if( y > 0 ) {
+				int roomIndex = gc.stage.rooms[x , y - 1];
 				connectRoom = roomManager[roomIndex];
 				if( connectRoom != null &&
-				   graphRoom.GetWallType( 2 ) != RoomWallType.Gold &&
-				   graphRoom.GetWallType( 2 ) != RoomWallType.Crack &&
-				   connectRoom.GetWallType( 0 ) != RoomWallType.Gold &&
-				   connectRoom.GetWallType( 0 ) != RoomWallType.Crack &&
+				   graphRoom.GetWallType( RoomConstants.DOWN ) != RoomWallType.Gold &&
+				   graphRoom.GetWallType( RoomConstants.DOWN ) != RoomWallType.Crack &&
+				   connectRoom.GetWallType( RoomConstants.UP ) != RoomWallType.Gold &&
+				   connectRoom.GetWallType( RoomConstants.UP ) != RoomWallType.Crack &&
 				   connectRoom.GetRoomObject(RoomObject.ObjectType.Ladder) != null) {
-					node.linkRoom[2] = roomList[roomIndex];
+					node.linkRoom[RoomConstants.DOWN] = roomList[roomIndex];
 				}
 			}
 
 			// 左の部屋と連結するかどうか判定
-			if( width > 0 ) {
-				int roomIndex = instance.stage.rooms[width - 1 , height];
+			if( x > 0 ) {
+				int roomIndex = gc.stage.rooms[x - 1 , y];
 				connectRoom = roomManager[roomIndex];
 				if( connectRoom != null &&
-				   graphRoom.GetWallType( 3 ) != RoomWallType.Gold &&
-				   graphRoom.GetWallType( 3 ) != RoomWallType.Crack &&
-				   connectRoom.GetWallType( 1 ) != RoomWallType.Gold &&
-				   connectRoom.GetWallType( 1 ) != RoomWallType.Crack) {
-					node.linkRoom[3] = roomList[roomIndex];
+				   graphRoom.GetWallType( RoomConstants.LEFT ) != RoomWallType.Gold &&
+				   graphRoom.GetWallType( RoomConstants.LEFT ) != RoomWallType.Crack &&
+				   connectRoom.GetWallType( RoomConstants.RIGHT ) != RoomWallType.Gold &&
+				   connectRoom.GetWallType( RoomConstants.RIGHT ) != RoomWallType.Crack) {
+					node.linkRoom[RoomConstants.LEFT] = roomList[roomIndex];
 				}
 			}
 		}
@@ -169,8 +169,8 @@ public class AutoPathGraph : RoomGraph {
 				   ladder == null ) {
 					// Going down, the ladder belongs to the room below, since BuildGraph required
 					// the ladder there for a down link.
-					Room topRoom = roomManager[pointNode.linkRoom[(int)RoomMoveDirection.DOWN].roomID];
-					ladder = topRoom.GetRoomObject(RoomObject.ObjectType.Ladder).GetComponent<Ladder>();
+					Room belowRoom = roomManager[pointNode.linkRoom[(int)RoomMoveDirection.DOWN].roomID];
+					ladder = belowRoom.GetRoomObject(RoomObject.ObjectType.Ladder).GetComponent<Ladder>();
 				}
 
 				// 一マス進む
