@@ -55,8 +55,8 @@ public class Key : RoomObject {
 	
 	public void SetKeyGlow()
 	{
-		// The glow shows only when wall 2 of the room is gold.
-		if(myRoom.GetWallType(2) == RoomWallType.Gold){
+		// The glow shows only when the down wall of the room is gold.
+		if(myRoom.GetWallType(RoomConstants.DOWN) == RoomWallType.Gold){
 			keyGlow.renderer.enabled = true;
 		}else {
 			keyGlow.renderer.enabled = false;

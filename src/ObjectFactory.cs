@@ -213,13 +213,13 @@ public class ObjectFactory : MonoBehaviour
 		case RoomWallType.DoorGold:
 		case RoomWallType.DoorSilver:
 		case RoomWallType.DoorBronze:
-			// Doors exist only for directions 1 and 3; other directions return null.
-			if(wallDir == 1)
+			// Doors exist only for the right and left sides; other directions return null.
+			if(wallDir == RoomConstants.RIGHT)
 				obj = Instantiate(
 					RoomComponent[13],
 					roomPosition + RoomComponent[13].transform.position,
 					RoomComponent[13].transform.rotation) as GameObject;
-			else if(wallDir == 3)
+			else if(wallDir == RoomConstants.LEFT)
 				obj = Instantiate(
 					RoomComponent[14],
 					roomPosition + RoomComponent[14].transform.position,
@@ -228,7 +228,7 @@ public class ObjectFactory : MonoBehaviour
 			if(obj != null)
 			{
 				// RoomWallType[4~7] -> lock type -1 (none), 0~2 (gold, silver, bronze)
-				int lockType = (int)wallType - 4 - 1;
+				int lockType = (int)wallType - (int)RoomWallType.Door - 1;
 				Door door = obj.GetComponent<Door>();
 				door.InitLockType(lockType);
 			}

@@ -1536,11 +1536,11 @@ public class Room : MonoBehaviour
             //현재 방에서 LEFT,RIGHT에 간격이 생긴 경우 주인공이 진행 경로에 끼어 있는 것을 방지하기 위해서
             if (characterDistance >= adjustDistance)
             {
-                checkWallIndex = 3;
+                checkWallIndex = RoomConstants.LEFT;
             }
             else if (characterDistance <= -adjustDistance)
             {
-                checkWallIndex = 1;
+                checkWallIndex = RoomConstants.RIGHT;
             }
             if (checkWallIndex != -1)
             {

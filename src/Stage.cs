@@ -1760,36 +1760,36 @@ public class Stage : WoodenDollManager
             {
                 // Up Room
                 Room upRoom = rm[gc.stage.rooms[currentX, currentY + 1]];
-                if (upRoom != null && upRoom.GetWallType(2) == RoomWallType.Crack)
+                if (upRoom != null && upRoom.GetWallType(RoomConstants.DOWN) == RoomWallType.Crack)
                 {
-                    upRoom.ShowDustEffectOnWall(2);
+                    upRoom.ShowDustEffectOnWall(RoomConstants.DOWN);
                 }
             }
             if (currentY - 1 >= 0)
             {
                 // Down Room
                 Room downRoom = rm[gc.stage.rooms[currentX, currentY - 1]];
-                if (downRoom != null && downRoom.GetWallType(0) == RoomWallType.Crack)
+                if (downRoom != null && downRoom.GetWallType(RoomConstants.UP) == RoomWallType.Crack)
                 {
-                    downRoom.ShowDustEffectOnWall(0);
+                    downRoom.ShowDustEffectOnWall(RoomConstants.UP);
                 }
             }
             if (currentX - 1 >= 0)
             {
                 // Left Room
                 Room leftRoom = rm[gc.stage.rooms[currentX - 1, currentY]];
-                if (leftRoom != null && leftRoom.GetWallType(1) == RoomWallType.Crack)
+                if (leftRoom != null && leftRoom.GetWallType(RoomConstants.RIGHT) == RoomWallType.Crack)
                 {
-                    leftRoom.ShowDustEffectOnWall(1);
+                    leftRoom.ShowDustEffectOnWall(RoomConstants.RIGHT);
                 }
             }
             if (currentX + 1 < Width)
             {
                 // Right Room
                 Room rightRoom = rm[gc.stage.rooms[currentX + 1, currentY]];
-                if (rightRoom != null && rightRoom.GetWallType(3) == RoomWallType.Crack)
+                if (rightRoom != null && rightRoom.GetWallType(RoomConstants.LEFT) == RoomWallType.Crack)
                 {
-                    rightRoom.ShowDustEffectOnWall(3);
+                    rightRoom.ShowDustEffectOnWall(RoomConstants.LEFT);
                 }
             }
         }
@@ -2019,7 +2019,7 @@ public class Stage : WoodenDollManager
         bool bIsShowUp = false;
         if (roomPosY + 1 < gc.stage.Height)
         {
-            bIsShowUp = mirrorRoom.IsMoveArrowActive(0);
+            bIsShowUp = mirrorRoom.IsMoveArrowActive(RoomConstants.UP);
             if (!bIsShowUp)
             {
                 Room tempContentRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
@@ -2033,7 +2033,7 @@ public class Stage : WoodenDollManager
         bool bIsShowDown = false;
         if (roomPosY - 1 >= 0)
         {
-            bIsShowDown = mirrorRoom.IsMoveArrowActive(2);
+            bIsShowDown = mirrorRoom.IsMoveArrowActive(RoomConstants.DOWN);
             if (!bIsShowDown)
             {
                 Room tempContentRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
@@ -2047,7 +2047,7 @@ public class Stage : WoodenDollManager
         bool bIsShowLeft = false;
         if (roomPosX - 1 >= 0)
         {
-            bIsShowLeft = mirrorRoom.IsMoveArrowActive(3);
+            bIsShowLeft = mirrorRoom.IsMoveArrowActive(RoomConstants.LEFT);
             if (!bIsShowLeft)
             {
                 Room tempContentRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
@@ -2061,7 +2061,7 @@ public class Stage : WoodenDollManager
         bool bIsShowRight = false;
         if (roomPosX + 1 < gc.stage.Width)
         {
-            bIsShowRight = mirrorRoom.IsMoveArrowActive(1);
+            bIsShowRight = mirrorRoom.IsMoveArrowActive(RoomConstants.RIGHT);
             if (!bIsShowRight)
             {
                 Room tempContentRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
