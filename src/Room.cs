@@ -506,13 +506,13 @@ public class Room : MonoBehaviour
 
     public GameObject[] GetRoomObjects()
     {
-        GameObject[] List = new GameObject[roomObjects.Count];
+        GameObject[] objects = new GameObject[roomObjects.Count];
         int i = 0;
         foreach(GameObject item in roomObjects.Values)
         {
-            List[i++] = item;
+            objects[i++] = item;
         }
-        return List;
+        return objects;
     }
     #endregion
     //각 방향의 벽 타입을 가져온다
@@ -566,15 +566,15 @@ public class Room : MonoBehaviour
             return;
         }
         //회전한 방향으로 벽들의 간격을 바꾸어준다.
-        RoomWallType wallType1 = wall[RoomConstants.UP];
-        RoomWallType wallType2 = wall[RoomConstants.RIGHT];
-        RoomWallType wallType3 = wall[RoomConstants.DOWN];
-        RoomWallType wallType4 = wall[RoomConstants.LEFT];
+        RoomWallType oldUp = wall[RoomConstants.UP];
+        RoomWallType oldRight = wall[RoomConstants.RIGHT];
+        RoomWallType oldDown = wall[RoomConstants.DOWN];
+        RoomWallType oldLeft = wall[RoomConstants.LEFT];
 
-        GameObject obj1 = wallObject[RoomConstants.UP];
-        GameObject obj2 = wallObject[RoomConstants.RIGHT];
-        GameObject obj3 = wallObject[RoomConstants.DOWN];
-        GameObject obj4 = wallObject[RoomConstants.LEFT];
+        GameObject oldUpObject = wallObject[RoomConstants.UP];
+        GameObject oldRightObject = wallObject[RoomConstants.RIGHT];
+        GameObject oldDownObject = wallObject[RoomConstants.DOWN];
+        GameObject oldLeftObject = wallObject[RoomConstants.LEFT];
         GameContext gc = GameContext.GetInstance;
         Character ann = gc.stage.mainCharacter;
 
@@ -586,20 +586,20 @@ public class Room : MonoBehaviour
         {
             ann.PlayAnimationCompassStand();
         }
-        GameObject obj = Instantiate(fxFactory.RoomEffects[6], new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z + 2), Quaternion.identity) as GameObject;
+        GameObject rotateEffect = Instantiate(fxFactory.RoomEffects[6], new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z + 2), Quaternion.identity) as GameObject;
 
         // "1" shifts every wall one step clockwise: the new UP takes the old LEFT, RIGHT takes the
         // old UP, DOWN takes the old RIGHT, and LEFT takes the old DOWN. The wall objects are
         // rebuilt at their new sides to match.
         if (dir == "1")
         {
-            wall[RoomConstants.UP] = wallType4;
-            wall[RoomConstants.RIGHT] = wallType1;
-            wall[RoomConstants.DOWN] = wallType2;
-            wall[RoomConstants.LEFT] = wallType3;
-            if (obj1 != null)
+            wall[RoomConstants.UP] = oldLeft;
+            wall[RoomConstants.RIGHT] = oldUp;
+            wall[RoomConstants.DOWN] = oldRight;
+            wall[RoomConstants.LEFT] = oldDown;
+            if (oldUpObject != null)
             {
-                Destroy(obj1);
+                Destroy(oldUpObject);
                 wallObject[RoomConstants.RIGHT] = objectFactory.CreateRoomWall(RoomConstants.RIGHT, wall[RoomConstants.RIGHT], this.transform.position);
                 wallObject[RoomConstants.RIGHT].transform.parent = transform.root.Find("Main");
                 //방향벽시 문을 Crash문으로 변경
@@ -613,9 +613,9 @@ public class Room : MonoBehaviour
                 }
                 wallObject[RoomConstants.UP] = null;
             }
-            if (obj2 != null)
+            if (oldRightObject != null)
             {
-                Destroy(obj2);
+                Destroy(oldRightObject);
                 wallObject[RoomConstants.DOWN] = objectFactory.CreateRoomWall(RoomConstants.DOWN, wall[RoomConstants.DOWN], this.transform.position);
                 wallObject[RoomConstants.DOWN].transform.parent = transform.root.Find("Main");
                 //방향벽시 문을 Crash문으로 변경
@@ -628,9 +628,9 @@ public class Room : MonoBehaviour
                     }
                 }
             }
-            if (obj3 != null)
+            if (oldDownObject != null)
             {
-                Destroy(obj3);
+                Destroy(oldDownObject);
                 wallObject[RoomConstants.LEFT] = objectFactory.CreateRoomWall(RoomConstants.LEFT, wall[RoomConstants.LEFT], this.transform.position);
                 wallObject[RoomConstants.LEFT].transform.parent = transform.root.Find("Main");
                 //방향벽시 문을 Crash문으로 변경
@@ -643,9 +643,9 @@ public class Room : MonoBehaviour
                     }
                 }
             }
-            if (obj4 != null)
+            if (oldLeftObject != null)
             {
-                Destroy(obj4);
+                Destroy(oldLeftObject);
                 wallObject[RoomConstants.UP] = objectFactory.CreateRoomWall(RoomConstants.UP, wall[RoomConstants.UP], this.transform.position);
                 wallObject[RoomConstants.UP].transform.parent = transform.root.Find("Main");
                 //방향벽시 문을 Crash문으로 변경
@@ -664,17 +664,17 @@ public class Room : MonoBehaviour
             // "-1" shifts the walls one step counterclockwise, the reverse of the "1" branch. The
             // rotation effect is mirrored horizontally by a texture scale of -1 so it spins the
             // other way.
-            wall[RoomConstants.UP] = wallType2;
-            wall[RoomConstants.RIGHT] = wallType3;
-            wall[RoomConstants.DOWN] = wallType4;
-            wall[RoomConstants.LEFT] = wallType1;
+            wall[RoomConstants.UP] = oldRight;
+            wall[RoomConstants.RIGHT] = oldDown;
+            wall[RoomConstants.DOWN] = oldLeft;
+            wall[RoomConstants.LEFT] = oldUp;
 
-            Material objMat = obj.GetComponentInChildren<Renderer>().material;
+            Material objMat = rotateEffect.GetComponentInChildren<Renderer>().material;
             objMat.SetTextureScale("_MainTex", new Vector2(-1.0f, 1.0f));
 
-            if (obj1 != null)
+            if (oldUpObject != null)
             {
-                Destroy(obj1);
+                Destroy(oldUpObject);
                 wallObject[RoomConstants.LEFT] = objectFactory.CreateRoomWall(RoomConstants.LEFT, wall[RoomConstants.LEFT], this.transform.position);
                 wallObject[RoomConstants.LEFT].transform.parent = transform.root.Find("Main");
                 //방향벽시 문을 Crash문으로 변경
@@ -688,9 +688,9 @@ public class Room : MonoBehaviour
                 }
                 wallObject[RoomConstants.UP] = null;
             }
-            if (obj2 != null)
+            if (oldRightObject != null)
             {
-                Destroy(obj2);
+                Destroy(oldRightObject);
                 wallObject[RoomConstants.UP] = objectFactory.CreateRoomWall(RoomConstants.UP, wall[RoomConstants.UP], this.transform.position);
                 wallObject[RoomConstants.UP].transform.parent = transform.root.Find("Main");
                 //방향벽시 문을 Crash문으로 변경
@@ -703,9 +703,9 @@ public class Room : MonoBehaviour
                     }
                 }
             }
-            if (obj3 != null)
+            if (oldDownObject != null)
             {
-                Destroy(obj3);
+                Destroy(oldDownObject);
                 wallObject[RoomConstants.RIGHT] = objectFactory.CreateRoomWall(RoomConstants.RIGHT, wall[RoomConstants.RIGHT], this.transform.position);
                 wallObject[RoomConstants.RIGHT].transform.parent = transform.root.Find("Main");
                 //방향벽시 문을 Crash문으로 변경
@@ -718,9 +718,9 @@ public class Room : MonoBehaviour
                     }
                 }
             }
-            if (obj4 != null)
+            if (oldLeftObject != null)
             {
-                Destroy(obj4);
+                Destroy(oldLeftObject);
                 wallObject[RoomConstants.DOWN] = objectFactory.CreateRoomWall(RoomConstants.DOWN, wall[RoomConstants.DOWN], this.transform.position);
                 wallObject[RoomConstants.DOWN].transform.parent = transform.root.Find("Main");
                 //방향벽시 문을 Crash문으로 변경
@@ -1488,21 +1488,21 @@ public class Room : MonoBehaviour
                 ShowRoomMoveArrow();
 
                 //앤이 시계회전을 못하는 경우 찾기 
-                Door locker = null;
+                Door downDoor = null;
                 // The rotate arrow is offered only when rotation is possible and neither the down
                 // nor the left wall holds a Door.
                 if (wallObject[RoomConstants.DOWN] != null)
                 {
-                    locker = wallObject[RoomConstants.DOWN].GetComponent<Door>();
+                    downDoor = wallObject[RoomConstants.DOWN].GetComponent<Door>();
                 }
 
-                Door locker2 = null;
+                Door leftDoor = null;
                 if (wallObject[RoomConstants.LEFT] != null)
                 {
-                    locker2 = wallObject[RoomConstants.LEFT].GetComponent<Door>();
+                    leftDoor = wallObject[RoomConstants.LEFT].GetComponent<Door>();
                 }
                 
-                if (isPossibleRotation == true && locker == null && locker2 == null)
+                if (isPossibleRotation == true && downDoor == null && leftDoor == null)
                 {
                     roomArrow.ArrowRotateOnOff(true);
                 }
