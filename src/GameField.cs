@@ -143,13 +143,12 @@ public class GameField : Stage
     
     public bool IsStageClear()
     {
-		Character mainCharacter_ = mainCharacter;
-		if( mainCharacter_ == null )
+		if( mainCharacter == null )
 		{
 			return false;
 		}
 
-		if( mainCharacter_.State == CharacterState.Clear )
+		if( mainCharacter.State == CharacterState.Clear )
 		{
 			return true;
 		}
@@ -159,13 +158,12 @@ public class GameField : Stage
 	
 	public bool IsStageOverByDead()
     {
-		Character mainCharacter_ = mainCharacter;
-		if( mainCharacter_ == null )
+		if( mainCharacter == null )
 		{
 			return false;
 		}
 		
-		if( mainCharacter_.State == CharacterState.Dead )
+		if( mainCharacter.State == CharacterState.Dead )
 		{
 			return true;
 		}
@@ -240,13 +238,13 @@ public class GameField : Stage
 		foreach(int i in newTrophies)
 			Debug.Log("i : " + i); 
 
-        // The stage-end visuals and unit cleanup are deferred to EndGame2, which the trophy alarm
-        // invokes with the same clear flag after showing any new trophies.
-        MyDelegate del = new MyDelegate(EndGame2);
+        // The stage-end visuals and unit cleanup are deferred to EndGameAfterTrophies, which the
+        // trophy alarm invokes with the same clear flag after showing any new trophies.
+        MyDelegate del = new MyDelegate(EndGameAfterTrophies);
 		TrophyAlarm trophyAlarm = Object.FindObjectOfType<TrophyAlarm>();
 		trophyAlarm.InvokeTrophyAlarm(newTrophies, del,isClear);
     }
-    public void EndGame2(bool isClear)
+    public void EndGameAfterTrophies(bool isClear)
     {
         GameContext gc = GameContext.GetInstance;
         BackGroundArt backGround = GameObject.FindGameObjectWithTag("BackGround").GetComponent<BackGroundArt>();
