@@ -1827,7 +1827,7 @@ public class Stage : WoodenDollManager
         int roomPosY = magneticRoom.positionY;
 
         ShowHighLightMagneticForcePush(roomPosX, roomPosY, bIsShow);
-        ShowHighLightMagneticForcePool(roomPosX, roomPosY, bIsShow);
+        ShowHighLightMagneticForcePull(roomPosX, roomPosY, bIsShow);
     }
 
     /// <summary>
@@ -1848,8 +1848,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 2]];
-                if (tempRoom == null)
+                Room beyondRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 2]];
+                if (beyondRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, true, false, false, false);
                 }
@@ -1861,8 +1861,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 2]];
-                if (tempRoom == null)
+                Room beyondRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 2]];
+                if (beyondRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, true, false, false);
                 }
@@ -1874,8 +1874,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX - 2, roomPosY]];
-                if (tempRoom == null)
+                Room beyondRoom = rm[gc.stage.rooms[roomPosX - 2, roomPosY]];
+                if (beyondRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, false, true, false);
                 }
@@ -1887,8 +1887,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX + 2, roomPosY]];
-                if (tempRoom == null)
+                Room beyondRoom = rm[gc.stage.rooms[roomPosX + 2, roomPosY]];
+                if (beyondRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, false, false, true);
                 }
@@ -1900,7 +1900,7 @@ public class Stage : WoodenDollManager
     /// Pull: the room two cells away is drawn in, toward the magnet, only if the cell between is
     /// empty.
     /// </summary>
-    private void ShowHighLightMagneticForcePool(int roomPosX, int roomPosY, bool bIsShow)
+    private void ShowHighLightMagneticForcePull(int roomPosX, int roomPosY, bool bIsShow)
     {
         GameContext gc = GameContext.GetInstance;
         RoomManager rm = RoomManager.GetInstance;
@@ -1914,8 +1914,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX, roomPosY + 2]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
-                if (tempRoom == null)
+                Room betweenRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
+                if (betweenRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, true, false, false);
                 }
@@ -1927,8 +1927,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX, roomPosY - 2]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
-                if (tempRoom == null)
+                Room betweenRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
+                if (betweenRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, true, false, false, false);
                 }
@@ -1940,8 +1940,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX - 2, roomPosY]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
-                if (tempRoom == null)
+                Room betweenRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
+                if (betweenRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, false, false, true);
                 }
@@ -1953,8 +1953,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX + 2, roomPosY]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
-                if (tempRoom == null)
+                Room betweenRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
+                if (betweenRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, false, true, false);
                 }
@@ -2022,8 +2022,8 @@ public class Stage : WoodenDollManager
             bIsShowUp = mirrorRoom.IsMoveArrowActive(RoomConstants.UP);
             if (!bIsShowUp)
             {
-                Room tempContentRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
-                if (tempContentRoom == null)
+                Room nextRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
+                if (nextRoom == null)
                 {
                     bIsShowUp = true;
                 }
@@ -2036,8 +2036,8 @@ public class Stage : WoodenDollManager
             bIsShowDown = mirrorRoom.IsMoveArrowActive(RoomConstants.DOWN);
             if (!bIsShowDown)
             {
-                Room tempContentRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
-                if (tempContentRoom == null)
+                Room nextRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
+                if (nextRoom == null)
                 {
                     bIsShowDown = true;
                 }
@@ -2050,8 +2050,8 @@ public class Stage : WoodenDollManager
             bIsShowLeft = mirrorRoom.IsMoveArrowActive(RoomConstants.LEFT);
             if (!bIsShowLeft)
             {
-                Room tempContentRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
-                if (tempContentRoom == null)
+                Room nextRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
+                if (nextRoom == null)
                 {
                     bIsShowLeft = true;
                 }
@@ -2064,8 +2064,8 @@ public class Stage : WoodenDollManager
             bIsShowRight = mirrorRoom.IsMoveArrowActive(RoomConstants.RIGHT);
             if (!bIsShowRight)
             {
-                Room tempContentRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
-                if (tempContentRoom == null)
+                Room nextRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
+                if (nextRoom == null)
                 {
                     bIsShowRight = true;
                 }
