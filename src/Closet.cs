@@ -72,13 +72,13 @@ public class Closet : RoomObject {
 	public void SwapBooth(Character character)
 	{
 		RoomManager rm = RoomManager.GetInstance;
-		Room room2 = linkCloset.transform.root.GetComponentInChildren<Room>();
-		rm.SwapRoomPosition(myRoom.id, room2.id);
+		Room linkedRoom = linkCloset.transform.root.GetComponentInChildren<Room>();
+		rm.SwapRoomPosition(myRoom.id, linkedRoom.id);
 		character.transform.position = new Vector3(linkCloset.transform.position.x, character.transform.position.y, character.transform.position.z);
 		// Both rooms are checked after the swap, not before, so the fit is tested at their new
 		// positions.
 		myRoom.CheckRoomFit(false);
-		room2.CheckRoomFit(false);
+		linkedRoom.CheckRoomFit(false);
 		
 		GameContext gc = GameContext.GetInstance;
 		if(gc.stage.dollBody != null) {

@@ -443,12 +443,12 @@ public class ObjectFactory : MonoBehaviour
 		}
 
 		GameObject producer = WodenDoll[type];
-		GameObject instacne = Instantiate(producer,
+		GameObject dollPart = Instantiate(producer,
 		                                  position + producer.transform.position,
 		                                  producer.transform.rotation) as GameObject;
-		RemoveLightParts(instacne);
+		RemoveLightParts(dollPart);
 
-		return instacne;
+		return dollPart;
 	}
 
 	//LOD가 사용하고 있는 Highlight 대신 Lightning 부분을 끔.

@@ -23,8 +23,8 @@ public abstract class RoomGraph {
 		// ルームオブジェクトを取得
 		RoomManager roomManager = RoomManager.GetInstance;
 
-		foreach( Room room_Obj in roomManager._pool.Values ) {
-			roomList.Add( new NodeRoom( room_Obj.id ) );
+		foreach( Room room in roomManager._pool.Values ) {
+			roomList.Add( new NodeRoom( room.id ) );
 		}
 	}
 

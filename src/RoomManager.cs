@@ -232,8 +232,8 @@ public class RoomManager {
     /// <summary>
     /// Lets an instance be tested directly in an if, giving false for null.
     /// </summary>
-    public static implicit operator bool(RoomManager _u) {
-        return !(null == _u);
+    public static implicit operator bool(RoomManager manager) {
+        return !(null == manager);
     }
 
 }
