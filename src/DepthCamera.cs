@@ -160,10 +160,10 @@ public class DepthCamera : MonoBehaviour {
 		case ZoomState.FullZoom:
 			// The size moves in ten equal steps of one tenth of the gap per frame, then snaps to
 			// the target.
-			float fullVal = Mathf.Abs(myCamera.orthographicSize - fullZoomSize)/10f;
+			float fullStep = Mathf.Abs(myCamera.orthographicSize - fullZoomSize)/10f;
 			while(myCamera.orthographicSize > fullZoomSize)
 			{
-				myCamera.orthographicSize -= fullVal;
+				myCamera.orthographicSize -= fullStep;
 				yield return new WaitForEndOfFrame();
 			}
 
@@ -172,10 +172,10 @@ public class DepthCamera : MonoBehaviour {
 			break;
 		case ZoomState.NoZoom:
 		case ZoomState.HalfZoom:
-			float val = Mathf.Abs(myCamera.orthographicSize - normalZoomSize)/10f;
+			float normalStep = Mathf.Abs(myCamera.orthographicSize - normalZoomSize)/10f;
 			while(myCamera.orthographicSize < normalZoomSize)
 			{
-				myCamera.orthographicSize += val;
+				myCamera.orthographicSize += normalStep;
 				yield return new WaitForEndOfFrame();
 			}
 			

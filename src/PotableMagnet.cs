@@ -6,7 +6,7 @@ public class PotableMagnet : MonoBehaviour
 {
 		ParticleSystem effect;
 		/// <summary>
-		/// The field shares its name with the method MagneticField below, which is legal in C#.
+		/// The method MagneticField below shares its name with this field's type, which is legal in C#.
 		/// </summary>
 		MagneticField magnet = new MagneticField ();
 	
