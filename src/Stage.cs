@@ -362,8 +362,8 @@ public class Stage : WoodenDollManager
                     gettingRoom.GetGoalPoint());
                 newRoom.SetWallType((RoomWallType)gettingRoom.GetWall()[0], (RoomWallType)gettingRoom.GetWall()[1],
                                     (RoomWallType)gettingRoom.GetWall()[2], (RoomWallType)gettingRoom.GetWall()[3]);
-                DataObject[] ObjectIn = gettingRoom.GetGeneralObject();
-                foreach (DataObject eachObject in ObjectIn)
+                DataObject[] objectsInRoom = gettingRoom.GetGeneralObject();
+                foreach (DataObject eachObject in objectsInRoom)
                 {
                     newRoom.SetRoomObejct(eachObject);
                 }
@@ -1075,8 +1075,7 @@ public class Stage : WoodenDollManager
         {
             return null;
         }
-        Quaternion quater = objArrow.transform.rotation;
-        return Object.Instantiate(objArrow, vPosision, quater) as GameObject;
+        return Object.Instantiate(objArrow, vPosision, objArrow.transform.rotation) as GameObject;
     }
 
     private void ChangeArrowColor(GameObject objArrow, Color cColor)
