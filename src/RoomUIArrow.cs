@@ -241,11 +241,11 @@ public class RoomUIArrow : MonoBehaviour
 
 			if (parent != null)
 			{
-				var gameObject = parent.gameObject;
+				var parentObject = parent.gameObject;
 
-				if (gameObject != null)
+				if (parentObject != null)
 				{
-					var room = gameObject.GetComponent<Room>();
+					var room = parentObject.GetComponent<Room>();
 
 					if (room != null)
 					{
