@@ -34,14 +34,14 @@ public class Closet : RoomObject {
 		base.SetRoom(room);
 		RoomManager rm = RoomManager.GetInstance;
 
-		foreach(Room tmpRoom in rm._pool.Values)
+		foreach(Room otherRoom in rm._pool.Values)
 		{
-			if(myRoom.id != tmpRoom.id)
+			if(myRoom.id != otherRoom.id)
 			{
-				Closet tmpCloset = tmpRoom.GetComponentInChildren<Closet>();
-				if(tmpCloset != null && tmpCloset.closetType == closetType)
+				Closet otherCloset = otherRoom.GetComponentInChildren<Closet>();
+				if(otherCloset != null && otherCloset.closetType == closetType)
 				{
-					linkCloset = tmpCloset;
+					linkCloset = otherCloset;
 					linkCloset.SetLinkCloset(this);
 					break;
 				}

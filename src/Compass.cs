@@ -49,14 +49,14 @@ public class Compass : RoomObject {
 	{
 		RoomManager rm = RoomManager.GetInstance;
 		
-		foreach(Room tmpRoom in rm._pool.Values)
+		foreach(Room otherRoom in rm._pool.Values)
 		{
-			if(tmpRoom.id != myRoom.id)
+			if(otherRoom.id != myRoom.id)
 			{
-				Compass tmpComapss = tmpRoom.GetComponentInChildren<Compass>();
-				if(tmpComapss != null && tmpComapss.compassType == compassType)
+				Compass otherCompass = otherRoom.GetComponentInChildren<Compass>();
+				if(otherCompass != null && otherCompass.compassType == compassType)
 				{
-					otherCompassList.Add(tmpRoom.id);
+					otherCompassList.Add(otherRoom.id);
 				}
 			}
 		}
@@ -107,14 +107,14 @@ public class Compass : RoomObject {
 		
 		// 연결된 방도 ON/OFF 시킨다.
 		RoomManager rm = RoomManager.GetInstance;		
-		foreach(Room tmpRoom in rm._pool.Values)
+		foreach(Room otherRoom in rm._pool.Values)
 		{
-			if(tmpRoom.id != myRoom.id)
+			if(otherRoom.id != myRoom.id)
 			{
-				Compass tmpComapss = tmpRoom.GetComponentInChildren<Compass>();
-				if(tmpComapss != null && tmpComapss.compassType == compassType)
+				Compass otherCompass = otherRoom.GetComponentInChildren<Compass>();
+				if(otherCompass != null && otherCompass.compassType == compassType)
 				{
-					tmpRoom.ShowRoomRotateArrow(bIsShow);
+					otherRoom.ShowRoomRotateArrow(bIsShow);
 				}
 			}
 		}
