@@ -479,9 +479,9 @@ public class ObjectFactory : MonoBehaviour
 		{
 			instance.collider.enabled = true;
 			instance.AddComponent<MouseMoveObject>();
-			Rigidbody tmpRigidBody = instance.AddComponent<Rigidbody>();
-			tmpRigidBody.useGravity = false;
-			tmpRigidBody.isKinematic = true;
+			Rigidbody rigidbody = instance.AddComponent<Rigidbody>();
+			rigidbody.useGravity = false;
+			rigidbody.isKinematic = true;
 		}
 		
 		return instance;

@@ -304,10 +304,10 @@ public class Stage : WoodenDollManager
 
         // Indexes the template rooms by start cell. A cell with no entry stays null and is skipped
         // below as an empty slot.
-        DataRoom[,] aRooms = new DataRoom[Width, Height];
+        DataRoom[,] roomsByCell = new DataRoom[Width, Height];
         foreach (DataRoom eachRoom in gettingRooms)
         {
-            aRooms[eachRoom.GetStartPoint().x, eachRoom.GetStartPoint().y] = eachRoom;
+            roomsByCell[eachRoom.GetStartPoint().x, eachRoom.GetStartPoint().y] = eachRoom;
         }
         // Also writes roomArrangType through the out parameter.
         SildeData[] allRooms = gc.slideRooms.GetSlide(Width, Height, out roomArrangType);
@@ -325,7 +325,7 @@ public class Stage : WoodenDollManager
             // y 1.
             int positionX = (eachSildedRoom.roomNumber - 1) % Width;
             int positionY = (eachSildedRoom.roomNumber - 1) / Width;
-            DataRoom gettingRoom = aRooms[positionX, positionY];
+            DataRoom gettingRoom = roomsByCell[positionX, positionY];
             if (gettingRoom != null)
             {
                 lastRoomNumber++;
@@ -336,7 +336,7 @@ public class Stage : WoodenDollManager
         {
             int positionX = (eachSildedRoom.roomNumber - 1) % Width;
             int positionY = (eachSildedRoom.roomNumber - 1) / Width;
-            DataRoom gettingRoom = aRooms[positionX, positionY];
+            DataRoom gettingRoom = roomsByCell[positionX, positionY];
             if (gettingRoom != null)
             {
                 nRoomNumber++;
@@ -405,7 +405,7 @@ public class Stage : WoodenDollManager
                 newRoom.SetEventID(gettingRoom.GetEventRoomID());
 
                 // Stores the id in the cell taken from the slide number, which is the same cell as
-                // the template start point because aRooms was indexed by that start point.
+                // the template start point because roomsByCell was indexed by that start point.
                 rooms[positionX, positionY] = newRoom.id;
             }
             // Accumulates for every slide entry, empty cells included, so gaps still add delay.
