@@ -34,14 +34,14 @@ public class Closet : RoomObject {
 		base.SetRoom(room);
 		RoomManager rm = RoomManager.GetInstance;
 
-		foreach(Room tmpRoom in rm._pool.Values)
+		foreach(Room otherRoom in rm._pool.Values)
 		{
-			if(myRoom.id != tmpRoom.id)
+			if(myRoom.id != otherRoom.id)
 			{
-				Closet tmpCloset = tmpRoom.GetComponentInChildren<Closet>();
-				if(tmpCloset != null && tmpCloset.closetType == closetType)
+				Closet otherCloset = otherRoom.GetComponentInChildren<Closet>();
+				if(otherCloset != null && otherCloset.closetType == closetType)
 				{
-					linkCloset = tmpCloset;
+					linkCloset = otherCloset;
 					linkCloset.SetLinkCloset(this);
 					break;
 				}
@@ -72,13 +72,13 @@ public class Closet : RoomObject {
 	public void SwapBooth(Character character)
 	{
 		RoomManager rm = RoomManager.GetInstance;
-		Room room2 = linkCloset.transform.root.GetComponentInChildren<Room>();
-		rm.SwapRoomPosition(myRoom.id, room2.id);
+		Room linkedRoom = linkCloset.transform.root.GetComponentInChildren<Room>();
+		rm.SwapRoomPosition(myRoom.id, linkedRoom.id);
 		character.transform.position = new Vector3(linkCloset.transform.position.x, character.transform.position.y, character.transform.position.z);
 		// Both rooms are checked after the swap, not before, so the fit is tested at their new
 		// positions.
 		myRoom.CheckRoomFit(false);
-		room2.CheckRoomFit(false);
+		linkedRoom.CheckRoomFit(false);
 		
 		GameContext gc = GameContext.GetInstance;
 		if(gc.stage.dollBody != null) {
@@ -106,8 +106,8 @@ public class Closet : RoomObject {
 	public void SetSubType(int type)
 	{
 		closetType = type;
-		SkinnedMeshRenderer  render1 = myTransform.Find("RevolvingDoor_ani/RevolvingDoor_LOD0").GetComponent<SkinnedMeshRenderer>() as SkinnedMeshRenderer; 
-		SkinnedMeshRenderer  render2 = myTransform.Find("RevolvingDoor_ani/RevolvingDoor_LOD1").GetComponent<SkinnedMeshRenderer>() as SkinnedMeshRenderer; 
+		SkinnedMeshRenderer  render1 = myTransform.Find("RevolvingDoor_ani/RevolvingDoor_LOD0").GetComponent<SkinnedMeshRenderer>(); 
+		SkinnedMeshRenderer  render2 = myTransform.Find("RevolvingDoor_ani/RevolvingDoor_LOD1").GetComponent<SkinnedMeshRenderer>(); 
 		render1.material.SetColor("_Color", objectColors[closetType]);
 		render2.material.SetColor("_Color", objectColors[closetType]);
 	}
@@ -123,7 +123,7 @@ public class Closet : RoomObject {
 		base.Awake();
 		objcectType = ObjectType.Closet;
 		ani = myTransform.Find("RevolvingDoor_ani").animation;
-		dustEffect = myTransform.Find("fx_dust").GetComponent<ParticleSystem>() as ParticleSystem;
+		dustEffect = myTransform.Find("fx_dust").GetComponent<ParticleSystem>();
 		blind = myTransform.Find("blind").GetComponent<BlindLifeTime>();
 		// Open and close both run at 1.7 times speed; Door and Exit timings do not depend on this.
 		ani["mclose_on"].speed = 1.7f;

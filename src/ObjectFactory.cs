@@ -176,7 +176,7 @@ public class ObjectFactory : MonoBehaviour
 		position.z -= layer3;
 		position.y += 8.5f;
 		
-		GameObject marion = CharacterCore[1] as GameObject;
+		GameObject marion = CharacterCore[1];
 		
 		return Instantiate(marion, position + marion.transform.position, marion.transform.rotation) as GameObject;
 	}
@@ -213,13 +213,13 @@ public class ObjectFactory : MonoBehaviour
 		case RoomWallType.DoorGold:
 		case RoomWallType.DoorSilver:
 		case RoomWallType.DoorBronze:
-			// Doors exist only for directions 1 and 3; other directions return null.
-			if(wallDir == 1)
+			// Doors exist only for the right and left sides; other directions return null.
+			if(wallDir == RoomConstants.RIGHT)
 				obj = Instantiate(
 					RoomComponent[13],
 					roomPosition + RoomComponent[13].transform.position,
 					RoomComponent[13].transform.rotation) as GameObject;
-			else if(wallDir == 3)
+			else if(wallDir == RoomConstants.LEFT)
 				obj = Instantiate(
 					RoomComponent[14],
 					roomPosition + RoomComponent[14].transform.position,
@@ -228,7 +228,7 @@ public class ObjectFactory : MonoBehaviour
 			if(obj != null)
 			{
 				// RoomWallType[4~7] -> lock type -1 (none), 0~2 (gold, silver, bronze)
-				int lockType = (int)wallType - 4 - 1;
+				int lockType = (int)wallType - (int)RoomWallType.Door - 1;
 				Door door = obj.GetComponent<Door>();
 				door.InitLockType(lockType);
 			}
@@ -443,12 +443,12 @@ public class ObjectFactory : MonoBehaviour
 		}
 
 		GameObject producer = WodenDoll[type];
-		GameObject instacne = Instantiate(producer,
+		GameObject dollPart = Instantiate(producer,
 		                                  position + producer.transform.position,
 		                                  producer.transform.rotation) as GameObject;
-		RemoveLightParts(instacne);
+		RemoveLightParts(dollPart);
 
-		return instacne;
+		return dollPart;
 	}
 
 	//LOD가 사용하고 있는 Highlight 대신 Lightning 부분을 끔.
@@ -479,9 +479,9 @@ public class ObjectFactory : MonoBehaviour
 		{
 			instance.collider.enabled = true;
 			instance.AddComponent<MouseMoveObject>();
-			Rigidbody tmpRigidBody = instance.AddComponent<Rigidbody>();
-			tmpRigidBody.useGravity = false;
-			tmpRigidBody.isKinematic = true;
+			Rigidbody rigidbody = instance.AddComponent<Rigidbody>();
+			rigidbody.useGravity = false;
+			rigidbody.isKinematic = true;
 		}
 		
 		return instance;

@@ -13,7 +13,7 @@ public class RoomUIArrow : MonoBehaviour
         get
         {
             if (_cc == null) {
-                _cc = ((Camera)Camera.mainCamera).GetComponent<CameraControl>();
+                _cc = Camera.mainCamera.GetComponent<CameraControl>();
             }
             return _cc;
         }
@@ -241,11 +241,11 @@ public class RoomUIArrow : MonoBehaviour
 
 			if (parent != null)
 			{
-				var gameObject = parent.gameObject;
+				var parentObject = parent.gameObject;
 
-				if (gameObject != null)
+				if (parentObject != null)
 				{
-					var room = gameObject.GetComponent<Room>();
+					var room = parentObject.GetComponent<Room>();
 
 					if (room != null)
 					{

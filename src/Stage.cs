@@ -304,10 +304,10 @@ public class Stage : WoodenDollManager
 
         // Indexes the template rooms by start cell. A cell with no entry stays null and is skipped
         // below as an empty slot.
-        DataRoom[,] aRooms = new DataRoom[Width, Height];
+        DataRoom[,] roomsByCell = new DataRoom[Width, Height];
         foreach (DataRoom eachRoom in gettingRooms)
         {
-            aRooms[eachRoom.GetStartPoint().x, eachRoom.GetStartPoint().y] = eachRoom;
+            roomsByCell[eachRoom.GetStartPoint().x, eachRoom.GetStartPoint().y] = eachRoom;
         }
         // Also writes roomArrangType through the out parameter.
         SildeData[] allRooms = gc.slideRooms.GetSlide(Width, Height, out roomArrangType);
@@ -325,7 +325,7 @@ public class Stage : WoodenDollManager
             // y 1.
             int positionX = (eachSildedRoom.roomNumber - 1) % Width;
             int positionY = (eachSildedRoom.roomNumber - 1) / Width;
-            DataRoom gettingRoom = aRooms[positionX, positionY];
+            DataRoom gettingRoom = roomsByCell[positionX, positionY];
             if (gettingRoom != null)
             {
                 lastRoomNumber++;
@@ -336,7 +336,7 @@ public class Stage : WoodenDollManager
         {
             int positionX = (eachSildedRoom.roomNumber - 1) % Width;
             int positionY = (eachSildedRoom.roomNumber - 1) / Width;
-            DataRoom gettingRoom = aRooms[positionX, positionY];
+            DataRoom gettingRoom = roomsByCell[positionX, positionY];
             if (gettingRoom != null)
             {
                 nRoomNumber++;
@@ -362,8 +362,8 @@ public class Stage : WoodenDollManager
                     gettingRoom.GetGoalPoint());
                 newRoom.SetWallType((RoomWallType)gettingRoom.GetWall()[0], (RoomWallType)gettingRoom.GetWall()[1],
                                     (RoomWallType)gettingRoom.GetWall()[2], (RoomWallType)gettingRoom.GetWall()[3]);
-                DataObject[] ObjectIn = gettingRoom.GetGeneralObject();
-                foreach (DataObject eachObject in ObjectIn)
+                DataObject[] objectsInRoom = gettingRoom.GetGeneralObject();
+                foreach (DataObject eachObject in objectsInRoom)
                 {
                     newRoom.SetRoomObejct(eachObject);
                 }
@@ -405,7 +405,7 @@ public class Stage : WoodenDollManager
                 newRoom.SetEventID(gettingRoom.GetEventRoomID());
 
                 // Stores the id in the cell taken from the slide number, which is the same cell as
-                // the template start point because aRooms was indexed by that start point.
+                // the template start point because roomsByCell was indexed by that start point.
                 rooms[positionX, positionY] = newRoom.id;
             }
             // Accumulates for every slide entry, empty cells included, so gaps still add delay.
@@ -1075,8 +1075,7 @@ public class Stage : WoodenDollManager
         {
             return null;
         }
-        Quaternion quater = objArrow.transform.rotation;
-        return Object.Instantiate(objArrow, vPosision, quater) as GameObject;
+        return Object.Instantiate(objArrow, vPosision, objArrow.transform.rotation) as GameObject;
     }
 
     private void ChangeArrowColor(GameObject objArrow, Color cColor)
@@ -1760,36 +1759,36 @@ public class Stage : WoodenDollManager
             {
                 // Up Room
                 Room upRoom = rm[gc.stage.rooms[currentX, currentY + 1]];
-                if (upRoom != null && upRoom.GetWallType(2) == RoomWallType.Crack)
+                if (upRoom != null && upRoom.GetWallType(RoomConstants.DOWN) == RoomWallType.Crack)
                 {
-                    upRoom.ShowDustEffectOnWall(2);
+                    upRoom.ShowDustEffectOnWall(RoomConstants.DOWN);
                 }
             }
             if (currentY - 1 >= 0)
             {
                 // Down Room
                 Room downRoom = rm[gc.stage.rooms[currentX, currentY - 1]];
-                if (downRoom != null && downRoom.GetWallType(0) == RoomWallType.Crack)
+                if (downRoom != null && downRoom.GetWallType(RoomConstants.UP) == RoomWallType.Crack)
                 {
-                    downRoom.ShowDustEffectOnWall(0);
+                    downRoom.ShowDustEffectOnWall(RoomConstants.UP);
                 }
             }
             if (currentX - 1 >= 0)
             {
                 // Left Room
                 Room leftRoom = rm[gc.stage.rooms[currentX - 1, currentY]];
-                if (leftRoom != null && leftRoom.GetWallType(1) == RoomWallType.Crack)
+                if (leftRoom != null && leftRoom.GetWallType(RoomConstants.RIGHT) == RoomWallType.Crack)
                 {
-                    leftRoom.ShowDustEffectOnWall(1);
+                    leftRoom.ShowDustEffectOnWall(RoomConstants.RIGHT);
                 }
             }
             if (currentX + 1 < Width)
             {
                 // Right Room
                 Room rightRoom = rm[gc.stage.rooms[currentX + 1, currentY]];
-                if (rightRoom != null && rightRoom.GetWallType(3) == RoomWallType.Crack)
+                if (rightRoom != null && rightRoom.GetWallType(RoomConstants.LEFT) == RoomWallType.Crack)
                 {
-                    rightRoom.ShowDustEffectOnWall(3);
+                    rightRoom.ShowDustEffectOnWall(RoomConstants.LEFT);
                 }
             }
         }
@@ -1827,7 +1826,7 @@ public class Stage : WoodenDollManager
         int roomPosY = magneticRoom.positionY;
 
         ShowHighLightMagneticForcePush(roomPosX, roomPosY, bIsShow);
-        ShowHighLightMagneticForcePool(roomPosX, roomPosY, bIsShow);
+        ShowHighLightMagneticForcePull(roomPosX, roomPosY, bIsShow);
     }
 
     /// <summary>
@@ -1848,8 +1847,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 2]];
-                if (tempRoom == null)
+                Room beyondRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 2]];
+                if (beyondRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, true, false, false, false);
                 }
@@ -1861,8 +1860,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 2]];
-                if (tempRoom == null)
+                Room beyondRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 2]];
+                if (beyondRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, true, false, false);
                 }
@@ -1874,8 +1873,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX - 2, roomPosY]];
-                if (tempRoom == null)
+                Room beyondRoom = rm[gc.stage.rooms[roomPosX - 2, roomPosY]];
+                if (beyondRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, false, true, false);
                 }
@@ -1887,8 +1886,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX + 2, roomPosY]];
-                if (tempRoom == null)
+                Room beyondRoom = rm[gc.stage.rooms[roomPosX + 2, roomPosY]];
+                if (beyondRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, false, false, true);
                 }
@@ -1900,7 +1899,7 @@ public class Stage : WoodenDollManager
     /// Pull: the room two cells away is drawn in, toward the magnet, only if the cell between is
     /// empty.
     /// </summary>
-    private void ShowHighLightMagneticForcePool(int roomPosX, int roomPosY, bool bIsShow)
+    private void ShowHighLightMagneticForcePull(int roomPosX, int roomPosY, bool bIsShow)
     {
         GameContext gc = GameContext.GetInstance;
         RoomManager rm = RoomManager.GetInstance;
@@ -1914,8 +1913,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX, roomPosY + 2]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
-                if (tempRoom == null)
+                Room betweenRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
+                if (betweenRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, true, false, false);
                 }
@@ -1927,8 +1926,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX, roomPosY - 2]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
-                if (tempRoom == null)
+                Room betweenRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
+                if (betweenRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, true, false, false, false);
                 }
@@ -1940,8 +1939,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX - 2, roomPosY]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
-                if (tempRoom == null)
+                Room betweenRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
+                if (betweenRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, false, false, true);
                 }
@@ -1953,8 +1952,8 @@ public class Stage : WoodenDollManager
             Room magneticTarget = rm[gc.stage.rooms[roomPosX + 2, roomPosY]];
             if (magneticTarget != null)
             {
-                Room tempRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
-                if (tempRoom == null)
+                Room betweenRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
+                if (betweenRoom == null)
                 {
                     magneticTarget.SetShowRoomMoveArrow(bIsShow, false, false, true, false);
                 }
@@ -2019,11 +2018,11 @@ public class Stage : WoodenDollManager
         bool bIsShowUp = false;
         if (roomPosY + 1 < gc.stage.Height)
         {
-            bIsShowUp = mirrorRoom.IsMoveArrowActive(0);
+            bIsShowUp = mirrorRoom.IsMoveArrowActive(RoomConstants.UP);
             if (!bIsShowUp)
             {
-                Room tempContentRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
-                if (tempContentRoom == null)
+                Room nextRoom = rm[gc.stage.rooms[roomPosX, roomPosY + 1]];
+                if (nextRoom == null)
                 {
                     bIsShowUp = true;
                 }
@@ -2033,11 +2032,11 @@ public class Stage : WoodenDollManager
         bool bIsShowDown = false;
         if (roomPosY - 1 >= 0)
         {
-            bIsShowDown = mirrorRoom.IsMoveArrowActive(2);
+            bIsShowDown = mirrorRoom.IsMoveArrowActive(RoomConstants.DOWN);
             if (!bIsShowDown)
             {
-                Room tempContentRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
-                if (tempContentRoom == null)
+                Room nextRoom = rm[gc.stage.rooms[roomPosX, roomPosY - 1]];
+                if (nextRoom == null)
                 {
                     bIsShowDown = true;
                 }
@@ -2047,11 +2046,11 @@ public class Stage : WoodenDollManager
         bool bIsShowLeft = false;
         if (roomPosX - 1 >= 0)
         {
-            bIsShowLeft = mirrorRoom.IsMoveArrowActive(3);
+            bIsShowLeft = mirrorRoom.IsMoveArrowActive(RoomConstants.LEFT);
             if (!bIsShowLeft)
             {
-                Room tempContentRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
-                if (tempContentRoom == null)
+                Room nextRoom = rm[gc.stage.rooms[roomPosX - 1, roomPosY]];
+                if (nextRoom == null)
                 {
                     bIsShowLeft = true;
                 }
@@ -2061,11 +2060,11 @@ public class Stage : WoodenDollManager
         bool bIsShowRight = false;
         if (roomPosX + 1 < gc.stage.Width)
         {
-            bIsShowRight = mirrorRoom.IsMoveArrowActive(1);
+            bIsShowRight = mirrorRoom.IsMoveArrowActive(RoomConstants.RIGHT);
             if (!bIsShowRight)
             {
-                Room tempContentRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
-                if (tempContentRoom == null)
+                Room nextRoom = rm[gc.stage.rooms[roomPosX + 1, roomPosY]];
+                if (nextRoom == null)
                 {
                     bIsShowRight = true;
                 }
