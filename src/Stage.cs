@@ -2366,8 +2366,7 @@ public class Stage : WoodenDollManager
     }
 
     /// <summary>
-    /// The operator calls itself through the == null comparison, since the implicit conversion to
-    /// bool is picked again, so this recurses.
+    /// Lets a stage be tested directly in a condition, giving false for null or destroyed.
     /// </summary>
     public static implicit operator bool(Stage s)
     {
